@@ -1,0 +1,306 @@
+using System.Collections.Generic;
+using UnityEngine;
+/// <summary>
+/// Grid agent. An object with a target walks a chain of grid nodes toward the target's nearest grid
+/// point; one without a target only keeps its own nearest point current.
+/// </summary>
+public class AITest : MonoBehaviour {
+    AIFollow aiFollow;
+    List<Vector3> points;
+    [HideInInspector]
+    public Vector3 nearestPoint;
+    public AITest target;
+    List<Vector3> nodePoints;
+    Vector3 movePoint;
+    int milestoneCounter;
+    int temp=1;
+    public float speed = 1f;
+    // Use this for initialization
+    void Start () {
+        aiFollow = FindObjectOfType<AIFollow>();
+        // Objects without a target refresh their nearest point every 0.5 s so their followers can
+        // track them. Followers plan once after 0.2 s.
+        if (target == null)
+            InvokeRepeating("FillPoints", 0.1f, 0.5f);
+        else
+        Invoke("FillPoints", 0.2f);
+    }
+    void FillPoints()
+    {
+        if (aiFollow.GetPoints == null)
+            return;
+        points = aiFollow.GetPoints;
+        FindNearestPoint();
+
+    }
+	// Update is called once per frame
+	void Update () {
+        // Only the object tagged Player is driven by input axes.
+        if (transform.tag.Equals("Player"))
+            transform.Translate(Input.GetAxis("Horizontal") * Time.deltaTime * speed, 0, Input.GetAxis("Vertical") * Time.deltaTime * speed);
+
+	}
+    /// <summary>
+    /// Node-stepping logic that never runs: Unity does not call this name, and temp is never
+    /// changed.
+    /// </summary>
+    void FixedUpdate1()
+    {
+        if (temp % 4 == 0)
+        {
+
+            if (target != null && !movePoint.Equals(Vector3.zero) && NodeCalculate.IsEqual(movePoint, transform.position))
+            {
+                transform.position = movePoint;
+                movePoint = new Vector3(nodePoints[milestoneCounter].x, transform.position.y, nodePoints[milestoneCounter].z);
+                milestoneCounter++;
+            }
+        }
+    }
+    /// <summary>
+    /// Fewer than 3 walkable points leaves the nearest point and path untouched.
+    /// </summary>
+    void FindNearestPoint()
+    {
+        if (points.Count > 2) {
+            // Snaps the position down to the grid cell, with the mesh's min x and min z as origin.
+            // For example, with x = 3.5, min x = -10 and diffX = 2, (3.5 + 10) / 2 = 6, giving -10
+            // + 12 = 2.
+            int xAdjust = (int)((transform.position.x + Mathf.Abs(aiFollow.temp1.x)) / aiFollow.diffX);
+            int zAdjust = (int)((transform.position.z + Mathf.Abs(aiFollow.temp.z)) / aiFollow.diffZ);
+
+            // The added Abs assumes the mins are negative or zero, so the origin offset matches
+            // only then.
+            nearestPoint = new Vector3(aiFollow.temp1.x + xAdjust * aiFollow.diffX, transform.position.y, aiFollow.temp.z + zAdjust * aiFollow.diffZ);
+
+            if (target != null)
+            {
+                nodePoints = new List<Vector3>();
+                // Resetting the shared visited list also clears it for every other agent.
+                NodeCalculate.pointsCalculated = new List<Vector3>();
+                // Grows the path by one node every 0.01 s until a step yields the origin.
+                InvokeRepeating("GetAllPoints", 0.2f, 0.01f);
+            }
+        }
+    }
+    void GetAllPoints()
+    {
+        if (nodePoints == null || nodePoints.Count <= 0)
+        {
+            // The first node is stepped from the agent's own position. Later nodes step from the
+            // last node.
+            nodePoints.Add(NodeCalculate.NextNode(transform.position, target.nearestPoint));
+            movePoint = new Vector3(nodePoints[0].x, transform.position.y, nodePoints[0].z);
+            return;
+        }
+        Vector3 temp = NodeCalculate.NextNode(nodePoints[nodePoints.Count - 1], target.nearestPoint);
+        // NextNode returns x and z of 0 once the source reaches the target, which ends this plan.
+        // Replanning follows after 0.5 s.
+        if (temp.x == 0 && temp.z == 0)
+        {
+            // CancelInvoke also stops a repeating FillPoints.
+            CancelInvoke();
+            Invoke("FindNearestPoint", 0.5f);
+            return;
+        }
+        nodePoints.Add(temp);
+    }
+    private void OnDrawGizmos()
+    {
+        Gizmos.color = Color.magenta;
+        Gizmos.DrawSphere(nearestPoint, 0.25f);
+        Gizmos.color = Color.cyan;
+        if (nodePoints != null && nodePoints.Count > 0)
+            for (int i = 0; i < nodePoints.Count; i++)
+            {
+                Gizmos.DrawSphere(nodePoints[i], 0.3f);
+
+            }
+    }
+}
+/// <summary>
+/// Greedy one-cell steps toward a target over the raycast grid, shared statically by all agents.
+/// </summary>
+public static class NodeCalculate
+{
+    public static float DiffX { get; set; }
+    public static float DiffZ { get; set; }
+    static int counter;
+    public static List<Vector3> pointsCalculated;
+    /// <summary>
+    /// Compares vectors after rounding each component up to an integer, so 1.2 and 1.9 match but
+    /// 0.9 and 1.1 do not.
+    /// </summary>
+    public static bool IsEqual(this Vector3 sourceVector, Vector3 toCompare)
+    {
+        Vector3 temp1 = new Vector3(Mathf.CeilToInt(sourceVector.x),
+            Mathf.CeilToInt(sourceVector.y),
+            Mathf.CeilToInt(sourceVector.z));
+        Vector3 temp2 = new Vector3(Mathf.CeilToInt(toCompare.x),
+            Mathf.CeilToInt(toCompare.y),
+            Mathf.CeilToInt(toCompare.z));
+        return temp1.Equals(temp2);
+    }
+    public static Vector3 NextNode(this Vector3 sourceNode, Vector3 targetNode)
+    {
+        // Resets the candidate index. Each call tries up to 9 candidate steps, the direct step
+        // first.
+        counter = 0;
+        return CreatePoint(sourceNode, targetNode);
+    }
+    static Vector3 CreatePoint(Vector3 sourceNode, Vector3 targetNode)
+    {
+        float temp_x = sourceNode.x - targetNode.x;
+        float temp_z = sourceNode.z - targetNode.z;
+
+        Vector3 point = new Vector3(0.0f, 1.1f, 0.0f);
+        // Reaching the target returns (0, 1.1, 0), which callers treat as the end marker.
+        if (temp_x == 0 && temp_z == 0)
+        {
+            pointsCalculated.Add(point);
+            return point;
+        }
+
+        // Cases 1 to 7 are fallbacks: sideways, single-axis and away-from-target moves tried when
+        // the earlier candidate was blocked or already visited.
+        switch (counter)
+        {
+            case 0:
+                point = new Vector3(sourceNode.x + Mathf.Clamp(-temp_x, -DiffX, DiffX), 1.1f,
+                sourceNode.z + Mathf.Clamp(-temp_z, -DiffZ, DiffZ));
+                break;
+            case 1:
+                if (temp_z == 0)
+                {
+                    point = new Vector3(sourceNode.x + Mathf.Clamp(-temp_x, -DiffX, DiffX), 1.1f,
+                sourceNode.z + DiffZ);
+                }
+                else if (temp_x == 0)
+                {
+                    point = new Vector3(sourceNode.x + DiffX, 1.1f,
+                sourceNode.z + Mathf.Clamp(-temp_z, -DiffZ, DiffZ));
+                }
+                else
+                    point = new Vector3(sourceNode.x, 1.1f,
+                sourceNode.z + Mathf.Clamp(-temp_z, -DiffZ, DiffZ));
+                break;
+            case 2:
+                if (temp_z == 0)
+                {
+                    point = new Vector3(sourceNode.x + Mathf.Clamp(-temp_x, -DiffX, DiffX), 1.1f,
+                sourceNode.z - DiffZ);
+                }
+                else if (temp_x == 0)
+                {
+                    point = new Vector3(sourceNode.x - DiffX, 1.1f,
+                sourceNode.z + Mathf.Clamp(-temp_z, -DiffZ, DiffZ));
+                }
+                else
+                    point = new Vector3(sourceNode.x + Mathf.Clamp(-temp_x, -DiffX, DiffX), 1.1f,
+                sourceNode.z);
+                break;
+            case 3:
+                if (temp_z == 0)
+                {
+                    point = new Vector3(sourceNode.x, 1.1f,
+                sourceNode.z + DiffZ);
+                }
+                else if (temp_x == 0)
+                {
+                    point = new Vector3(sourceNode.x + DiffX, 1.1f,
+                sourceNode.z);
+                }
+                else
+                    point = new Vector3(sourceNode.x + Mathf.Clamp(temp_x, -DiffX, DiffX), 1.1f,
+                        sourceNode.z + Mathf.Clamp(-temp_z, -DiffZ, DiffZ));
+                break;
+            case 4:
+                if (temp_z == 0)
+                {
+                    point = new Vector3(sourceNode.x, 1.1f,
+                sourceNode.z - DiffZ);
+                }
+                else if (temp_x == 0)
+                {
+                    point = new Vector3(sourceNode.x - DiffX, 1.1f,
+                sourceNode.z);
+                }
+                else
+                    point = new Vector3(sourceNode.x + Mathf.Clamp(-temp_x, -DiffX, DiffX), 1.1f,
+                        sourceNode.z + Mathf.Clamp(temp_z, -DiffZ, DiffZ));
+                break;
+            case 5:
+                if (temp_z == 0)
+                {
+                    point = new Vector3(sourceNode.x + Mathf.Clamp(temp_x, -DiffX, DiffX), 1.1f,
+                sourceNode.z + DiffZ);
+                }
+                else if (temp_x == 0)
+                {
+                    point = new Vector3(sourceNode.x + DiffX, 1.1f,
+                sourceNode.z + Mathf.Clamp(temp_z, -DiffZ, DiffZ));
+                }
+                else
+                    point = new Vector3(sourceNode.x, 1.1f,
+                        sourceNode.z + Mathf.Clamp(temp_z, -DiffZ, DiffZ));
+                break;
+            case 6:
+                if (temp_z == 0)
+                {
+                    point = new Vector3(sourceNode.x + Mathf.Clamp(temp_x, -DiffX, DiffX), 1.1f,
+                sourceNode.z - DiffZ);
+                }
+                else if (temp_x == 0)
+                {
+                    point = new Vector3(sourceNode.x - DiffX, 1.1f,
+                sourceNode.z + Mathf.Clamp(temp_z, -DiffZ, DiffZ));
+                }
+                else
+                    point = new Vector3(sourceNode.x + Mathf.Clamp(temp_x, -DiffX, DiffX), 1.1f,
+                        sourceNode.z);
+                break;
+            case 7:
+                if (temp_z == 0)
+                {
+                    point = new Vector3(sourceNode.x + Mathf.Clamp(temp_x, -DiffX, DiffX), 1.1f,
+                sourceNode.z);
+                }
+                else if (temp_x == 0)
+                {
+                    point = new Vector3(sourceNode.x, 1.1f,
+                sourceNode.z + Mathf.Clamp(temp_z, -DiffZ, DiffZ));
+                }
+                else
+                    point = new Vector3(sourceNode.x + Mathf.Clamp(temp_x, -DiffX, DiffX), 1.1f,
+                        sourceNode.z + Mathf.Clamp(temp_z, -DiffZ, DiffZ));
+                break;
+
+        }
+        Vector3 rayPoint = new Vector3(point.x, point.y + 10, point.z);
+        counter++;
+        // A candidate over "base" or "Player" is accepted unless it was visited already. Any other
+        // tag makes it retry with the next case. Once counter passes 8, the last candidate is kept
+        // anyway.
+        if (Physics.Raycast(rayPoint, Vector3.down, out RaycastHit hit, 15f ))
+        {
+            // A candidate with no ray hit at all is accepted without the visited check.
+            if (hit.collider.tag.Equals("base") || hit.collider.tag.Equals("Player"))
+            {
+                if (pointsCalculated.Contains(point))
+                {
+                    if (counter <= 8)
+                        point = CreatePoint(sourceNode, targetNode);
+                }
+            }
+            else
+            {
+                if (counter <= 8)
+                    point = CreatePoint(sourceNode, targetNode);
+            }
+        }
+        // A recursive retry also adds its own result, so the same point can be added twice.
+        pointsCalculated.Add(point);
+        return point;
+
+    }
+}

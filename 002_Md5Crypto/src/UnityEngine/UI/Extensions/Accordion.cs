@@ -1,0 +1,36 @@
+using UnityEngine.Events;
+
+namespace UnityEngine.UI.Extensions
+{
+	/// <summary>
+	/// Adding an Accordion also adds the layout group, size fitter and toggle group it needs.
+	/// </summary>
+	[RequireComponent(typeof(VerticalLayoutGroup), typeof(ContentSizeFitter), typeof(ToggleGroup))]
+	[AddComponentMenu("UI/Extensions/Accordion/Accordion Group")]
+	public class Accordion : MonoBehaviour
+	{
+		[SerializeField] private Transition m_Transition;
+		/// <summary>
+		/// Used alongside the Tween transition; Instant is the default enum value.
+		/// </summary>
+		[SerializeField] private float m_TransitionDuration = 0.3f;
+
+		public enum Transition
+		{
+			Instant,
+			Tween,
+		}
+
+		public Transition transition
+		{
+			get { return m_Transition; }
+			set { m_Transition = value; }
+		}
+
+		public float transitionDuration
+		{
+			get { return m_TransitionDuration; }
+			set { m_TransitionDuration = value; }
+		}
+	}
+}
