@@ -97,7 +97,7 @@ public class PlayerAnimation : MonoBehaviour {
 
     public void PlayAudio()
     {
-        if (PlayerPrefs.GetInt("Sound") == 1 && FarmModeManager.instance.gameState == FarmModeManager.GameState.RUNNING)
+        if (PlayerPrefs.GetInt("Sound") == 1 && FarmModeManager.instance.gameState == GameState.Running)
         {
             GetComponent<AudioSource>().Play();
         }

@@ -11,7 +11,7 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public static class EngineHost
+    public static partial class EngineHost
     {
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -27,12 +27,28 @@ namespace UnityEngine
         /// <summary>Steps of other engine modules, run once a frame after the scripts' Update.</summary>
         internal static event Action FrameUpdate;
 
+        /// <summary>Steps of other engine modules (physics), run after the scripts' FixedUpdate.</summary>
+        internal static event Action FixedStep;
+
+        /// <summary>Run last in each frame (per-frame input states are cleared here).</summary>
+        internal static event Action EndOfFrame;
+
+        /// <summary>Run by Reset, so that other engine modules empty their own state.</summary>
+        internal static event Action Cleared;
+
         class InvokeEntry
         {
             public MonoBehaviour target;
             public string method;
             public float at, rate;
         }
+
+        /// <summary>The device Application.platform reports; the game targets phones.</summary>
+        public static RuntimePlatform Platform = RuntimePlatform.Android;
+
+        /// <summary>What the game asked of the device: URLs opened, and whether it asked to quit.</summary>
+        public static readonly List<string> OpenedUrls = new List<string>();
+        public static bool QuitRequested;
 
         /// <summary>The folder that holds PlayerPrefs and the data path; the working folder by default.</summary>
         public static string DataFolder
@@ -56,8 +72,12 @@ namespace UnityEngine
             invokes.Clear();
             pendingDestroy.Clear();
             Exceptions.Clear();
+            OpenedUrls.Clear();
+            QuitRequested = false;
+            Resources.Clear();
             Time.Reset();
             SceneManager.Reset(firstScene);
+            if (Cleared != null) Cleared();
         }
 
         /// <summary>Runs one frame of the player loop, dt seconds of unscaled time long.</summary>
@@ -78,6 +98,7 @@ namespace UnityEngine
                 try
                 {
                     foreach (MonoBehaviour mb in Active()) Send(mb, "FixedUpdate");
+                    if (FixedStep != null) FixedStep();
                     ResumeCoroutines(typeof(WaitForFixedUpdate));
                 }
                 finally { Time.inFixedStep = false; }
@@ -93,6 +114,7 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in Active()) Send(mb, "LateUpdate");
             ResumeCoroutines(typeof(WaitForEndOfFrame));
             ProcessDestroy();
+            if (EndOfFrame != null) EndOfFrame();
         }
 
         /// <summary>Runs frames of dt seconds until the given game time has passed.</summary>
@@ -113,6 +135,13 @@ namespace UnityEngine
             }
             return true;
         }
+
+        /// <summary>Makes the asset that Resources.Load answers for the path.</summary>
+        public static void RegisterResource(string path, Object asset) { Resources.Register(path, asset); }
+
+        /// <summary>A prefab: an object that is in no scene. It gets no messages and is not found by
+        /// Find; Instantiate makes live copies of it.</summary>
+        public static GameObject CreatePrefab(string name) { return new GameObject(name, true); }
 
         // ---- registry -------------------------------------------------------------------------
 
@@ -145,11 +174,30 @@ namespace UnityEngine
         internal static Component CreateComponent(GameObject go, Type type)
         {
             Component c = (Component)Activator.CreateInstance(type, true);
+            if (type.Assembly != engineAssembly) FillSerialized(c, 0);
             c.gameObjectRef = go;
             go.components.Add(c);
             MonoBehaviour mb = c as MonoBehaviour;
             if (mb != null) behaviours.Add(mb);
             return c;
+        }
+
+        /// <summary>Puts a transform of another kind (RectTransform) in place of the object's own.</summary>
+        internal static Transform ReplaceTransform(GameObject go, Type type)
+        {
+            Transform old = go.transform;
+            Transform t = (Transform)Activator.CreateInstance(type, true);
+            t.gameObjectRef = go;
+            go.components[go.components.IndexOf(old)] = t;
+            t.parentRef = old.parentRef;
+            if (old.parentRef != null) old.parentRef.children[old.parentRef.children.IndexOf(old)] = t;
+            t.children.AddRange(old.children);
+            foreach (Transform c in t.children) c.parentRef = t;
+            t.localPositionValue = old.localPositionValue;
+            t.localRotationValue = old.localRotationValue;
+            t.localScaleValue = old.localScaleValue;
+            old.destroyed = true;
+            return t;
         }
 
         internal static void ComponentAdded(Component c)
@@ -237,6 +285,22 @@ namespace UnityEngine
         }
 
         internal static void Send(MonoBehaviour mb, string message) { CallMethod(mb, message, null, false); }
+
+        /// <summary>Sends a message, with its argument, to every script on the object that has the
+        /// method (as the engine does for collisions, triggers and SendMessage).</summary>
+        internal static bool Send(GameObject go, string message, object arg)
+        {
+            bool received = false;
+            foreach (Component c in go.components.ToList())
+            {
+                MonoBehaviour mb = c as MonoBehaviour;
+                if (mb == null || mb.destroyed) continue;
+                if (FindMethod(mb.GetType(), message, 1) == null && FindMethod(mb.GetType(), message, 0) == null) continue;
+                received = true;
+                CallMethod(mb, message, arg, arg != null);
+            }
+            return received;
+        }
 
         /// <summary>Calls a method by name, with or without the one argument; logs what it throws.</summary>
         internal static object CallMethod(object target, string name, object arg, bool withArg)
@@ -447,7 +511,7 @@ namespace UnityEngine
             if (srcGo == null)
             {
                 Object copy = (Object)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
-                copy.instanceId = original.instanceId + 1000000;
+                copy.instanceId = Object.NextId();
                 copy.name = original.name + "(Clone)";
                 return copy;
             }
@@ -486,6 +550,7 @@ namespace UnityEngine
             go.layer = src.layer;
             go.activeSelfFlag = src.activeSelfFlag;
             map[src] = go;
+            if (src.transform.GetType() != typeof(Transform)) go.AddComponent(src.transform.GetType());
             map[src.transform] = go.transform;
             foreach (Component c in src.components)
             {
@@ -508,6 +573,30 @@ namespace UnityEngine
         }
 
         static readonly Assembly engineAssembly = typeof(Object).Assembly;
+
+        /// <summary>As the engine's serializer does for a script in a scene: serialized fields of
+        /// strings, arrays, lists and serializable classes are never null.</summary>
+        static void FillSerialized(object target, int depth)
+        {
+            if (depth > 7) return;
+            for (Type t = target.GetType(); t != null && t.Assembly != engineAssembly && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0 || f.GetValue(target) != null) continue;
+                    if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    Type ft = f.FieldType;
+                    if (ft == typeof(string)) f.SetValue(target, "");
+                    else if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
+                    else if (!ft.IsValueType && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft) && !ft.IsAbstract
+                        && (ft.Attributes & TypeAttributes.Serializable) != 0 && ft.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        object v = Activator.CreateInstance(ft);
+                        f.SetValue(target, v);
+                        if (ft.Assembly != engineAssembly) FillSerialized(v, depth + 1);
+                    }
+                }
+        }
 
         static void CopyFields(Object from, Object to, Dictionary<Object, Object> map)
         {

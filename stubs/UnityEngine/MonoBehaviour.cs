@@ -10,6 +10,8 @@ namespace UnityEngine
     {
         internal bool awakeCalled, startCalled, enableCalled;
 
+        public static void print(object message) { Debug.Log(message); }
+
         public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine, null); }
 
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }

@@ -10,7 +10,7 @@ namespace UnityEngine
     public class Object
     {
         static int nextId;
-        internal int instanceId = ++nextId;
+        internal int instanceId = NextId();
         internal bool destroyed;
         string objectName = "";
 
@@ -31,6 +31,8 @@ namespace UnityEngine
         }
 
         public int GetInstanceID() { return instanceId; }
+
+        internal static int NextId() { return ++nextId; }
 
         static bool Alive(Object o) { return !ReferenceEquals(o, null) && !o.destroyed; }
 
@@ -77,6 +79,33 @@ namespace UnityEngine
             return (T)EngineHost.Clone(original, null, false, null, null);
         }
 
+        public static T Instantiate<T>(T original, Transform parent) where T : Object
+        {
+            return (T)EngineHost.Clone(original, parent, false, null, null);
+        }
+
+        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
+        {
+            return (T)EngineHost.Clone(original, parent, instantiateInWorldSpace, null, null);
+        }
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        {
+            return (T)EngineHost.Clone(original, null, false, position, rotation);
+        }
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+        {
+            return (T)EngineHost.Clone(original, parent, false, position, rotation);
+        }
+
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            List<T> found = new List<T>();
+            foreach (Object o in EngineHost.FindObjects(typeof(T))) found.Add((T)o);
+            return found.ToArray();
+        }
+
         public static T FindObjectOfType<T>() where T : Object
         {
             foreach (Object o in EngineHost.FindObjects(typeof(T))) return (T)o;
@@ -90,14 +119,18 @@ namespace UnityEngine
         internal bool activeSelfFlag = true;
         internal bool keptOnLoad;
         internal string sceneName;
+        internal bool isAsset;
         Transform ownTransform;
 
         public GameObject() : this("New Game Object") { }
 
-        public GameObject(string name)
+        public GameObject(string name) : this(name, false) { }
+
+        internal GameObject(string name, bool asset)
         {
             this.name = name;
-            EngineHost.Register(this);
+            isAsset = asset;
+            if (!asset) EngineHost.Register(this);
             ownTransform = (Transform)AddComponent(typeof(Transform));
         }
 
@@ -110,6 +143,43 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
+        public bool isStatic { get; set; }
+
+        public bool CompareTag(string t) { return tag == t; }
+
+        public static GameObject Find(string name)
+        {
+            foreach (GameObject go in EngineHost.AllObjects.ToArray())
+                if (go.name == name && go.activeInHierarchy) return go;
+            return null;
+        }
+
+        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
+
+        public static GameObject FindGameObjectWithTag(string tag)
+        {
+            GameObject[] all = FindGameObjectsWithTag(tag);
+            return all.Length > 0 ? all[0] : null;
+        }
+
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            List<GameObject> found = new List<GameObject>();
+            foreach (GameObject go in EngineHost.AllObjects.ToArray())
+                if (go.tag == tag && go.activeInHierarchy) found.Add(go);
+            return found.ToArray();
+        }
+
+        /// <summary>Calls the named method on every script of this object that has it.</summary>
+        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            if (!EngineHost.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
 
         public bool activeSelf { get { return activeSelfFlag; } }
 
@@ -119,7 +189,8 @@ namespace UnityEngine
             {
                 if (destroyed || !activeSelfFlag) return false;
                 Transform p = ownTransform == null ? null : ownTransform.parentRef;
-                return p == null || p.gameObject.activeInHierarchy;
+                if (p == null) return !isAsset;
+                return p.gameObject.activeInHierarchy;
             }
         }
 
@@ -135,6 +206,15 @@ namespace UnityEngine
 
         public Component AddComponent(Type componentType)
         {
+            foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+                foreach (Type t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+                    if (t != null && GetComponent(t) == null) AddComponent(t);
+            if (typeof(Transform).IsAssignableFrom(componentType) && ownTransform != null)
+            {
+                if (componentType.IsInstanceOfType(ownTransform)) return ownTransform;
+                ownTransform = EngineHost.ReplaceTransform(this, componentType);
+                return ownTransform;
+            }
             Component c = EngineHost.CreateComponent(this, componentType);
             EngineHost.ComponentAdded(c);
             return c;
@@ -148,6 +228,49 @@ namespace UnityEngine
                 if (!c.destroyed && type.IsInstanceOfType(c)) return c;
             return null;
         }
+
+        public T[] GetComponents<T>()
+        {
+            List<T> found = new List<T>();
+            foreach (Component c in components)
+                if (!c.destroyed && c is T) found.Add((T)(object)c);
+            return found.ToArray();
+        }
+
+        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+
+        public T GetComponentInChildren<T>(bool includeInactive)
+        {
+            T[] all = GetComponentsInChildren<T>(includeInactive);
+            return all.Length > 0 ? all[0] : default(T);
+        }
+
+        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+
+        /// <summary>This object and its descendants, depth first; inactive ones only when asked.</summary>
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            List<T> found = new List<T>();
+            Collect(this, includeInactive, found);
+            return found.ToArray();
+        }
+
+        static void Collect<T>(GameObject go, bool includeInactive, List<T> found)
+        {
+            if (!includeInactive && !go.activeInHierarchy) return;
+            found.AddRange(go.GetComponents<T>());
+            foreach (Transform child in go.transform.children) Collect(child.gameObject, includeInactive, found);
+        }
+
+        public T GetComponentInParent<T>()
+        {
+            for (Transform t = transform; t != null; t = t.parentRef)
+            {
+                T c = t.gameObject.GetComponent<T>();
+                if (c != null && t.gameObject.activeInHierarchy) return c;
+            }
+            return default(T);
+        }
     }
 
     public class Component : Object
@@ -160,6 +283,15 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return gameObjectRef.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObjectRef.GetComponent(type); }
+        public T[] GetComponents<T>() { return gameObjectRef.GetComponents<T>(); }
+        public T GetComponentInChildren<T>() { return gameObjectRef.GetComponentInChildren<T>(false); }
+        public T GetComponentInChildren<T>(bool includeInactive) { return gameObjectRef.GetComponentInChildren<T>(includeInactive); }
+        public T[] GetComponentsInChildren<T>() { return gameObjectRef.GetComponentsInChildren<T>(false); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObjectRef.GetComponentsInChildren<T>(includeInactive); }
+        public T GetComponentInParent<T>() { return gameObjectRef.GetComponentInParent<T>(); }
+        public bool CompareTag(string t) { return gameObjectRef.tag == t; }
+        public void SendMessage(string methodName) { gameObjectRef.SendMessage(methodName); }
+        public void SendMessage(string methodName, object value) { gameObjectRef.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component

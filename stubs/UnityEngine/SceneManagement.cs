@@ -26,9 +26,53 @@ namespace UnityEngine
         }
     }
 
+    public enum RuntimePlatform { WindowsEditor, OSXEditor, LinuxPlayer, Android, IPhonePlayer }
+
     public static class Application
     {
         public static bool isShowingSplashScreen { get { return false; } }
+        public static bool isLoadingLevel { get { return SceneManager.IsLoading; } }
+        public static string loadedLevelName { get { return SceneManager.activeSceneName; } }
+        public static string persistentDataPath { get { return EngineHost.DataFolder; } }
+        public static string dataPath
+        {
+            get
+            {
+                string p = System.IO.Path.Combine(EngineHost.DataFolder, "Data");
+                System.IO.Directory.CreateDirectory(p);
+                return p;
+            }
+        }
+        /// <summary>The device the game runs on; the host may set EngineHost.Platform.</summary>
+        public static RuntimePlatform platform { get { return EngineHost.Platform; } }
+        public static int targetFrameRate { get; set; } = -1;
+
+        public static void OpenURL(string url)
+        {
+            EngineHost.OpenedUrls.Add(url);
+            Debug.Log("OpenURL: " + url);
+        }
+
+        public static void Quit() { EngineHost.QuitRequested = true; }
+
+        /// <summary>Nothing is rendered: the screenshot is a blank placeholder file.</summary>
+        public static void CaptureScreenshot(string filename)
+        {
+            string path = System.IO.Path.IsPathRooted(filename) ? filename : System.IO.Path.Combine(persistentDataPath, filename);
+            System.IO.File.WriteAllBytes(path, new byte[0]);
+        }
+    }
+
+    /// <summary>The Android Java bridge. There is no Java VM on this host, so, as the engine does
+    /// off Android, creating one throws.</summary>
+    public class AndroidJavaObject
+    {
+        public AndroidJavaObject(string className, params object[] args)
+        {
+            throw new Exception("AndroidJavaObject is not supported on this platform (" + className + ")");
+        }
+
+        public T Call<T>(string methodName, params object[] args) { return default(T); }
     }
 }
 
@@ -40,6 +84,8 @@ namespace UnityEngine.SceneManagement
     {
         internal string sceneName;
         public string name { get { return sceneName; } }
+        public bool isLoaded { get { return sceneName != null && sceneName == SceneManager.activeSceneName; } }
+        public bool IsValid() { return sceneName != null; }
     }
 
     public static class SceneManager
@@ -53,9 +99,19 @@ namespace UnityEngine.SceneManagement
             activeSceneName = firstScene;
             pendingScene = null;
             operations.Clear();
+            sceneLoaded = null;
         }
 
+        public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
+
+        internal static bool IsLoading { get { return pendingScene != null || operations.Count > 0; } }
+
         public static Scene GetActiveScene() { return new Scene { sceneName = activeSceneName }; }
+
+        /// <summary>Only the active scene is loaded; others answer as not loaded.</summary>
+        public static Scene GetSceneByName(string name) { return new Scene { sceneName = name }; }
+
+        public static void LoadScene(string sceneName) { pendingScene = sceneName; }
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
@@ -96,6 +152,7 @@ namespace UnityEngine.SceneManagement
             EngineHost.UnloadScene();
             activeSceneName = sceneName;
             Debug.Log("Scene '" + sceneName + "' loaded");
+            if (sceneLoaded != null) sceneLoaded(GetActiveScene(), LoadSceneMode.Single);
         }
     }
 }

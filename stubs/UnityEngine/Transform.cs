@@ -73,6 +73,17 @@ namespace UnityEngine
             return t;
         }
 
+        public Transform FindChild(string n) { return Find(n); }
+
+        public int GetSiblingIndex() { return parentRef == null ? 0 : parentRef.children.IndexOf(this); }
+
+        public void SetSiblingIndex(int index)
+        {
+            if (parentRef == null) return;
+            parentRef.children.Remove(this);
+            parentRef.children.Insert(Math.Max(0, Math.Min(index, parentRef.children.Count)), this);
+        }
+
         public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
 
         public Vector3 localPosition { get { return localPositionValue; } set { localPositionValue = value; } }
@@ -111,6 +122,49 @@ namespace UnityEngine
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
         public Vector3 up { get { return rotation * Vector3.up; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
+
+        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
+
+        public void Translate(Vector3 translation, Space relativeTo)
+        {
+            position += relativeTo == Space.Self ? rotation * translation : translation;
+        }
+
+        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
+
+        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
+
+        public void Rotate(Vector3 eulers, Space relativeTo)
+        {
+            Quaternion q = Quaternion.Euler(eulers);
+            if (relativeTo == Space.Self) localRotationValue = localRotationValue * q;
+            else rotation = q * rotation;
+        }
+
+        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
+        public void Rotate(float x, float y, float z, Space relativeTo) { Rotate(new Vector3(x, y, z), relativeTo); }
+
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            Quaternion q = Quaternion.AngleAxis(angle, axis);
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
+
+        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
+        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
+
+        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        {
+            Vector3 d = worldPosition - position;
+            if (d.sqrMagnitude > 1E-10f) rotation = Quaternion.LookRotation(d, worldUp);
+        }
+
+        public Matrix4x4 localToWorldMatrix { get { return Matrix4x4.TRS(position, rotation, lossyScale); } }
+
+        public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
+
+        public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 

@@ -1,0 +1,201 @@
+// Engine stand-in: UI controls (Button, Slider, Toggle, ToggleGroup, InputField). Renders nothing; keeps
+// their values and fires their events the way the engine does.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    [RequireComponent(typeof(RectTransform))]
+    public class Selectable : UIBehaviour
+    {
+        [SerializeField] bool m_Interactable = true;
+
+        public bool interactable
+        {
+            get { return m_Interactable; }
+            set { m_Interactable = value; }
+        }
+
+        /// <summary>False when the control or an enclosing CanvasGroup is not interactable.</summary>
+        public virtual bool IsInteractable()
+        {
+            if (!m_Interactable) return false;
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                CanvasGroup g = t.GetComponent<CanvasGroup>();
+                if (g != null && g.enabled && !g.interactable) return false;
+            }
+            return true;
+        }
+    }
+
+    public class Button : Selectable, IPointerClickHandler
+    {
+        [Serializable]
+        public class ButtonClickedEvent : UnityEvent { }
+
+        [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+
+        public ButtonClickedEvent onClick
+        {
+            get { return m_OnClick; }
+            set { m_OnClick = value; }
+        }
+
+        /// <summary>A click does nothing on an inactive, disabled or non-interactable button.</summary>
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (!IsActive() || !IsInteractable()) return;
+            m_OnClick.Invoke();
+        }
+    }
+
+    public class Slider : Selectable
+    {
+        [Serializable]
+        public class SliderEvent : UnityEvent<float> { }
+
+        [SerializeField] float m_MinValue;
+        [SerializeField] float m_MaxValue = 1f;
+        [SerializeField] float m_Value;
+        [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
+
+        public SliderEvent onValueChanged
+        {
+            get { return m_OnValueChanged; }
+            set { m_OnValueChanged = value; }
+        }
+
+        public float minValue
+        {
+            get { return m_MinValue; }
+            set { m_MinValue = value; Set(m_Value); }
+        }
+
+        public float maxValue
+        {
+            get { return m_MaxValue; }
+            set { m_MaxValue = value; Set(m_Value); }
+        }
+
+        /// <summary>Clamped to minValue..maxValue; a change fires onValueChanged.</summary>
+        public float value
+        {
+            get { return m_Value; }
+            set { Set(value); }
+        }
+
+        void Set(float input)
+        {
+            float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+            if (v == m_Value) return;
+            m_Value = v;
+            m_OnValueChanged.Invoke(v);
+        }
+    }
+
+    public class Toggle : Selectable, IPointerClickHandler
+    {
+        [Serializable]
+        public class ToggleEvent : UnityEvent<bool> { }
+
+        [SerializeField] bool m_IsOn;
+        [SerializeField] ToggleGroup m_Group;
+        [SerializeField] ToggleEvent m_OnValueChanged = new ToggleEvent();
+
+        public ToggleEvent onValueChanged
+        {
+            get { return m_OnValueChanged; }
+            set { m_OnValueChanged = value; }
+        }
+
+        public ToggleGroup group
+        {
+            get { return m_Group; }
+            set
+            {
+                if (m_Group != null) m_Group.toggles.Remove(this);
+                m_Group = value;
+                if (m_Group != null && IsActive())
+                {
+                    m_Group.toggles.Add(this);
+                    if (m_IsOn) m_Group.NotifyToggleOn(this);
+                }
+            }
+        }
+
+        /// <summary>A change fires onValueChanged; in a group that may not be all off, the last toggle on stays on.</summary>
+        public bool isOn
+        {
+            get { return m_IsOn; }
+            set
+            {
+                if (m_IsOn == value) return;
+                m_IsOn = value;
+                if (m_Group != null && m_Group.isActiveAndEnabled && IsActive())
+                {
+                    if (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff))
+                    {
+                        m_IsOn = true;
+                        m_Group.NotifyToggleOn(this);
+                    }
+                }
+                m_OnValueChanged.Invoke(m_IsOn);
+            }
+        }
+
+        void OnEnable()
+        {
+            if (m_Group != null && !m_Group.toggles.Contains(this)) m_Group.toggles.Add(this);
+        }
+
+        void OnDisable()
+        {
+            if (m_Group != null) m_Group.toggles.Remove(this);
+        }
+
+        /// <summary>A click flips isOn unless the toggle is inactive or not interactable.</summary>
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (!IsActive() || !IsInteractable()) return;
+            isOn = !isOn;
+        }
+    }
+
+    public class ToggleGroup : UIBehaviour
+    {
+        internal readonly List<Toggle> toggles = new List<Toggle>();
+
+        [SerializeField] bool m_AllowSwitchOff;
+
+        public bool allowSwitchOff
+        {
+            get { return m_AllowSwitchOff; }
+            set { m_AllowSwitchOff = value; }
+        }
+
+        internal bool AnyTogglesOn()
+        {
+            return toggles.Exists(t => t.isOn);
+        }
+
+        internal void NotifyToggleOn(Toggle toggle)
+        {
+            foreach (Toggle t in toggles.ToArray())
+                if (t != toggle) t.isOn = false;
+        }
+    }
+
+    public class InputField : Selectable
+    {
+        [SerializeField] string m_Text = "";
+
+        public string text
+        {
+            get { return m_Text; }
+            set { m_Text = value ?? ""; }
+        }
+    }
+}
