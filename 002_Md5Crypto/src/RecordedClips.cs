@@ -11,7 +11,8 @@ public class RecordedClips
 {
     private static RecordedClips recordedClips;
 
-    // One slot per weapon.
+    // One slot per weapon: the older list (RecordManager) records weapon w into slot w and file
+    // Recording<w>.wav, the same array and files RecordingScreen fills by slot.
     public int maxRecordings = 25;
     private const int weapons = 25;
     public AudioClip[] audioClips;
