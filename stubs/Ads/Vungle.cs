@@ -1,6 +1,7 @@
 // Service stand-in: the Vungle ad SDK (6.x shape). No network: after init the registered
 // placements have an ad ready, the initialize event comes on the next frame, and playing an ad
-// fires the started and finished events at once, as a view watched to the end.
+// fires the started and finished events at once, as a view watched to the end (or, when the host
+// says so with EngineHost.CloseNextAdEarly, as a view the player closed before its end).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -19,6 +20,7 @@ public static class Vungle
 
     static readonly List<string> placements = new List<string>();
     static bool initialized, initPending;
+    internal static bool closeNextEarly;
 
     public static event Action onInitializeEvent;
     public static event Action<string> onAdStartedEvent;
@@ -35,7 +37,7 @@ public static class Vungle
         EngineHost.Cleared += () =>
         {
             placements.Clear();
-            initialized = initPending = false;
+            initialized = initPending = closeNextEarly = false;
             onInitializeEvent = null;
             onAdStartedEvent = null;
             onAdFinishedEvent = null;
@@ -59,7 +61,18 @@ public static class Vungle
     {
         if (!isAdvertAvailable(placementID)) return;
         if (onAdStartedEvent != null) onAdStartedEvent(placementID);
-        AdFinishedEventArgs args = new AdFinishedEventArgs { IsCompletedView = true, TimeWatched = AdLength, WasCallToActionClicked = false };
+        bool completed = !closeNextEarly;
+        closeNextEarly = false;
+        AdFinishedEventArgs args = new AdFinishedEventArgs { IsCompletedView = completed, TimeWatched = completed ? AdLength : AdLength / 3, WasCallToActionClicked = false };
         if (onAdFinishedEvent != null) onAdFinishedEvent(placementID, args);
+    }
+}
+
+namespace UnityEngine
+{
+    public static partial class EngineHost
+    {
+        /// <summary>Host side, not the SDK's API: the player closes the next Vungle ad before its end.</summary>
+        public static void CloseNextAdEarly() { Vungle.closeNextEarly = true; }
     }
 }
