@@ -172,8 +172,7 @@ public class AnimalAnm : MonoBehaviour
         // A new System.Random per call is seeded from the clock, so calls made in the same frame
         // can yield identical headings for every animal.
         System.Random rnd = new System.Random();
-        // Next(1, 9) returns 1 to 8 inclusive, so every branch below is reachable; cases 1 and 8
-        // both give 0 degrees, making that heading twice as likely and 315 never chosen.
+        // Next(1, 9) returns 1 to 8 inclusive, so every branch below is reachable.
         dirInt = rnd.Next(1, 9);
 
         float bcklft = 0;
@@ -183,7 +182,7 @@ public class AnimalAnm : MonoBehaviour
         float frntcrt = 180;
         float crt = 225;
         float bckcrt = 270;
-        float bck = 0;
+        float bck = 315;
 
         if (dirInt == 1)
         {
@@ -251,7 +250,7 @@ public class AnimalAnm : MonoBehaviour
         float frntcrt = 180;
         float crt = 225;
         float bckcrt = 270;
-        float bck = 0;
+        float bck = 315;
 
         if (dirIntBird == 1)
         {
