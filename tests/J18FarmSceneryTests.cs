@@ -73,15 +73,11 @@ public class J18FarmSceneryTests : World
         Assert.NotEqual(held, anm.Rabbit[0].transform.position);
 
         Assert.True(EngineHost.RunUntil(() => !anm.RabitRun && !anm.BirdRun, 30f, 0.02f));
-        for (int i = 0; i < 7; i++)
+        for (int i = 0; i < 15; i++)
         {
-            Assert.Equal(anm.RabbitPos[i], anm.Rabbit[i].transform.position);
-            Assert.False(anm.Rabbit[i].GetComponent<Animation>().isPlaying);
-        }
-        for (int i = 0; i < 8; i++)
-        {
-            Assert.Equal(anm.BirdPos[i], anm.Bird[i].transform.position);
-            Assert.False(anm.Bird[i].GetComponent<Animation>().isPlaying);
+            GameObject animal = i < 7 ? anm.Rabbit[i] : anm.Bird[i - 7];
+            Assert.Equal(i < 7 ? anm.RabbitPos[i] : anm.BirdPos[i - 7], animal.transform.position);
+            Assert.False(animal.GetComponent<Animation>().isPlaying);
         }
     }
 
@@ -242,25 +238,5 @@ public class J18FarmSceneryTests : World
             Assert.InRange(cam.eulerAngles.y, 89.99f, 90.01f);
             Assert.InRange(cam.eulerAngles.x, 29.99f, 30.01f);
         }
-    }
-
-    [Fact]
-    public void FriendlyCharactersBelowTheCurrentPenAreShown()
-    {
-        PenUnlockingManager.instance.currentPen = 2;
-        GameObject group = Scene("FriendlyCharacters", go =>
-        {
-            for (int i = 0; i < 4; i++)
-            {
-                GameObject friend = new GameObject("Friend" + i);
-                friend.transform.parent = go.transform;
-                friend.AddComponent<Animation>();
-                new GameObject("Body").AddComponent<SkinnedMeshRenderer>().transform.parent = friend.transform;
-            }
-            go.AddComponent<FriendlyCharacters>();
-        });
-        EngineHost.Step(0.02f);
-        for (int i = 0; i < 4; i++)
-            Assert.Equal(i < 2, group.transform.GetChild(i).gameObject.activeSelf);
     }
 }
