@@ -61,8 +61,8 @@ public class FbLogin : MonoBehaviour
 				{
 					SceneLoader.instance.SetLoader (false);
 
-					// A null Error counts as success.
-					if (result .Error == null)
+					// A null Error on a login that was not cancelled counts as success.
+					if (result .Error == null && !result.Cancelled)
 					{
 						PrineRiaLog.Log ("Logged in sucessfully...");
 						WebServices.instance.mDebbuger("FB login Execute..! \t and FB LogIn sucessfull...");

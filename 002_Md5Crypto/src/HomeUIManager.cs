@@ -378,12 +378,12 @@ public class HomeUIManager : MonoBehaviour
                             newGameDataFromLocal.penUnlock = new List<int> { PenUnlockingManager.instance.penLevel };
 
                             List<float> penTimers = new List<float>();
-                            // Pen times are sent as 20 entries, BestScore0 to BestScore19, read
+                            // Pen times are sent as 20 entries, BestScore1 to BestScore20, read
                             // with GetInt even though the list holds floats; the restore branch
-                            // writes them back with SetFloat.
+                            // writes them back with SetInt.
                             for (int i = 0; i < 20; i++)
                             {
-                                penTimers.Add(PlayerPrefs.GetInt("BestScore" + i));
+                                penTimers.Add(PlayerPrefs.GetInt("BestScore" + (i + 1)));
                             }
 
                             newGameDataFromLocal.penTime = penTimers;
@@ -534,7 +534,7 @@ public class HomeUIManager : MonoBehaviour
                                     // partway through and stops the restore.
                                     for (int i = 0; i < 20; i++)
                                     {
-                                        PlayerPrefs.SetFloat("BestScore" + i, current_UserData.penTime[i]);
+                                        PlayerPrefs.SetInt("BestScore" + (i + 1), (int)current_UserData.penTime[i]);
                                     }
 
                                     PenUnlockingManager.instance.penLevel = current_UserData.penUnlock[0];

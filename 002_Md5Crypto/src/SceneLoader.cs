@@ -104,7 +104,7 @@ public class SceneLoader : MonoBehaviour
 					data.penUnlock.Add (PenUnlockingManager.instance.penLevel);
 					List<float> mTemp = new List<float> ();
 					for (int i = 0; i < 20; i++) {
-						mTemp.Add (PlayerPrefs.GetFloat ("BestScore" + (i)));
+						mTemp.Add (PlayerPrefs.GetInt ("BestScore" + (i + 1)));
 					}
 					data.penTime = mTemp;
 					PrineRiaLog.Log ("Saving local data to server..");

@@ -926,11 +926,11 @@ public class penMode : MonoBehaviour
         gd.powerUpLevel = new int[3] { PlayerPrefs.GetInt("SkateLvl"), PlayerPrefs.GetInt("PlaneLvl"), 0 };
         gd.penUnlock = new List<int>() { PenUnlockingManager.instance.penLevel };
         List<float> penTime = new List<float>();
-        // Best times for pens 0–19 are read from int keys and sent as floats. A missing key reads
+        // Best times for pens 1–20 are read from int keys and sent as floats. A missing key reads
         // as 0.
         for (int i = 0; i < 20; i++)
         {
-            penTime.Add(PlayerPrefs.GetInt("BestScore" + i));
+            penTime.Add(PlayerPrefs.GetInt("BestScore" + (i + 1)));
         }
         gd.penTime = penTime;
 

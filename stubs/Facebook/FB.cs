@@ -87,8 +87,10 @@ namespace Facebook.Unity
             {
                 string name = Environment.GetEnvironmentVariable("FB_USER_NAME");
                 List<string> granted = permissions == null ? new List<string>() : permissions.ToList();
-                AccessToken.CurrentAccessToken = new AccessToken { UserId = id, Permissions = granted, UserName = string.IsNullOrEmpty(name) ? id : name };
+                AccessToken token = new AccessToken { UserId = id, Permissions = granted, UserName = string.IsNullOrEmpty(name) ? id : name };
                 result = new Result(new Dictionary<string, object> { { "user_id", id }, { "granted_permissions", granted.Cast<object>().ToList() } }, null);
+                // As in the SDK, the session starts when the answer arrives.
+                pending.Add(() => AccessToken.CurrentAccessToken = token);
             }
             Answer(callback, result);
         }

@@ -2,7 +2,10 @@
 // the http_proxy setting: the game's requests to http://<any host>/prineria_api/index.php?tag=...
 // arrive with absolute URIs and are answered from what was sent, kept in memory (per user: the
 // device last signed in and the uploaded game data); any other URL (the connectivity check) gets 200.
-// Run: dotnet run --project stubs/GameServer [port]   (or the setting GAME_SERVER_PORT; default 8765)
+// A save or read from a device other than the one the user last signed in on is answered
+// {"error":"logout"}: the game sends its device id with every call and, on that answer, signs the
+// player out of Facebook (SceneLoader also clears the phone's saved data).
+// Run: dotnet run --project stubs/GameServer [-- PORT]   (or the setting GAME_SERVER_PORT; default 8765)
 using System;
 using System.Collections.Generic;
 using System.IO;
