@@ -72,6 +72,7 @@ public class AudioController : MonoBehaviour
 
     static bool isLoaded;
     public bool stopIntervalAudios;
+    Coroutine intervalSoundsRoutine;
     public static AudioController instance;
 
     // Use this for initialization
@@ -306,7 +307,8 @@ public class AudioController : MonoBehaviour
         AudioClip[] intervalSounds, float volume = 1)
     {
         playLoopAudio(loopableSound, false, volume);
-        StartCoroutine(PlayIntervalSounds(intervals, intervalSounds));
+        if (intervalSoundsRoutine != null) StopCoroutine(intervalSoundsRoutine);
+        intervalSoundsRoutine = StartCoroutine(PlayIntervalSounds(intervals, intervalSounds));
     }
 
     /// <summary>
@@ -317,7 +319,6 @@ public class AudioController : MonoBehaviour
     /// </summary>
     public IEnumerator PlayIntervalSounds(float[] intervals, AudioClip[] intervalSounds)
     {
-        // The flag is shared, so resetting it here also keeps any earlier running sequence going.
         stopIntervalAudios = false;
         for (int i = 0; i < intervals.Length; i++)
         {
@@ -375,10 +376,8 @@ public class AudioController : MonoBehaviour
     {
         AudioListener.volume = 1;
         PrineRiaLog.LogError("Stopping interval sounds....", null);
-        // The flag is read at the end of each pass, so the interval sequence finishes its current
-        // pass before it stops.
         stopIntervalAudios = true;
-        StopCoroutine("PlayIntervalSounds");
+        if (intervalSoundsRoutine != null) StopCoroutine(intervalSoundsRoutine);
 
         // The Farm scene must contain an object named "Train" with an AudioSource. The water and
         // vehicle references are refreshed on each Farm load only.

@@ -205,6 +205,7 @@ public class SceneLoader : MonoBehaviour
 
 	public void ShowPopupWithSingleOptionDelay (string Message,float mTime, Action OkButtonAction = null, string OkText = "")
 	{
+		gameObject.SetActive (true);
 		StartCoroutine(ShowPopupWithDelay(Message,mTime,OkButtonAction,OkText));
 	}
 

@@ -83,6 +83,9 @@ namespace UnityEngine
         /// <summary>Runs one frame of the player loop, dt seconds of unscaled time long.</summary>
         public static void Step(float dt)
         {
+            // What the host (or an Awake it caused) destroyed between frames is gone before the
+            // next frame, as at the end of the frame it was asked in: such a script never starts.
+            ProcessDestroy();
             Time.unscaledDelta = dt;
             Time.unscaled += dt;
             Time.delta = dt * Time.timeScale;
@@ -373,6 +376,8 @@ namespace UnityEngine
                     Finish(c);
                     return;
                 }
+                // The step itself stopped it (its object was deactivated or destroyed).
+                if (c.done) return;
                 if (!more)
                 {
                     c.stack.Pop();
