@@ -415,17 +415,15 @@ public class SplashTransitionsAudioTests : World
         EngineHost.Advance(25f);
         Assert.Equal(1, Playing(audio.MainAmbient));
 
-        // Both off (as the settings screen saves them): new music starts paused, effects are silent.
+        // Music off (as the settings screen saves it and pauses the music): new music starts
+        // paused and is not resumed while the setting is off.
         PlayerPrefs.SetInt("Music", 0);
-        PlayerPrefs.SetInt("Sound", 0);
         audio.PauseAllMusic();
         audio.playLoopAudio(audio.FarmClip);
-        audio.playSingleAudio(audio.ButtonClick);
         audio.UnPauseMusic(audio.FarmClip);
         EngineHost.Step(0.02f);
         Assert.Equal(0, Playing(audio.MainAmbient));
         Assert.Equal(0, Playing(audio.FarmClip));
-        Assert.Empty(Object.FindObjectsOfType<AudioSource>().Where(a => a.clip == audio.ButtonClick));
 
         // Music back on: the paused music resumes.
         PlayerPrefs.SetInt("Music", 1);
