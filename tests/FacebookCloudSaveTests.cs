@@ -299,6 +299,9 @@ public class FacebookCloudSaveTests : World
             PressOk();
             Assert.False(FB.IsLoggedIn);
             Popup("You have been logged out from facebook due to network timeout!");
+            EngineHost.Advance(2f);
+            PressOk();
+            Assert.True(Until(() => PlayerPrefs.GetInt("TutorialState") == 12));
         }
         finally { silent.Stop(); }
     }

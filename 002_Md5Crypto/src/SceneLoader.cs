@@ -157,6 +157,7 @@ public class SceneLoader : MonoBehaviour
 
 		public void ShowPopupWithSingleOption (string Message, Action OkButtonAction = null, string OkText = "")
 		{
+				CancelInvoke ("DisablePopup");
 				gameObject.SetActive (true);
 				Time.timeScale = 0;
 				this.OkButtonAction = null;
@@ -180,6 +181,7 @@ public class SceneLoader : MonoBehaviour
 
         public void ShowPopupWithSingleOptionIgnoringTimescale(string Message, Action OkButtonAction = null, string OkText = "")
         {
+            CancelInvoke("DisablePopup");
             gameObject.SetActive(true);
             this.OkButtonAction = null;
             Popup.gameObject.SetActive(true);
@@ -263,11 +265,11 @@ public class SceneLoader : MonoBehaviour
 		public void OnOkPressed ()
 		{
 				Time.timeScale = 1;
-				if (OkButtonAction != null)
-						OkButtonAction ();
 				Popup.DOPlayBackwards ();
 				popupScaleAnimation.DOPlayBackwards ();
 				Invoke ("DisablePopup", Popup.duration);
+				if (OkButtonAction != null)
+						OkButtonAction ();
 		}
 
 		void DisablePopup ()
