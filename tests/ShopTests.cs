@@ -602,4 +602,378 @@ public class ShopTests : World
         Assert.Equal(100, Purse);
         Assert.False(s.loader.Popup.gameObject.activeSelf);
     }
+
+    // ---- J11 accessory and shield shop ---------------------------------------------------------
+
+    [Fact]
+    public void AccessoryShopBuysAndEquipsTheAccessoryUnderTheScrollerAndKeepsIt()
+    {
+        Coins(500);
+        Menu();
+        WeaponShop weapons = WeaponScreenScene();
+        EngineHost.Step(0.02f);
+        weapons.screen.gameObject.SetActive(false);
+        weapons.cow.Stop();
+
+        Texture plain = new Texture2D(), jacketPrint = new Texture2D();
+        SkinnedMeshRenderer cowSkin = Ui<SkinnedMeshRenderer>("Body", weapons.cow.transform);
+        GameObject hat = Child("Hat", weapons.cow.transform), jacket = Child("Jacket", weapons.cow.transform);
+        hat.SetActive(false);
+        jacket.SetActive(false);
+        Mesh hatMesh = new Mesh();
+        List<Accessory> items = new List<Accessory>
+        {
+            new Accessory { name = "None", cost = "0", type = AccessoryType.None, playerTexture = plain, materials = new Material[0], scale = Vector3.one },
+            new Accessory { name = "Hat", cost = "300", type = AccessoryType.Gameobject, accessory = hat, mesh = hatMesh, materials = new[] { new Material() }, eulerAngles = new Vector3(10f, 0f, 5f), scale = Vector3.one },
+            new Accessory { name = "Jacket", cost = "700", type = AccessoryType.GameobjectAndTexture, accessory = jacket, playerTexture = jacketPrint, materials = new Material[0], scale = Vector3.one },
+        };
+        GameObject tile = EngineHost.CreatePrefab("Tile");
+        Ui<Text>("Label", tile.transform);
+        Child("Outline", tile.transform).SetActive(false);
+        AccessoriesScreen screen = null;
+        Text cost = null, status = null;
+        Button buy = null;
+        MeshFilter model = null;
+        Transform content = null;
+        Scene("AccessoriesScreen", go =>
+        {
+            screen = go.AddComponent<AccessoriesScreen>();
+            model = Ui<MeshFilter>("Model", go.transform);
+            Set(screen, "meshFilter", model);
+            Set(screen, "meshRenderer", model.gameObject.AddComponent<MeshRenderer>());
+            Set(screen, "accessoryTransform", model.transform);
+            Set(screen, "cost", cost = Ui<Text>("Cost", go.transform));
+            Set(screen, "accesory", items);
+            Set(screen, "content", content = Child("Content", go.transform).transform);
+            Set(screen, "accessoryPrefab", tile);
+            Set(screen, "emptyAccessoryPrefab", EngineHost.CreatePrefab("Blank"));
+            Set(screen, "scale", Vector3.one);
+            Set(screen, "buyButton", buy = ButtonFor("Buy", screen.Buy));
+            Set(screen, "accessoryStatus", status = Ui<Text>("Status", go.transform));
+            Set(screen, "coinIcon", Child("CoinIcon", go.transform));
+            Set(screen, "mainScreenManager", UnityEngine.Object.FindObjectOfType<MainScreenManager>());
+            Set(screen, "playerRenderersParent", weapons.cow.transform);
+            Set(screen, "defaultTexture", plain);
+            Set(screen, "playerAnimation", weapons.cow);
+            Set(screen, "weaponScreen", weapons.screen);
+        });
+        // A blank tile at each end of the list; the cow keeps the pose the weapon screen gave it.
+        Assert.Equal(5, content.childCount);
+        Assert.Equal("Hat", content.GetChild(2).GetComponentInChildren<Text>().text);
+        Assert.True(weapons.cow.IsPlaying("Idle Main"));
+        Assert.Equal("EQUIPPED", status.text);
+        Assert.Equal("", cost.text);
+
+        screen.OnScrollValueChanged(1);
+        Assert.True(hat.activeSelf && content.GetChild(2).Find("Outline").gameObject.activeSelf);
+        Assert.Same(model.mesh, hatMesh);
+        Assert.Equal(10f, model.transform.localEulerAngles.x, 3);
+        Assert.Equal("300", cost.text);
+        EngineHost.Click(buy);
+        Assert.Equal(200, Purse);
+        Assert.Equal("EQUIP", status.text);
+        EngineHost.Click(buy);
+        Assert.Equal("EQUIPPED", status.text);
+        Assert.False(buy.interactable);
+
+        // The jacket also prints the cow; at 700 coins it is more than the purse holds.
+        screen.OnScrollValueChanged(2);
+        Assert.True(!hat.activeSelf && jacket.activeSelf);
+        Assert.Same(jacketPrint, cowSkin.material.mainTexture);
+        EngineHost.Click(buy);
+        Assert.Equal(200, Purse);
+        Assert.Equal(0, AccessoryStatusManager.Instance.accessoryStatus[2]);
+        screen.OnScrollValueChanged(0);
+        Assert.Same(plain, cowSkin.material.mainTexture);
+        Assert.Equal("EQUIP", status.text);
+
+        screen.gameObject.SetActive(false);
+        Restart();
+        Assert.Equal(new[] { 0, 1, 0 }, AccessoryStatusManager.Instance.accessoryStatus.GetRange(0, 3));
+        Assert.Equal(1, AccessoryInfo.instance.accessory);
+    }
+
+    static ShieldManager ShieldScene()
+    {
+        Menu();
+        new GameObject("MainScreenManager").AddComponent<MainScreenManager>();
+        ListBoxControlShield list = null;
+        Scene("Shields", go =>
+        {
+            list = go.AddComponent<ListBoxControlShield>();
+            list.listBoxes = new[] { Ui<ListBoxShield>("Shield0", go.transform), Ui<ListBoxShield>("Shield1", go.transform) };
+            list.listBoxes[1].armerNumber = 1;
+        });
+        ShieldManager shields = null;
+        Scene("ShieldManager", go =>
+        {
+            shields = go.AddComponent<ShieldManager>();
+            shields.buyText = Ui<Text>("BuyText", go.transform);
+            shields.buyButton = ButtonFor("Buy", shields.equipPressing);
+            shields.findDetected = list.listBoxes[0].gameObject;
+        });
+        EngineHost.Advance(0.2f);
+        return shields;
+    }
+
+    [Fact]
+    public void ShieldIsBoughtFor500CoinsThenEquippedAndBothAreKept()
+    {
+        Coins(700);
+        ShieldManager shields = ShieldScene();
+        ListBoxShield first = shields.findDetected.GetComponent<ListBoxShield>();
+
+        EngineHost.Click(shields.buyButton);
+        Assert.Equal(200, Purse);
+        Assert.True(first.isBuy && !first.isEquip);
+        Assert.Equal("EQUIP", shields.buyText.text);
+        EngineHost.Click(shields.buyButton);
+        Assert.True(first.isEquip);
+        Assert.Equal("EQUIPPED", shields.buyText.text);
+
+        // The second shield costs 500 too: with 200 coins it stays unbought.
+        shields.findDetected = UnityEngine.Object.FindObjectOfType<ListBoxControlShield>().listBoxes[1].gameObject;
+        EngineHost.Click(shields.buyButton);
+        Assert.Equal(200, Purse);
+        Assert.False(shields.findDetected.GetComponent<ListBoxShield>().isBuy);
+
+        Restart();
+        ShieldScene();
+        ListBoxShield[] boxes = UnityEngine.Object.FindObjectOfType<ListBoxControlShield>().listBoxes;
+        Assert.True(boxes[0].isBuy && boxes[0].isEquip && !boxes[1].isBuy);
+        Assert.True(ShieldStatus.Instance.isSheildEquipped);
+    }
+
+    [Fact]
+    public void JacketSlotShowsThePriceAndPictureAndMarksTheChosenJacket()
+    {
+        Sprite picture = NewSprite(), filled = NewSprite();
+        EngineHost.RegisterResource("Jackets/Jacket3", picture);
+        accessorySlot slot = null;
+        Button jacket = null;
+        GameObject on = null, off = null;
+        Scene("JacketSlots", go =>
+        {
+            slot = go.AddComponent<accessorySlot>();
+            slot.filledSP = filled;
+            slot.recordbutton = ButtonFor("Rec", slot.OnClikRecord);
+            slot.childRecord = Ui<Text>("RecText", go.transform);
+            slot.JacketSprite = Ui<Image>("Jacket", go.transform);
+            slot.JacketPrice = Ui<Text>("Price", go.transform);
+            jacket = Ui<Button>("3", go.transform);
+            jacket.gameObject.AddComponent<Image>();
+            on = Child("On", jacket.transform);
+            off = Child("Off", jacket.transform);
+            jacket.onClick.AddListener(() => { slot.selectItemOnObj(on); slot.selectItemOffObj(off); slot.selectItemName(jacket); });
+            slot.allItems = new[] { jacket };
+        });
+        EngineHost.Step(0.02f);
+        Assert.Equal("REC", slot.childRecord.text);
+        Assert.False(slot.recordbutton.interactable);
+
+        EngineHost.Click(jacket);
+        Assert.Equal("$1500", slot.JacketPrice.text);
+        Assert.Same(picture, slot.JacketSprite.sprite);
+        Assert.True(EngineHost.Click(slot.recordbutton));
+        Assert.Equal("Recording..", slot.childRecord.text);
+        Assert.False(jacket.interactable || slot.recordbutton.interactable);
+        Assert.Equal(3, PlayerPrefs.GetInt("recorded"));
+        EngineHost.Advance(1.1f);
+        Assert.Equal("REC", slot.childRecord.text);
+        Assert.True(jacket.interactable);
+
+        // The chosen jacket shows as filled when picked again.
+        off.SetActive(false);
+        on.SetActive(false);
+        EngineHost.Click(jacket);
+        Assert.Same(filled, jacket.GetComponent<Image>().sprite);
+        Assert.True(on.activeSelf && !off.activeSelf);
+        Assert.False(slot.recordbutton.interactable);
+    }
+
+    // ---- J12 power-up upgrades -----------------------------------------------------------------
+
+    /// <summary>The farm's power-up shop, with the farm HUD's coin label (UIManager, woken for its
+    /// Awake only: the rest of the farm is not in this scene).</summary>
+    static PowerupInventoryManager PowerupShop(out Text hudCoins)
+    {
+        Text coins = null;
+        new GameObject("TutorialScreens").tag = "TutorialScreens";
+        Scene("HUD", go =>
+        {
+            UIManager hud = go.AddComponent<UIManager>();
+            hud.enabled = false;
+            Set(hud, "coinsText", coins = Ui<Text>("Coins", go.transform));
+            Set(hud, "clouds", Child("Clouds", go.transform));
+            hud.iBtn = Child("i", go.transform);
+            hud.BuyObjectiveButtons = new[] { Child("BuyObjectives", go.transform) };
+        });
+        hudCoins = coins;
+        PowerupInventoryManager shop = null;
+        Scene("Powerups", go =>
+        {
+            shop = go.AddComponent<PowerupInventoryManager>();
+            shop.skateFillBar = Ui<Image>("SkateBar", go.transform);
+            shop.jetSkillBar = Ui<Image>("JetBar", go.transform);
+            shop.CurrentSkatePrice = Ui<Text>("SkatePrice", go.transform);
+            shop.CurrentJetPrice = Ui<Text>("JetPrice", go.transform);
+            shop.PopUp = Child("NotEnoughCoins", go.transform);
+            shop.PopUp.SetActive(false);
+            shop.SkateBoard = ButtonFor("Skate", shop.UpgradeSkate);
+            shop.Jetpack = ButtonFor("Jet", shop.UpgradeJet);
+        });
+        EngineHost.Step(0.02f);
+        return shop;
+    }
+
+    [Fact]
+    public void SkateboardUpgradesCostTheirLevelsPriceUpToLevel5AndAreSaved()
+    {
+        Coins(110000);
+        Text hudCoins;
+        PowerupInventoryManager shop = PowerupShop(out hudCoins);
+        Assert.Equal("10000", shop.CurrentSkatePrice.text);
+        Assert.Equal(0.2f, shop.skateFillBar.fillAmount, 3);
+
+        string[] prices = { "20000", "30000", "50000", "Max" };
+        int[] purse = { 100000, 80000, 50000, 0 };
+        for (int i = 0; i < 4; i++)
+        {
+            Assert.True(EngineHost.Click(shop.SkateBoard));
+            Assert.Equal(i + 2, shop.skateLevel);
+            Assert.Equal(prices[i], shop.CurrentSkatePrice.text);
+            Assert.Equal(purse[i], Purse);
+            Assert.Equal(purse[i].ToString(), hudCoins.text);
+            Assert.Equal(purse[i], PlayerPrefs.GetInt("Coin"));
+        }
+        Assert.Equal(1f, shop.skateFillBar.fillAmount, 3);
+        Assert.False(shop.SkateBoard.interactable);
+
+        // No coins left for the jetpack's 10000: the popup opens and the level stays.
+        EngineHost.Click(shop.Jetpack);
+        Assert.True(shop.PopUp.activeSelf);
+        Assert.Equal(1, shop.jetLevel);
+
+        shop.gameObject.SetActive(false);
+        Restart();
+        shop = PowerupShop(out hudCoins);
+        Assert.Equal(5, shop.skateLevel);
+        Assert.Equal("Max", shop.CurrentSkatePrice.text);
+        Assert.False(shop.SkateBoard.interactable);
+        Assert.Equal("10000", shop.CurrentJetPrice.text);
+    }
+
+    [Fact]
+    public void MenuPowerupLevelsCost10000EachFrom0To5AndAreSavedOnClose()
+    {
+        Coins(60000);
+        SceneLoader loader = Menu();
+        MainScreenManager purse = new GameObject("MainScreenManager").AddComponent<MainScreenManager>();
+        Image skate = null, jet = null;
+        Action open = () => Scene("PowerupLevels", go =>
+        {
+            PowerupsLevelManager m = go.AddComponent<PowerupsLevelManager>();
+            Set(m, "skateboardUI", skate = Ui<Image>("Skate", go.transform));
+            Set(m, "jetpackUI", jet = Ui<Image>("Jet", go.transform));
+            Set(m, "mainScreenManager", purse);
+        });
+        open();
+        PowerupsLevelManager levels = UnityEngine.Object.FindObjectOfType<PowerupsLevelManager>();
+        Assert.Equal(0f, skate.fillAmount);
+
+        for (int i = 1; i <= 6; i++)
+        {
+            levels.TryToUpgradeSkateboard();
+            Assert.Equal(Math.Min(i, 5) / 5f, skate.fillAmount, 3);
+            Assert.Equal(60000 - 10000 * Math.Min(i, 5), Purse);
+        }
+        levels.TryToUpgradeJetpack();
+        levels.TryToUpgradeJetpack();
+        Assert.Equal(0.2f, jet.fillAmount, 3);
+        Assert.Equal("You don't have enough coins!", loader.PopupMessage.text);
+
+        levels.gameObject.SetActive(false);
+        Restart();
+        open();
+        Assert.Equal(1f, skate.fillAmount, 3);
+        Assert.Equal(0.2f, jet.fillAmount, 3);
+        Assert.Equal(0, Purse);
+    }
+
+    // ---- J13 in-app purchases ------------------------------------------------------------------
+
+    /// <summary>The shop of the weapon-selection scene ("Main"): IAP buttons wired to ShopManager.</summary>
+    static ShopManager CoinShop(out SceneLoader loader)
+    {
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Main");
+        EngineHost.Step(0.02f);
+        loader = Menu();
+        ShopManager shop = null;
+        Scene("Shop", go =>
+        {
+            shop = go.AddComponent<ShopManager>();
+            shop.coinsText = Ui<Text>("Coins", go.transform);
+        });
+        return shop;
+    }
+
+    static Button IapButton(string productId, UnityAction<Product> paid, ShopManager shop)
+    {
+        Button b = Ui<Button>(productId);
+        IAPButton iap = b.gameObject.AddComponent<IAPButton>();
+        iap.productId = productId;
+        iap.onPurchaseComplete.AddListener(paid);
+        iap.onPurchaseFailed.AddListener(p => shop.OnFailedPurchase());
+        return b;
+    }
+
+    [Fact]
+    public void CoinPackPaysOutOnlyWhenTheStoreReportsItPaid()
+    {
+        Coins(100);
+        SceneLoader loader;
+        ShopManager shop = CoinShop(out loader);
+        Button pack = IapButton("coins5000", p => shop.On5000CoinsSuccess(), shop);
+        EngineHost.Step(0.02f);
+
+        Assert.True(EngineHost.Click(pack));
+        Assert.Equal("Purchase failed!", loader.PopupMessage.text);
+        Assert.Equal(100, Purse);
+        loader.OnOkPressed();
+
+        EngineHost.PayNextPurchase("coins5000");
+        EngineHost.Click(pack);
+        Assert.Equal("Successfully Purchased 5000 Coins!", loader.PopupMessage.text);
+        Assert.Equal(5100, Purse);
+        Assert.Equal("5100", shop.coinsText.text);
+        Assert.Equal(5100, PlayerPrefs.GetInt("Coin"));
+        loader.OnOkPressed();
+
+        // One payment pays one purchase.
+        EngineHost.Click(pack);
+        Assert.Equal("Purchase failed!", loader.PopupMessage.text);
+        Assert.Equal(5100, Purse);
+    }
+
+    [Theory]
+    [InlineData(5)]
+    [InlineData(12)]
+    public void PaidClearObjectivesProductOpensTheGateOfThePenItNames(int penNumber)
+    {
+        PlayerPrefs.SetInt("PenValue", penNumber - 1);
+        SceneLoader loader;
+        ShopManager shop = CoinShop(out loader);
+        string product = "com.prineria.objectivesclear" + penNumber;
+        Button unlock = IapButton(product, shop.OnPenUnlocked, shop);
+        EngineHost.Step(0.02f);
+
+        EngineHost.Click(unlock);
+        Assert.Equal("Purchase failed!", loader.PopupMessage.text);
+        Assert.True(PenUnlockingManager.instance.IsPenAvailableForUnlocking);
+
+        EngineHost.PayNextPurchase(product);
+        EngineHost.Click(unlock);
+        Assert.Equal(penNumber - 1, PenUnlockingManager.instance.maxUnlockedPen);
+        Assert.False(PenUnlockingManager.instance.IsPenAvailableForUnlocking);
+    }
 }

@@ -174,7 +174,7 @@ public class ShopManager : MonoBehaviour
 		if (purchasedProduct.definition.id.Contains ("com.prineria.objectivesclear")) {
 			int pen = -1;
 			if (purchasedProduct.definition.id.Length > 28) {
-				string mPen = purchasedProduct.definition.id.Substring (29);
+				string mPen = purchasedProduct.definition.id.Substring (28);
 				Int32.TryParse (mPen, out pen);
 				PenUnlockingManager.instance.CheckForUnlock (pen - 1);
 			}
