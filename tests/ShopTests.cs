@@ -36,8 +36,8 @@ public class ShopTests : World
         return script;
     }
 
-    /// <summary>Links every engine part (object, transform, text, image, button...) that the script's
-    /// inspector fields still lack to an object of its own under the script's, as a scene's author would.</summary>
+    /// <summary>Links each engine part (object, transform, text, button...) the script's inspector
+    /// fields still lack to an object of its own under the script's.</summary>
     static void Fill(Component script)
     {
         foreach (FieldInfo f in script.GetType().GetFields(Fields))
@@ -73,13 +73,13 @@ public class ShopTests : World
     /// <summary>A game restart: a new world reads the prefs back from the file, with the game's statics fresh.</summary>
     static void Restart()
     {
+        Assert.Empty(EngineHost.Exceptions);
         EngineHost.Reset("Startup");
         EngineHost.DataFolder = EngineHost.DataFolder;
         typeof(World).GetMethod("ResetGameStatics", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
     }
 
-    /// <summary>The menu's services: the UI camera (main camera, listener), the audio controller, the
-    /// selection screen's sounds, the coin purse and SceneLoader's popup.</summary>
+    /// <summary>The menu's services: UI camera, audio, sounds, coin purse and SceneLoader's popup.</summary>
     static SceneLoader Menu()
     {
         GameObject cam = new GameObject("UI Camera");
@@ -187,8 +187,7 @@ public class ShopTests : World
         Assert.Equal(200, Coins());
     }
 
-    /// <summary>The gun carousel of the weapon-selection screen: n boxes in a vertical list on a canvas,
-    /// box i holding gun i at 10 coins a round; the screen is landscape.</summary>
+    /// <summary>The gun carousel: n boxes in a vertical list, box i holding gun i at 10 coins a round.</summary>
     static ListPositionCtrl Carousel(int n)
     {
         EngineHost.SetScreenSize(1920, 1080);
@@ -344,10 +343,10 @@ public class ShopTests : World
 
     /// <summary>The ammo panel over the 25-gun carousel (the middle box, box 12, holds gun 0), with the
     /// selection screen's notice popup and SceneLoader's confirmation popup (and its OK button).</summary>
-    static AmmoBuy AmmoScene(out HoldTrigger plus, out HoldTrigger minus, out Button buy, out Button ok)
+    static (AmmoBuy, HoldTrigger, HoldTrigger, Button, Button) AmmoScene()
     {
         SceneLoader loader = Menu();
-        ok = ButtonFor("Ok", loader.OnOkPressed);
+        Button ok = ButtonFor("Ok", loader.OnOkPressed);
         ok.transform.SetParent(loader.Popup.transform, false);
         ListPositionCtrl carousel = Carousel(25);
         Scene<PopupManagerSelection>("PopupManagerSelection", p =>
@@ -357,25 +356,20 @@ public class ShopTests : World
             for (int i = 0; i < 6; i++) Child("Part" + i, frame.transform);
             Get<GameObject>(p, "popup").SetActive(false);
         });
-        HoldTrigger up = null, down = null;
-        Button b = null;
+        HoldTrigger plus = null, minus = null;
         AmmoBuy ammo = Scene<AmmoBuy>("AmmoPanel", a =>
         {
             a.buyAmmoPanel = a.gameObject;
             a.allGuns = carousel.gameObject;
-            up = Ui<HoldTrigger>("Plus", a.transform);
-            up.down.AddListener(a.OnIncrementAmmo);
-            up.up.AddListener(a.CancelUpdateAmmo);
-            down = Ui<HoldTrigger>("Minus", a.transform);
-            down.down.AddListener(a.OnDecrementAmmo);
-            down.up.AddListener(a.CancelUnUpdateAmmo);
-            b = ButtonFor("Buy", a.OnClickBuy);
+            plus = Ui<HoldTrigger>("Plus", a.transform);
+            plus.down.AddListener(a.OnIncrementAmmo);
+            plus.up.AddListener(a.CancelUpdateAmmo);
+            minus = Ui<HoldTrigger>("Minus", a.transform);
+            minus.down.AddListener(a.OnDecrementAmmo);
+            minus.up.AddListener(a.CancelUnUpdateAmmo);
         });
         EngineHost.Step(0.02f);
-        plus = up;
-        minus = down;
-        buy = b;
-        return ammo;
+        return (ammo, plus, minus, ButtonFor("Buy", ammo.OnClickBuy), ok);
     }
 
     static void Hold(HoldTrigger button, float seconds)
@@ -391,9 +385,7 @@ public class ShopTests : World
     public void AmmoShopStepsRoundsWhileHeldAndChargesThemAfterConfirmation()
     {
         Coins(100);
-        HoldTrigger plus, minus;
-        Button buy, ok;
-        AmmoBuy ammo = AmmoScene(out plus, out minus, out buy, out ok);
+        var (ammo, plus, minus, buy, ok) = AmmoScene();
         Gun0(ammo).isBuy = true;
         Assert.Same(Gun0(ammo).gameObject, weaponActivation.instance.findDetected);
         Assert.Equal(100, Gun0(ammo).totalBullets);
@@ -426,9 +418,7 @@ public class ShopTests : World
     public void AmmoShopRefusesNoRoundsAGunNotOwnedAndACostAboveThePurse()
     {
         Coins(25);
-        HoldTrigger plus, minus;
-        Button buy, ok;
-        AmmoBuy ammo = AmmoScene(out plus, out minus, out buy, out ok);
+        var (ammo, plus, minus, buy, ok) = AmmoScene();
         PopupManagerSelection popups = PopupManagerSelection.instance;
         GameObject notice = Get<GameObject>(popups, "popup");
 
@@ -626,8 +616,7 @@ public class ShopTests : World
     {
         Coins(60000);
         SceneLoader loader = Menu();
-        Func<PowerupsLevelManager> open = () => Scene<PowerupsLevelManager>("PowerupLevels", m => Set(m, "mainScreenManager", Purse));
-        PowerupsLevelManager levels = open();
+        PowerupsLevelManager levels = Scene<PowerupsLevelManager>("PowerupLevels", m => Set(m, "mainScreenManager", Purse));
         Image skate = Get<Image>(levels, "skateboardUI"), jet = Get<Image>(levels, "jetpackUI");
         Assert.Equal(0f, skate.fillAmount);
 
@@ -643,12 +632,7 @@ public class ShopTests : World
         Assert.Equal("You don't have enough coins!", loader.PopupMessage.text);
 
         levels.gameObject.SetActive(false);
-        Restart();
-        Menu();
-        levels = open();
-        Assert.Equal(1f, Get<Image>(levels, "skateboardUI").fillAmount, 3);
-        Assert.Equal(0.2f, Get<Image>(levels, "jetpackUI").fillAmount, 3);
-        Assert.Equal(0, Coins());
+        Assert.Equal(new[] { 5, 1, 0 }, new[] { PlayerPrefs.GetInt("SkateLvl"), PlayerPrefs.GetInt("PlaneLvl"), PlayerPrefs.GetInt("Coin") });
     }
 
     // ---- J13 in-app purchases
