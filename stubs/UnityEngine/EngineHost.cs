@@ -373,6 +373,7 @@ namespace UnityEngine
                     Finish(c);
                     return;
                 }
+                if (c.done) return; // stopped while it ran (its object was deactivated, or it stopped itself)
                 if (!more)
                 {
                     c.stack.Pop();

@@ -1,0 +1,382 @@
+// Issue 5: the home screen and settings (J4), lives (J6), the wheel of fortune (J7), the map and
+// pen select (J8). Each test builds the objects the home scene ("Splash") holds, as its author
+// wired them, and drives them through EngineHost.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The home scene's objects, built inactive, wired, then woken, as a loaded scene is.</summary>
+class HomeScene
+{
+    public SceneLoader loader;
+    public AudioController audio;
+    public LifeManager lives;
+    public HomeUIManager home;
+    public SettingsScreen settings;
+    public SampleRotation wheel;
+    public LifeUIView hearts;
+    public Sprite[] prizes;
+
+    public static T Make<T>(string name, Transform parent = null) where T : Component
+    {
+        GameObject go = new GameObject(name);
+        if (parent != null) go.transform.SetParent(parent, false);
+        return go.GetComponent<T>() ?? go.AddComponent<T>();
+    }
+
+    public static GameObject Child(string name, Transform parent, bool active = true)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        go.SetActive(active);
+        return go;
+    }
+
+    /// <summary>A panel tween: fades its canvas group in when played forward.</summary>
+    public static DOTweenAnimation Fade(string name, Transform parent, float duration = 0.3f)
+    {
+        CanvasGroup g = Make<CanvasGroup>(name, parent);
+        g.alpha = 0f;
+        DOTweenAnimation a = g.gameObject.AddComponent<DOTweenAnimation>();
+        a.animationType = DOTweenAnimation.AnimationType.Fade;
+        a.endValueFloat = 1f;
+        a.duration = duration;
+        a.autoPlay = false;
+        return a;
+    }
+
+    public static Button ButtonTo(UnityAction action, Transform parent = null)
+    {
+        Button b = Make<Button>("Button", parent);
+        b.onClick.AddListener(action);
+        return b;
+    }
+
+    public static AudioClip Clip(string name)
+    {
+        AudioClip c = AudioClip.Create(name, 22050, 1, 44100, false);
+        c.name = name;
+        return c;
+    }
+
+    public static Sprite Sprite(string name)
+    {
+        Sprite s = UnityEngine.Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+        s.name = name;
+        return s;
+    }
+
+    /// <summary>Popup parts shared by SceneLoader and LifeManager.</summary>
+    static DOTweenAnimation Popup(Transform parent, out GameObject single, out GameObject two, out Text message, out Text ok, out Text cancel, out Text okSingle)
+    {
+        DOTweenAnimation popup = Fade("Popup", Child("PopupRoot", parent).transform, 0.2f);
+        popup.gameObject.SetActive(false);
+        single = Child("Single", popup.transform);
+        two = Child("Double", popup.transform);
+        message = Make<Text>("Message", popup.transform);
+        ok = Make<Text>("Ok", two.transform);
+        cancel = Make<Text>("Cancel", two.transform);
+        okSingle = Make<Text>("OkSingle", single.transform);
+        return popup;
+    }
+
+    /// <summary>The home scene as the game starts it (prefs as SplashFlow leaves them on a first run).
+    /// farmLoaded builds what the farm scene holds when it loads.</summary>
+    public static HomeScene Build(bool wofAvailable = false)
+    {
+        EngineHost.Reset("Splash");
+        EngineHost.SetScreenSize(1920, 1080);
+        if (!PlayerPrefs.HasKey("Music")) PlayerPrefs.SetInt("Music", 1);
+        if (!PlayerPrefs.HasKey("Sound")) PlayerPrefs.SetInt("Sound", 1);
+        PlayerPrefs.SetInt("isWofAvailable", wofAvailable ? 1 : 0);
+        SceneManager.sceneLoaded += (scene, mode) =>
+        {
+            if (scene.name != "Farm") return;
+            new GameObject("Train").AddComponent<AudioSource>();
+            new GameObject("MobileSingleStickControl").AddComponent<RectTransform>();
+        };
+
+        HomeScene s = new HomeScene();
+        // Each part is a root object of the scene; all wake together once wired.
+        List<GameObject> roots = new List<GameObject>();
+        Func<string, Transform> root = name =>
+        {
+            GameObject go = new GameObject(name);
+            go.SetActive(false);
+            roots.Add(go);
+            return go.transform;
+        };
+        Make<Camera>("UI Camera", root("Cameras")).gameObject.AddComponent<AudioListener>();
+        Make<WebServices>("WebServices", root("Web"));
+        Make<WOFController>("WOFController", root("Wof"));
+
+        s.audio = Make<AudioController>("AudioController", root("Audio"));
+        s.audio.FarmClip = Clip("Farm");
+        s.audio.Rooster = Clip("Rooster");
+        s.audio.FarmHen = Clip("Hen");
+        s.audio.CowMoo = Clip("Moo");
+        s.audio.ButtonClick = Clip("Click");
+        s.audio.WheelRotate = Clip("Wheel");
+        s.audio.HeartRevive = Clip("Heart");
+
+        s.loader = Make<SceneLoader>("SceneLoader", root("Loader"));
+        s.loader.thisAnimation = Fade("Fader", s.loader.transform);
+        s.loader.loaderAnimation = Fade("Loader", s.loader.transform);
+        s.loader.loadingRotator = Fade("Rotator", s.loader.transform);
+        s.loader.loadingScaler = Fade("Scaler", s.loader.transform);
+        s.loader.popupScaleAnimation = Fade("PopupScale", s.loader.transform);
+        s.loader.loadingBufferTime = 0.2f;
+        s.loader.Popup = Popup(s.loader.transform, out s.loader.SingleOption, out s.loader.DoubleOption,
+            out s.loader.PopupMessage, out s.loader.OkPopup, out s.loader.CancelButtonText, out s.loader.OkSingleText);
+
+        s.lives = Make<LifeManager>("LifeManager", root("Lives"));
+        s.lives.popupScaleAnimation = Fade("PopupScale", s.lives.transform);
+        s.lives.Popup = Popup(s.lives.transform, out s.lives.SingleOption, out s.lives.DoubleOption,
+            out s.lives.PopupMessage, out s.lives.OkPopup, out s.lives.CancelButtonText, out s.lives.OkSingleText);
+        s.lives.HeartPanel = HeartPanel(null, true).gameObject;
+
+        s.home = Make<HomeUIManager>("Home", root("Canvas"));
+        Transform h = s.home.transform;
+        s.home.Coin = Make<Text>("Coin", h);
+        s.home.armoryButton = Make<Button>("Armory", h);
+        Make<Text>("Label", s.home.armoryButton.transform);
+        Make<Text>("Label", Child("FB", h).transform);
+        s.home.Setting = Child("Settings", h, false);
+        s.home.Share = Child("Share", h, false);
+        s.home.Shop = Child("Shop", h, false);
+        s.home.Cow = Child("Cow", h);
+        s.home.CreditsPanel = Child("Credits", h, false);
+        s.home.wofTime = Make<Text>("WofTime", h);
+        s.home.WOFButton = Make<RawImage>("WofButton", h);
+        s.hearts = HeartPanel(h, false);
+
+        s.settings = s.home.Setting.AddComponent<SettingsScreen>();
+        Set(s.settings, "soundOff", Child("SoundOff", s.home.Setting.transform, false));
+        Set(s.settings, "musicOff", Child("MusicOff", s.home.Setting.transform, false));
+
+        s.home.WOF = Child("WOF", h, false);
+        s.wheel = s.home.WOFRotationController = Make<SampleRotation>("Wheel", s.home.WOF.transform);
+        s.wheel.numberOfRotations = 4;
+        s.wheel.startSpan = 0.5f;
+        s.wheel.middleSpan = 0.4f;
+        s.wheel.deacclerationValue = 0.1f;
+        s.wheel.StartEase = Ease.InQuad;
+        s.wheel.EndEase = Ease.OutQuad;
+        s.wheel.Slots = Enumerable.Range(0, 8).Select(i => (Graphic)Make<Image>("Slot" + i, s.wheel.transform)).ToArray();
+        s.prizes = new[] { "Coin300", "Coin500", "Coin700", "Coin1000", "CoinAndLife", "Cat1Gun", "Cat2Gun", "Cat3Gun", "Cat4Gun", "Cat5Gun", "Life", "Jackpot" }
+            .Select(n => Sprite(n)).ToArray();
+        foreach (Sprite p in s.prizes) typeof(SampleRotation).GetField(p.name).SetValue(s.wheel, p);
+        s.wheel.mAnim = s.wheel.gameObject.AddComponent<Animator>();
+        s.wheel.ResultPanel = Fade("Result", s.home.WOF.transform);
+        s.wheel.ResultImage = Fade("ResultImage", s.wheel.ResultPanel.transform);
+        s.wheel.ResultImage.gameObject.AddComponent<Image>();
+
+        foreach (GameObject go in roots) go.SetActive(true);
+        return s;
+    }
+
+    /// <summary>Five hearts; as a prefab (no scene) or in the scene under parent.</summary>
+    public static LifeUIView HeartPanel(Transform parent, bool prefab)
+    {
+        GameObject go = prefab ? EngineHost.CreatePrefab("HeartPanel") : Child("HeartPanel", parent);
+        go.AddComponent<RectTransform>();
+        LifeUIView view = go.AddComponent<LifeUIView>();
+        view.Hearts = Enumerable.Range(0, 5).Select(i => Make<Image>("Heart" + i, go.transform)).ToArray();
+        view.TimerText = Make<Text>("Timer", go.transform);
+        return view;
+    }
+
+    public static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)
+            .SetValue(target, value);
+    }
+
+    public AudioSource Music { get { return audio.getAudioSourceFromClip(audio.FarmClip)[0].GetComponent<AudioSource>(); } }
+
+    public static int Playing(AudioClip clip)
+    {
+        return UnityEngine.Object.FindObjectsOfType<AudioSource>().Count(a => a.clip == clip && a.isPlaying);
+    }
+}
+
+public class J4HomeScreenTests : World
+{
+    [Fact]
+    public void HomeButtonsOpenSettingsAndMapSwitchMusicAndSoundAndPlayLoadsTheFarm()
+    {
+        HomeScene s = HomeScene.Build();
+        UIscript_1 ui = HomeScene.Make<UIscript_1>("UI");
+        ui.MapScreen = HomeScene.Child("Map", null, false);
+        EngineHost.Step(0.02f);
+        Assert.Equal("300", s.home.Coin.text);
+        Assert.True(s.Music.isPlaying);
+
+        Assert.True(EngineHost.Click(HomeScene.ButtonTo(s.home.OnSettingsPressed)));
+        Assert.True(s.home.Setting.activeSelf);
+        Button music = HomeScene.ButtonTo(s.settings.ToggleMusic, s.home.Setting.transform);
+        Button sound = HomeScene.ButtonTo(s.settings.ToggleSound, s.home.Setting.transform);
+        sound.gameObject.AddComponent<DOTweenAnimation>();
+        sound.gameObject.AddComponent<UIButtonEffect>();
+        EngineHost.Step(0.02f);
+
+        EngineHost.Click(music);
+        Assert.Equal(0, PlayerPrefs.GetInt("Music"));
+        Assert.False(s.Music.isPlaying);
+        EngineHost.Click(music);
+        Assert.Equal(1, PlayerPrefs.GetInt("Music"));
+        Assert.True(s.Music.isPlaying);
+        Assert.Equal(2, HomeScene.Playing(s.audio.ButtonClick));
+        EngineHost.Advance(1f);
+
+        EngineHost.Click(sound);
+        Assert.Equal(0, PlayerPrefs.GetInt("Sound"));
+        Assert.Equal(0, HomeScene.Playing(s.audio.ButtonClick));
+        EngineHost.Click(sound);
+        Assert.Equal(1, PlayerPrefs.GetInt("Sound"));
+        Assert.Equal(1, HomeScene.Playing(s.audio.ButtonClick));
+
+        Assert.True(EngineHost.Click(HomeScene.ButtonTo(ui.Mapscreen)));
+        Assert.True(ui.MapScreen.activeSelf);
+
+        PenUnlockingManager.instance.penLevel = 3;
+        Assert.True(EngineHost.Click(HomeScene.ButtonTo(s.home.OnPlayPressed)));
+        Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "Farm", 5f));
+        Assert.Equal(3, PenUnlockingManager.instance.currentPen);
+        Assert.True(s.home == null);
+    }
+
+    [Fact]
+    public void PlayIsRefusedWithNoLivesLeft()
+    {
+        HomeScene s = HomeScene.Build();
+        EngineHost.Step(0.02f);
+        s.lives.currentPlayerLives = 0;
+        s.home.OnPlayPressed();
+        EngineHost.Advance(2f);
+        Assert.Equal("You are out of lives!", s.loader.PopupMessage.text);
+        Assert.Equal("Splash", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void BackClosesSettingsThenShareThenShopThenAsksToQuit()
+    {
+        HomeScene s = HomeScene.Build();
+        EngineHost.Step(0.02f);
+        s.home.Setting.SetActive(true);
+        s.home.Share.SetActive(true);
+        s.home.Shop.SetActive(true);
+        foreach (GameObject panel in new[] { s.home.Setting, s.home.Share, s.home.Shop })
+        {
+            EngineHost.PressKey(KeyCode.Escape);
+            EngineHost.Step(0.02f);
+            EngineHost.ReleaseKey(KeyCode.Escape);
+            Assert.False(panel.activeSelf);
+            Assert.False(s.loader.DoubleOption.activeInHierarchy);
+        }
+        EngineHost.PressKey(KeyCode.Escape);
+        EngineHost.Step(0.02f);
+        Assert.Equal("Do you really want to quit?", s.loader.PopupMessage.text);
+        Assert.Equal("Yes", s.loader.OkPopup.text);
+        Assert.False(EngineHost.QuitRequested);
+        s.loader.OnOkPressed();
+        Assert.True(EngineHost.QuitRequested);
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void ArmoryOpensTheWeaponSceneOnlyAfterTheWeaponTutorial(bool tutorialDone)
+    {
+        if (tutorialDone) PlayerPrefs.SetString("WeaponTutorial", "yes");
+        HomeScene s = HomeScene.Build();
+        s.home.armoryButton.onClick.AddListener(s.home.OnWeaponSelectionPressed);
+        EngineHost.Advance(0.5f);
+        Assert.Equal(tutorialDone ? 1f : 0.5f, s.home.armoryButton.GetComponentInChildren<Text>().canvasRenderer.GetAlpha());
+        EngineHost.Click(s.home.armoryButton);
+        EngineHost.Advance(2f);
+        Assert.Equal(tutorialDone ? "Main" : "Splash", SceneManager.GetActiveScene().name);
+        Assert.Equal(tutorialDone, HomeUIManager.isWeaponsLoadedFromHomeScreen);
+    }
+
+    [Fact]
+    public void ButtonEffectPressesDownAndBackUp()
+    {
+        GameObject go = new GameObject("Button");
+        go.SetActive(false);
+        go.AddComponent<UIButtonEffect>();
+        DOTweenAnimation press = go.GetComponent<DOTweenAnimation>();
+        press.animationType = DOTweenAnimation.AnimationType.Scale;
+        press.endValueV3 = new Vector3(0.8f, 0.8f, 0.8f);
+        press.duration = 0.1f;
+        press.autoPlay = false;
+        go.SetActive(true);
+        EngineHost.Step(0.02f);
+
+        EngineHost.PointerDown(go);
+        EngineHost.Advance(0.2f);
+        Assert.Equal(0.8f, go.transform.localScale.x, 3);
+        EngineHost.PointerUp(go);
+        EngineHost.Advance(0.2f);
+        Assert.Equal(1f, go.transform.localScale.x, 3);
+    }
+
+    [Theory]
+    [InlineData(1920, 1080, 1f)]
+    [InlineData(2340, 1080, 1.21875f)]
+    [InlineData(1440, 1080, 0.75f)]
+    public void ScalerDividesTheFlaggedAxesByTheAspectAgainst1920x1080(int width, int height, float aspect)
+    {
+        EngineHost.SetScreenSize(width, height);
+        GameObject go = new GameObject("Scaled");
+        go.SetActive(false);
+        UIScaler scaler = go.AddComponent<UIScaler>();
+        HomeScene.Set(scaler, "shouldScaleX", true);
+        go.transform.localScale = new Vector3(2f, 2f, 2f);
+        go.SetActive(true);
+        Assert.Equal(2f / aspect, go.transform.localScale.x, 4);
+        Assert.Equal(2f, go.transform.localScale.y);
+    }
+
+    [Fact]
+    public void LayoutHelpersPlaceAndEnableTheirParts()
+    {
+        GameObject accordion = new GameObject("Accordion");
+        accordion.AddComponent<UnityEngine.UI.Extensions.Accordion>();
+        Assert.NotNull(accordion.GetComponent<VerticalLayoutGroup>());
+        Assert.NotNull(accordion.GetComponent<ContentSizeFitter>());
+        Assert.NotNull(accordion.GetComponent<ToggleGroup>());
+
+        GameObject rig = new GameObject("Rig");
+        rig.SetActive(false);
+        GameObject stick = HomeScene.Child("Stick", rig.transform, false);
+        rig.AddComponent<UnityStandardAssets.CrossPlatformInput.FarmMode.MobileControlRig>();
+        rig.SetActive(true);
+        EngineHost.Step(0.02f);
+        Assert.True(stick.activeSelf);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<UnityEngine.EventSystems.EventSystem>());
+
+        Camera cam = HomeScene.Make<Camera>("UI Camera");
+        cam.orthographic = true;
+        GameObject corner = new GameObject("Corner");
+        corner.SetActive(false);
+        FixUIPosition fix = corner.AddComponent<FixUIPosition>();
+        HomeScene.Set(fix, "uiCamera", cam);
+        HomeScene.Set(fix, "x", 1f);
+        corner.transform.position = new Vector3(0f, 0f, 7f);
+        corner.SetActive(true);
+        Assert.Equal(new Vector3(5f * 1080f / 1920f, -5f, 7f).ToString(), corner.transform.position.ToString());
+
+        Animator animator = new GameObject("Anim").AddComponent<Animator>();
+        animator.gameObject.AddComponent<ResetAnimator>();
+        animator.speed = 0f;
+        EngineHost.FireAnimationEvent(animator.gameObject, "Reset");
+        Assert.Equal(1f, animator.speed);
+    }
+}
