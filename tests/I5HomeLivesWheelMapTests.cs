@@ -97,9 +97,9 @@ class HomeScene
         PlayerPrefs.SetInt("isWofAvailable", wofAvailable ? 1 : 0);
         SceneManager.sceneLoaded += (scene, mode) =>
         {
-            if (scene.name != "Farm") return;
-            new GameObject("Train").AddComponent<AudioSource>();
-            new GameObject("MobileSingleStickControl").AddComponent<RectTransform>();
+            if (scene.name == "Farm") new GameObject("Train").AddComponent<AudioSource>();
+            if (scene.name == "Farm" || scene.name.StartsWith("Pen_Miss"))
+                new GameObject("MobileSingleStickControl").AddComponent<RectTransform>();
         };
 
         HomeScene s = new HomeScene();
@@ -378,5 +378,126 @@ public class J4HomeScreenTests : World
         animator.speed = 0f;
         EngineHost.FireAnimationEvent(animator.gameObject, "Reset");
         Assert.Equal(1f, animator.speed);
+    }
+}
+
+public class J6LivesTests : World
+{
+    static float[] Fill(LifeUIView view) { return view.Hearts.Select(h => h.fillAmount).ToArray(); }
+
+    [Fact]
+    public void ALostLifeRefillsAfterTwentySecondsEvenWhilePaused()
+    {
+        HomeScene s = HomeScene.Build();
+        s.lives.currentLifeUIPanel = s.hearts;
+        EngineHost.Step(0.02f);
+        Assert.Equal(new[] { 1f, 1f, 1f, 1f, 1f }, Fill(s.hearts));
+
+        s.lives.DecreaseLife();
+        Assert.Equal(4, s.lives.currentPlayerLives);
+        Assert.Equal(new[] { 1f, 1f, 1f, 1f, 0f }, Fill(s.hearts));
+
+        // The clock starts within a second of 0: the save time has whole seconds.
+        Time.timeScale = 0f;
+        EngineHost.Advance(9f);
+        Assert.InRange(s.hearts.Hearts[4].fillAmount, 0.45f, 0.5f);
+        Assert.Matches("^00:1[01]$", s.lives.getRemainingTime());
+        EngineHost.Advance(9.9f);
+        Assert.Equal(4, s.lives.currentPlayerLives);
+        EngineHost.Advance(1.2f);
+        Assert.Equal(5, s.lives.currentPlayerLives);
+        Assert.Equal(1, HomeScene.Playing(s.audio.HeartRevive));
+        Assert.False(s.lives.isTimerAvailable());
+
+        s.lives.DecreaseLife();
+        EngineHost.Advance(5f);
+        s.lives.OnApplicationPause(true);
+        Assert.Equal(4, PlayerPrefs.GetInt("lifecount"));
+        Assert.Equal(5f, PlayerPrefs.GetFloat("elapseTime"), 1);
+    }
+
+    [Theory]
+    [InlineData(2, 5f, 47, 4, 12f)]
+    [InlineData(4, 0f, 105, 5, 5f)]
+    [InlineData(3, 10f, 0, 3, 10f)]
+    public void TheTimeTheGameWasClosedIsCredited(int saved, float elapsed, int closedSeconds, int lives, float progress)
+    {
+        PlayerPrefs.SetInt("lifecount", saved);
+        PlayerPrefs.SetFloat("elapseTime", elapsed);
+        PlayerPrefs.SetString("savetime", DateTime.Now.AddSeconds(-closedSeconds).ToString());
+        HomeScene s = HomeScene.Build();
+        EngineHost.Step(0.02f);
+        Assert.Equal(lives, s.lives.currentPlayerLives);
+        Assert.InRange(s.lives.getRemainingTimeFraction() * 20f, progress, progress + 3f);
+    }
+
+    [Fact]
+    public void ALifeLostBeforeThePanelIsLinkedEmptiesItsHeart()
+    {
+        PlayerPrefs.SetInt("lifecount", 3);
+        HomeScene s = HomeScene.Build();
+        EngineHost.Advance(10f);
+        Assert.Equal(new[] { 1f, 1f, 1f, 0.5f, 0f }, Fill(s.hearts).Select(f => (float)Math.Round(f, 1)));
+
+        s.lives.DecreaseLife();
+        EngineHost.Step(0.02f);
+        Assert.Same(s.hearts, s.lives.currentLifeUIPanel);
+        Assert.Equal(new[] { 1f, 1f, 0.5f, 0f, 0f }, Fill(s.hearts).Select(f => (float)Math.Round(f, 1)));
+    }
+
+    [Theory]
+    [InlineData("Farm", true)]
+    [InlineData("Pen_Mission4", true)]
+    [InlineData("Pen_Mission_Tutorial", false)]
+    [InlineData("Main", false)]
+    public void PlayScenesGetTheHeartPanel(string scene, bool shown)
+    {
+        PlayerPrefs.SetInt("lifecount", 2);
+        HomeScene s = HomeScene.Build();
+        EngineHost.Step(0.02f);
+        SceneManager.LoadScene(scene);
+        EngineHost.Advance(0.1f);
+        Assert.Equal(shown, s.lives.currentLifeUIPanel != null);
+        if (!shown) return;
+        GameObject panel = s.lives.currentLifeUIPanel.gameObject;
+        Assert.Equal("MobileSingleStickControl", panel.transform.parent.name);
+        Assert.Equal(new Vector2(-276.9f, -50f).ToString(), panel.GetComponent<RectTransform>().anchoredPosition.ToString());
+        Assert.Equal(new[] { 1f, 1f, 0f, 0f, 0f }, Fill(s.lives.currentLifeUIPanel).Select(f => f < 0.2f ? 0f : f));
+    }
+
+    [Fact]
+    public void HeartsSayFullOrSellALifeFor900Coins()
+    {
+        HomeScene s = HomeScene.Build();
+        EngineHost.Step(0.02f);
+        s.hearts.OnHeartspressed();
+        Assert.Equal("Full of life!!", s.lives.PopupMessage.text);
+        Assert.True(s.lives.SingleOption.activeSelf);
+        Assert.Equal(0f, Time.timeScale);
+        s.lives.OnOkPressed();
+        EngineHost.Advance(0.5f);
+        Assert.False(s.lives.Popup.gameObject.activeInHierarchy);
+
+        s.lives.DecreaseLife();
+        PlayerPrefs.SetInt("Coin", 500);
+        s.home.UpdateCoins();
+        s.hearts.OnHeartspressed();
+        Assert.True(s.lives.DoubleOption.activeSelf);
+        EngineHost.Advance(5f);
+        Assert.Matches("^Next life in 00:1[45]\nDo you want to buy a life in 900 coins\\?$", s.lives.PopupMessage.text);
+        s.lives.OnOkPressed();
+        EngineHost.Advance(0.5f);
+        Assert.Equal("Insufficient Coins", s.loader.PopupMessage.text);
+        Assert.Equal(4, s.lives.currentPlayerLives);
+        s.loader.OnOkPressed();
+
+        PlayerPrefs.SetInt("Coin", 1000);
+        s.home.UpdateCoins();
+        s.hearts.OnHeartspressed();
+        s.lives.OnOkPressed();
+        Assert.Equal(5, s.lives.currentPlayerLives);
+        Assert.Equal(100, PlayerPrefs.GetInt("Coin"));
+        Assert.Equal("100", s.home.Coin.text);
+        Assert.Equal(1f, Time.timeScale);
     }
 }

@@ -43,12 +43,13 @@ public class LifeManager : MonoBehaviour {
 
 		// A missing save time defaults to now, which adds no offline time. Example: elapseTime 5 s
 		// and 47 s closed gives mTime 52. With lifeGenerationTime 20, that adds 2 lives, capped at
-		// 5.
+		// 5, and the 12 s left count toward the next.
 		DateTime lastTime = Convert.ToDateTime(PlayerPrefs.GetString("savetime", DateTime.Now.ToString()));
 		TimeSpan varTime = DateTime.Now.Subtract(lastTime);
 		mTime = PlayerPrefs.GetFloat("elapseTime",0f)+ (float)varTime.TotalSeconds;
 		currentPlayerLives = PlayerPrefs.GetInt("lifecount",5);
 		currentPlayerLives +=(int) (mTime/lifeGenerationTime);
+		mTime %= lifeGenerationTime;
 		currentPlayerLives = Mathf.Min(currentPlayerLives,5);
 
 		SceneManager.sceneLoaded += OnSceneChanged;
@@ -123,7 +124,7 @@ public class LifeManager : MonoBehaviour {
 		else
 		{
 			currentLifeUIPanel = GameObject.Find("HeartPanel").GetComponent<LifeUIView>();
-			currentLifeUIPanel.RefreshView();
+			currentLifeUIPanel.DecreaseLife();
 		}
 	}
 
