@@ -174,6 +174,7 @@ class HomeScene
         foreach (Sprite p in s.prizes) typeof(SampleRotation).GetField(p.name).SetValue(s.wheel, p);
         s.wheel.mAnim = s.wheel.gameObject.AddComponent<Animator>();
         s.wheel.ResultPanel = Fade("Result", s.home.WOF.transform);
+        s.wheel.ResultPanel.GetComponent<CanvasGroup>().blocksRaycasts = false;
         s.wheel.ResultImage = Fade("ResultImage", s.wheel.ResultPanel.transform);
         s.wheel.ResultImage.gameObject.AddComponent<Image>();
 
@@ -499,5 +500,157 @@ public class J6LivesTests : World
         Assert.Equal(100, PlayerPrefs.GetInt("Coin"));
         Assert.Equal("100", s.home.Coin.text);
         Assert.Equal(1f, Time.timeScale);
+    }
+}
+
+public class J7WheelTests : World
+{
+    static void Equip(params int[] guns)
+    {
+        WeaponsStatus saved = new WeaponsStatus();
+        saved.weaponsEquipped = guns;
+        PlayerPrefs.SetString("WeaponStatus", JsonUtility.ToJson(saved));
+        WeaponsStatus.initWeaponStatusClass();
+    }
+
+    static string[] Shown(HomeScene s) { return s.wheel.Slots.Select(g => g.GetComponent<Image>().sprite.name).ToArray(); }
+
+    /// <summary>Claims the target slot's prize and checks what it paid against what it shows.</summary>
+    static void ClaimAndCheck(HomeScene s)
+    {
+        string prize = Shown(s)[s.wheel.targetSlot];
+        int coins = PlayerData.instance.currentData["Coin"], lives = s.lives.currentPlayerLives;
+        int[] equipped = WeaponsStatus.getInstance().weaponsEquipped;
+        s.wheel.OnClaimPressed();
+        int[] ammo = { 80, 70, 40, 30, 20 };
+        int coinPrize = prize == "Jackpot" || prize == "Coin1000" ? 1000 : prize == "CoinAndLife" ? 500 : prize.StartsWith("Coin") ? int.Parse(prize.Substring(4)) : 0;
+        Assert.Equal(coins + coinPrize, PlayerPrefs.GetInt("Coin"));
+        Assert.Equal(PlayerPrefs.GetInt("Coin").ToString(), s.home.Coin.text);
+        Assert.Equal(lives + (prize.Contains("Life") || prize == "Jackpot" ? 1 : 0), s.lives.currentPlayerLives);
+        if (prize.StartsWith("Cat"))
+        {
+            int category = prize[3] - '1';
+            Assert.Equal(ammo[category], WeaponsStatus.getInstance().GetAmmo(equipped[category]));
+        }
+    }
+
+    [Fact]
+    public void TheWheelSpinsToItsTargetSlotAndPaysItsPrize()
+    {
+        Equip(2, 7, -1, -1, -1);
+        PlayerPrefs.SetInt("lifecount", 3);
+        HomeScene s = HomeScene.Build(wofAvailable: true);
+        EngineHost.Step(0.02f);
+        Assert.Equal(Color.white, s.home.WOFButton.color);
+
+        Assert.True(EngineHost.Click(HomeScene.ButtonTo(s.home.OpenWOF)));
+        Assert.True(EngineHost.RunUntil(() => s.home.WOF.activeSelf, 2f));
+        Assert.False(s.home.Cow.activeSelf);
+        Assert.Equal(new[] { "Cat1Gun", "Cat2Gun", "Coin300", "Coin500", "Coin700", "CoinAndLife", "Jackpot", "Life" }, Shown(s).OrderBy(n => n));
+
+        Assert.True(EngineHost.Click(HomeScene.ButtonTo(s.wheel.StartRotation, s.wheel.transform)));
+        Assert.Equal(1, HomeScene.Playing(s.audio.WheelRotate));
+        Assert.Equal(0, WOFController.instance.isWofAvailable);
+        Assert.Equal(Color.gray, s.home.WOFButton.color);
+        Assert.True(EngineHost.RunUntil(() => s.wheel.ResultPanel.GetComponent<CanvasGroup>().blocksRaycasts, 10f));
+        Assert.InRange(Time.time, 0.5f + 3 * 0.4f, 5f);
+        Assert.Equal((s.wheel.targetSlot - 2) * 45f, s.wheel.transform.localEulerAngles.z, 1);
+        Assert.Same(s.wheel.Slots[s.wheel.targetSlot].GetComponent<Image>().sprite, s.wheel.ResultImage.GetComponent<Image>().sprite);
+
+        ClaimAndCheck(s);
+        Assert.True(EngineHost.RunUntil(() => !s.home.WOF.activeSelf, 2f));
+        Assert.True(s.home.Cow.activeSelf);
+    }
+
+    [Theory]
+    [InlineData(new[] { 2, 7, 12, 17, 22 })]
+    [InlineData(new[] { -1, -1, -1, -1, -1 })]
+    public void EverySlotPaysWhatItShowsAndTheJackpotIsNeverTheTarget(int[] equipped)
+    {
+        Equip(equipped);
+        PlayerPrefs.SetInt("lifecount", 2);
+        HomeScene s = HomeScene.Build(wofAvailable: true);
+        EngineHost.Step(0.02f);
+        s.wheel.UpdateValues();
+        string[] kinds = Shown(s).Distinct().Where(n => n != "Jackpot").ToArray();
+        Assert.Equal(8, Shown(s).Length);
+        foreach (string kind in kinds)
+        {
+            for (int tries = 0; Shown(s)[s.wheel.targetSlot] != kind; tries++)
+            {
+                Assert.True(tries < 500, kind);
+                s.wheel.UpdateValues();
+                Assert.InRange(s.wheel.targetSlot, 2, 7);
+                Assert.NotEqual("Jackpot", Shown(s)[s.wheel.targetSlot]);
+            }
+            ClaimAndCheck(s);
+        }
+    }
+
+    [Fact]
+    public void ASpinIsRefusedWhileTurningAndUntilTheWheelComesBack()
+    {
+        HomeScene s = HomeScene.Build(wofAvailable: true);
+        WOFController.instance.wofGenerationTime = 10f;
+        s.home.OpenWOF();
+        EngineHost.Advance(1f);
+        s.wheel.StartRotation();
+        EngineHost.Step(0.02f);
+        s.wheel.StartRotation();
+        Assert.Equal("Already rotating!", s.loader.PopupMessage.text);
+        s.loader.OnOkPressed();
+        Assert.True(EngineHost.RunUntil(() => s.wheel.ResultPanel.GetComponent<CanvasGroup>().blocksRaycasts, 10f));
+        s.wheel.OnClaimPressed();
+        Assert.True(EngineHost.RunUntil(() => !s.home.WOF.activeSelf, 2f));
+
+        s.home.OpenWOF();
+        EngineHost.Advance(1f);
+        Assert.False(s.home.WOF.activeSelf);
+        s.wheel.StartRotation();
+        Assert.Equal("Please come back tomorrow!", s.loader.PopupMessage.text);
+        s.loader.OnOkPressed();
+        Assert.Equal(Color.gray, s.home.WOFButton.color);
+        Assert.Matches("^00:00:0[4-7]$", s.home.wofTime.text);
+        Assert.True(EngineHost.RunUntil(() => WOFController.instance.isWofAvailable == 1, 8f));
+        EngineHost.Step(0.02f);
+        Assert.Equal(Color.white, s.home.WOFButton.color);
+    }
+
+    [Fact]
+    public void BlinkTogglesTheImageEveryHalfSecond()
+    {
+        Image image = HomeScene.Make<Image>("Blink");
+        image.gameObject.AddComponent<WOFBlink>();
+        EngineHost.Advance(0.46f);
+        Assert.True(image.enabled);
+        EngineHost.Advance(0.06f);
+        Assert.False(image.enabled);
+        EngineHost.Advance(0.5f);
+        Assert.True(image.enabled);
+    }
+
+    [Theory]
+    [InlineData(4, 10f, 0)]
+    [InlineData(4, 100f, 1)]
+    [InlineData(4, 350f, 3)]
+    [InlineData(7, 359f, 6)]
+    public void RadialMenuHighlightsTheSliceUnderThePointer(int items, float degrees, int item)
+    {
+        GameObject go = new GameObject("Menu");
+        go.SetActive(false);
+        CircularMotion menu = go.AddComponent<CircularMotion>();
+        for (int i = 0; i < items; i++)
+            menu.buttons.Add(new MenuButton { name = "B" + i, SceneImage = HomeScene.Make<Image>("B" + i) });
+        go.SetActive(true);
+        double a = degrees * Math.PI / 180.0;
+        EngineHost.MoveMouse(new Vector2(Screen.width * (0.5f + 0.25f * (float)Math.Sin(a)), Screen.height * (0.5f + 0.25f * (float)Math.Cos(a))));
+        EngineHost.Step(0.02f);
+        Assert.Equal(item, menu.CurrentItem);
+        // The highlight moves only when the slice changes; slice 0 is where it starts.
+        Assert.Equal(item == 0 ? Color.white : menu.buttons[item].HighlightColor, menu.buttons[item].SceneImage.color);
+        Assert.Equal(item == 0 ? items : items - 1, menu.buttons.Count(b => b.SceneImage.color.Equals(Color.white)));
+        EngineHost.PressMouse(0);
+        EngineHost.Step(0.02f);
+        Assert.Equal(menu.buttons[item].PressColor, menu.buttons[item].SceneImage.color);
     }
 }

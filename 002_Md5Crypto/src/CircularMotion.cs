@@ -56,9 +56,9 @@ public class CircularMotion : MonoBehaviour
         float angle = (Mathf.Atan2(fromVector2M.y - centerCircle.y, fromVector2M.x - centerCircle.x) - Mathf.Atan2(toVector2M.y - centerCircle.y, toVector2M.x - centerCircle.x)) * Mathf.Rad2Deg;
         if (angle < 0) {
             angle += 360; }
-        // Slice size uses integer division: with 7 items, 360 / 7 = 51, so the slices don't cover
-        // the full circle, and an angle of 359 gives index 7, one past the end.
-        CurrentItem = (int)(angle / (360 / MenuItem));
+        // Equal slices of the full circle: with 7 items each is 51.4 degrees, so an angle of 359
+        // gives index 6, the last.
+        CurrentItem = (int)(angle / (360f / MenuItem));
         if (CurrentItem != OldItem)
         {
             // Restores the old button's color before the highlight moves on, so only one button is

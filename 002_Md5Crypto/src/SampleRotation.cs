@@ -89,12 +89,12 @@ public class SampleRotation : MonoBehaviour {
                     break;
             }
         }
-       // Coin slots fill what the guns leave, lowest value first.
+       // Coin slots fill what the guns leave, lowest value first; a fifth starts again at 300.
        int coinCount = 5 - guns.Length;
         PrineRiaLog.Log("Total Coin Slots " + coinCount);
         for (int i = 0; i < coinCount; i++)
         {
-            switch (i)
+            switch (i % 4)
             {
                 case 0:
                     currentSlotTypes.Add(SlotTypes.COIN300);
