@@ -654,3 +654,223 @@ public class J7WheelTests : World
         Assert.Equal(menu.buttons[item].PressColor, menu.buttons[item].SceneImage.color);
     }
 }
+
+public class J8MapTests : World
+{
+    /// <summary>The map's pen panel, with the pictures its Resources folder holds.</summary>
+    static MapScenePanel Panel()
+    {
+        for (int i = 1; i <= 20; i++)
+            foreach (string kind in new[] { "Friend/friend", "Enemy/enemy" })
+            {
+                Texture2D t = new Texture2D(64, 64);
+                t.name = kind.Split('/')[1] + i;
+                EngineHost.RegisterResource("Panel/" + kind + i, t);
+            }
+        GameObject go = new GameObject("PenPanel");
+        go.SetActive(false);
+        MapScenePanel p = go.AddComponent<MapScenePanel>();
+        p.friendly = HomeScene.Make<Image>("Friend", go.transform);
+        p.enemyly = HomeScene.Make<Image>("Enemy", go.transform);
+        p.reward = HomeScene.Make<Text>("Reward", go.transform);
+        p.FbName = HomeScene.Make<Text>("FbName", go.transform);
+        p.BestTime = HomeScene.Make<Text>("BestTime", go.transform);
+        p.PenName = HomeScene.Make<Text>("PenName", go.transform);
+        p.EnemyCount = HomeScene.Make<Text>("EnemyCount", go.transform);
+        p.FB_Butt = HomeScene.Make<Button>("FB", go.transform).gameObject;
+        p.Play_Butt = HomeScene.ButtonTo(p.Play, go.transform).gameObject;
+        p.Play_Butt_2 = HomeScene.ButtonTo(p.Play, go.transform).gameObject;
+        go.SetActive(true);
+        return p;
+    }
+
+    static string[] Shown(MapScenePanel p)
+    {
+        return new[] { p.friendly.sprite.texture.name, p.enemyly.sprite.texture.name, p.PenName.text, p.reward.text, p.EnemyCount.text, p.BestTime.text };
+    }
+
+    [Fact]
+    public void APenPickedOnTheMapShowsItsStatsAndPlayStartsIt()
+    {
+        PenUnlockingManager.instance.penLevel = 3;
+        PlayerPrefs.SetInt("BestScore3", 38);
+        HomeScene s = HomeScene.Build();
+        MapScenePanel panel = Panel();
+        EngineHost.Step(0.02f);
+
+        Assert.True(EngineHost.Click(HomeScene.ButtonTo(() => panel.calc(2))));
+        Assert.Equal(new[] { "friend3", "enemy3", "Pen : 3", "1500", "No. of Enemies: 7", "Best Time: 38s" }, Shown(panel));
+        Assert.False(panel.Play_Butt_2.activeSelf);
+        Assert.True(EngineHost.Click(panel.Play_Butt.GetComponent<Button>()));
+        Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "Farm", 5f));
+        Assert.Equal(2, PenUnlockingManager.instance.currentPen);
+        Assert.Equal(2, PlayerPrefs.GetInt("PenValue"));
+    }
+
+    [Theory]
+    [InlineData(5, false, "friend6", "Pen : 6", "3000", "No. of Enemies: 10", "Best Time: 0s")]
+    [InlineData(23, false, "friend4", "Pen : 24", "12000", "No. of Enemies: 28", "Best Time: 7s")]
+    [InlineData(0, true, "friend1", "Pen : 1", "500", "No. of Enemies: 5", "Best Time: 0s")]
+    public void PensPastTheLevelAreLockedAndPicturesWrapAtTwenty(int pen, bool unlocked, string friend, string name, string reward, string enemies, string best)
+    {
+        PenUnlockingManager.instance.penLevel = 3;
+        PlayerPrefs.SetInt("BestScore24", 7);
+        HomeScene s = HomeScene.Build();
+        MapScenePanel panel = Panel();
+        EngineHost.Step(0.02f);
+        panel.calc(pen);
+        Assert.Equal(new[] { friend, friend.Replace("friend", "enemy"), name, reward, enemies, best }, Shown(panel));
+        Assert.Equal(unlocked, panel.Play_Butt.GetComponent<Button>().interactable);
+        Assert.Equal(unlocked, panel.Play_Butt_2.GetComponent<Button>().interactable);
+        EngineHost.Click(panel.Play_Butt.GetComponent<Button>());
+        EngineHost.Advance(2f);
+        Assert.Equal(unlocked ? "Farm" : "Splash", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void SigningInOnTheMapSwapsThePlayButtons()
+    {
+        HomeScene s = HomeScene.Build();
+        MapScenePanel panel = Panel();
+        EngineHost.Step(0.02f);
+        Assert.True(panel.FB_Butt.activeSelf && panel.Play_Butt.activeSelf && !panel.Play_Butt_2.activeSelf);
+        Environment.SetEnvironmentVariable("FB_USER_ID", "1001");
+        Environment.SetEnvironmentVariable("FB_USER_NAME", "Ada Lovelace");
+        try
+        {
+            panel.Login();
+            EngineHost.Advance(0.1f);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("FB_USER_ID", null);
+            Environment.SetEnvironmentVariable("FB_USER_NAME", null);
+        }
+        Assert.Equal("Hello Ada", panel.FbName.text);
+        Assert.True(!panel.FB_Butt.activeSelf && !panel.Play_Butt.activeSelf && panel.Play_Butt_2.activeSelf);
+    }
+
+    [Fact]
+    public void PinchZoomStaysBetweenThreeAndFive()
+    {
+        EngineHost.SetScreenSize(1920, 1080);
+        Camera cam = HomeScene.Make<Camera>("UI Camera");
+        cam.orthographic = true;
+        cam.transform.position = new Vector3(0f, 0f, -10f);
+        ScrollRect scroll = HomeScene.Make<ScrollRect>("Scroll");
+        GameObject map = new GameObject("MapContent");
+        map.SetActive(false);
+        map.transform.SetParent(scroll.transform, false);
+        map.AddComponent<RectTransform>();
+        map.transform.localScale = new Vector3(3f, 3f, 3f);
+        ZoomAtPoint zoomer = map.AddComponent<ZoomAtPoint>();
+        zoomer.UICamera = cam;
+        zoomer.Smoothness = 10f;
+        map.SetActive(true);
+        EngineHost.Step(0.02f);
+
+        foreach (float spread in new[] { 40f, -40f })
+        {
+            float left = spread > 0 ? 900f : 300f, right = spread > 0 ? 1020f : 1620f;
+            EngineHost.TouchDown(0, new Vector2(left, 540f));
+            EngineHost.TouchDown(1, new Vector2(right, 540f));
+            EngineHost.Step(0.02f);
+            Assert.False(scroll.enabled);
+            Assert.Equal("Pivot", map.transform.parent.name);
+            for (int i = 1; i <= 12; i++)
+            {
+                EngineHost.TouchMove(0, new Vector2(left - i * spread, 540f));
+                EngineHost.TouchMove(1, new Vector2(right + i * spread, 540f));
+                EngineHost.Step(0.02f);
+                float zoom = map.transform.parent.localScale.x;
+                Assert.InRange(zoom, 3f, 5f);
+            }
+            EngineHost.Advance(3f);
+            Assert.Equal(spread > 0 ? 5f : 3f, map.transform.parent.localScale.x, 2);
+            EngineHost.TouchUp(0);
+            EngineHost.Step(0.02f);
+            Assert.Same(scroll.transform, map.transform.parent);
+            Assert.Equal(spread > 0 ? 5f : 3f, map.transform.localScale.x, 2);
+            EngineHost.Step(0.02f);
+            Assert.True(scroll.enabled);
+            EngineHost.TouchUp(1);
+            EngineHost.Step(0.02f);
+        }
+        Assert.Null(GameObject.Find("Pivot"));
+    }
+
+    [Fact]
+    public void TheMapScrollsWithinItsLimitsUnlessAPanelIsOpen()
+    {
+        GameObject panel = new GameObject("Panel");
+        panel.SetActive(false);
+        HomeScene.Make<ButPress>("ButPress").Panel = panel;
+        GameObject plain = new GameObject("Plain");
+        GameObject go = new GameObject("Scroller");
+        go.SetActive(false);
+        scrollNew scroller = go.AddComponent<scrollNew>();
+        scroller.Plain = plain;
+        scroller.upLimit = -10f;
+        scroller.downLimit = 10f;
+        go.SetActive(true);
+
+        EngineHost.TouchDown(0, new Vector2(500f, 500f));
+        for (int i = 1; i <= 10; i++)
+        {
+            EngineHost.TouchMove(0, new Vector2(500f, 500f + 5f * i));
+            EngineHost.Step(0.02f);
+        }
+        float moved = plain.transform.position.x;
+        Assert.InRange(moved, 0.5f, 10f);
+        for (int i = 1; i <= 100; i++)
+        {
+            EngineHost.TouchMove(0, new Vector2(500f, 550f + 30f * i));
+            EngineHost.Step(0.02f);
+        }
+        Assert.Equal(10f, plain.transform.position.x);
+
+        panel.SetActive(true);
+        for (int i = 1; i <= 10; i++)
+        {
+            EngineHost.TouchMove(0, new Vector2(500f, 3550f - 30f * i));
+            EngineHost.Step(0.02f);
+        }
+        Assert.Equal(10f, plain.transform.position.x);
+    }
+
+    [Fact]
+    public void MapPiecesPressTheirButtonsAndHandOutTheirPictures()
+    {
+        GameObject pen = new GameObject("Pen");
+        pen.SetActive(false);
+        DOTweenAnimation press = pen.AddComponent<DOTweenAnimation>();
+        press.animationType = DOTweenAnimation.AnimationType.Scale;
+        press.endValueV3 = new Vector3(1.2f, 1.2f, 1.2f);
+        press.duration = 0.1f;
+        press.autoPlay = false;
+        PenButton button = pen.AddComponent<PenButton>();
+        pen.SetActive(true);
+        EngineHost.Step(0.02f);
+        button.OnButtonDown();
+        EngineHost.Advance(0.2f);
+        Assert.Equal(1.2f, pen.transform.localScale.x, 3);
+        button.OnButtonUp();
+        EngineHost.Advance(0.2f);
+        Assert.Equal(1f, pen.transform.localScale.x, 3);
+
+        mapViewContent content = HomeScene.Make<mapViewContent>("Content");
+        content.LockedPenImages = new[] { HomeScene.Sprite("locked1"), HomeScene.Sprite("locked2") };
+        content.CurrentPenImages = new[] { HomeScene.Sprite("current1") };
+        content.CompletedPens = new[] { HomeScene.Sprite("done1") };
+        Assert.Same(content, mapViewContent.instance);
+        Assert.Equal("locked2", content.getLockedPenImage(2).name);
+        Assert.Equal("current1", content.getCurrentPenImage(1).name);
+        Assert.Equal("done1", content.getCompletedPenImage(1).name);
+
+        for (int i = 0; i < 3; i++) new GameObject("Tile" + i).tag = "map";
+        new GameObject("Hidden") { tag = "map" }.SetActive(false);
+        objPooling pool = HomeScene.Make<objPooling>("Pool");
+        EngineHost.Step(0.02f);
+        Assert.Equal(3, pool.mapNum.Count);
+    }
+}
