@@ -24,8 +24,8 @@ public class CircularMotion : MonoBehaviour
 
     void Start()
     {
-        // The slice count comes from the list size; an empty list makes the division by MenuItem
-        // below fail.
+        // The slice count comes from the list size; with an empty list a press finds no button
+        // to colour and fails.
         MenuItem = buttons.Count;
         print(MenuItem+">>>>>>>>>>");
         for (int a = 0; a < buttons.Count; a++)
