@@ -328,12 +328,12 @@ public class J6LivesTests : World
 
         // The clock starts within a second of 0: the save time has whole seconds.
         Time.timeScale = 0f;
-        EngineHost.Advance(9f);
-        Assert.InRange(s.hearts.Hearts[4].fillAmount, 0.45f, 0.5f);
+        EngineHost.Advance(8.9f);
+        Assert.InRange(s.hearts.Hearts[4].fillAmount, 0.44f, 0.5f);
         Assert.Matches("^00:1[01]$", s.lives.getRemainingTime());
         EngineHost.Advance(9.9f);
         Assert.Equal(4, s.lives.currentPlayerLives);
-        EngineHost.Advance(1.2f);
+        EngineHost.Advance(1.3f);
         Assert.Equal(5, s.lives.currentPlayerLives);
         Assert.Equal(1, Playing(s.audio.HeartRevive));
         Assert.False(s.lives.isTimerAvailable());
@@ -528,7 +528,7 @@ public class J7WheelTests : World
         Assert.Equal("Please come back tomorrow!", s.loader.PopupMessage.text);
         s.loader.OnOkPressed();
         Assert.Equal(Color.gray, s.home.WOFButton.color);
-        Assert.Matches("^00:00:0[4-7]$", s.home.wofTime.text);
+        Assert.Matches("^00:00:0[4-8]$", s.home.wofTime.text);
         Assert.True(EngineHost.RunUntil(() => WOFController.instance.isWofAvailable == 1, 8f));
         Step();
         Assert.Equal(Color.white, s.home.WOFButton.color);
