@@ -244,8 +244,8 @@ public class HomeUIManager : MonoBehaviour
 
     public void PlayMusic()
     {
-        // Stops the interval coroutine by name first, so returning to this screen does not stack a
-        // second set of rooster, hen and moo sounds.
+        // PlayAudioWithIntervalAudios replaces the running interval coroutine, so returning to this
+        // screen does not stack a second set of rooster, hen and moo sounds.
         AudioController.instance.StopCoroutine("PlayIntervalSounds");
         AudioController.instance.
         PlayAudioWithIntervalAudios(AudioController.instance.FarmClip,
