@@ -90,12 +90,12 @@ public class AIFollow : MonoBehaviour {
 		fromPoints = new List<Vector3>();
         invalidPoints = new List<Vector3>();
 
-        // The outer loop steps x by cols and the inner loop steps z by rows, starting one cell
+        // The outer loop steps x by rows and the inner loop steps z by cols, starting one cell
         // below the top edge.
-        for (int i = 0; i< cols; i ++)
+        for (int i = 0; i< rows; i ++)
 		{
 			float temp_x = corner1.x + diffX * i;
-			for(int j = 1; j <= rows ; j ++)
+			for(int j = 1; j <= cols ; j ++)
 			{
 				Vector3 point = new Vector3(temp_x , corner1.y, corner1.z - diffZ * j);
 				// Cast from 10 above the grid, with 15 reach, so hits are found down to about 5

@@ -259,7 +259,7 @@ public static class NodeCalculate
                     point = new Vector3(sourceNode.x + Mathf.Clamp(temp_x, -DiffX, DiffX), 1.1f,
                         sourceNode.z);
                 break;
-            case 7:
+            default:
                 if (temp_z == 0)
                 {
                     point = new Vector3(sourceNode.x + Mathf.Clamp(temp_x, -DiffX, DiffX), 1.1f,
@@ -279,8 +279,8 @@ public static class NodeCalculate
         Vector3 rayPoint = new Vector3(point.x, point.y + 10, point.z);
         counter++;
         // A candidate over "base" or "Player" is accepted unless it was visited already. Any other
-        // tag makes it retry with the next case. Once counter passes 8, the last candidate is kept
-        // anyway.
+        // tag makes it retry with the next case. The ninth try repeats case 7, and once counter
+        // passes 8 that last candidate is kept anyway.
         if (Physics.Raycast(rayPoint, Vector3.down, out RaycastHit hit, 15f ))
         {
             // A candidate with no ray hit at all is accepted without the visited check.
