@@ -574,6 +574,7 @@ public class UIManager : MonoBehaviour
     }
     public void GameOverWater()
     {
+        waterGameover = true;
         checkRevive();
     }
     public void Skateboard()

@@ -91,6 +91,9 @@ namespace UnityEngine
 
             SceneManager.ActivatePending();
 
+            // As in the engine, a script's Start runs before its first FixedUpdate and physics step.
+            foreach (MonoBehaviour mb in Active())
+                if (!mb.startCalled) CallStart(mb);
             while (Time.fixedClock + Time.fixedDeltaTime <= Time.scaledTime + 1E-6f && Time.fixedDeltaTime > 0f)
             {
                 Time.fixedClock += Time.fixedDeltaTime;

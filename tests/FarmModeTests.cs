@@ -1,0 +1,258 @@
+// Issue 8: farm mode (J15 the run, its states and HUD; J16 the cow). The farm scene is built here as
+// its author would have laid it out: the cow on a ground plane, the managers, the HUD objects.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.UI;
+using Xunit;
+
+public class FarmModeTests : World
+{
+    const int Ground = 9, Wall = 10;
+
+    GameObject root, cow, cowBody, gameOver, gameOverWater;
+    FarmModeManager farm;
+    UIManager ui;
+    CollisionManagerFarm collisions;
+    Text coins;
+    Image health;
+    Text[] objectiveTexts = new Text[3];
+
+    static object Field(object o, string name)
+    {
+        for (Type t = o.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null) return f.GetValue(o);
+        }
+        throw new ArgumentException(name);
+    }
+
+    static void Set(object o, string name, object value)
+    {
+        for (Type t = o.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null) { f.SetValue(o, value); return; }
+        }
+        throw new ArgumentException(name);
+    }
+
+    GameObject Obj(string name, Transform parent = null, Vector3 position = default)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent ?? root.transform);
+        go.transform.localPosition = position;
+        return go;
+    }
+
+    /// <summary>Gives every unset inspector reference of the script its own object, as the scene does.</summary>
+    void Wire(Component c)
+    {
+        for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if ((!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetValue(c) as UnityEngine.Object != null) continue;
+                if (f.FieldType == typeof(GameObject)) f.SetValue(c, Obj(f.Name, c.transform));
+                else if (typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType.Assembly == typeof(Image).Assembly
+                    && !f.FieldType.IsAbstract && !typeof(Collider).IsAssignableFrom(f.FieldType))
+                    f.SetValue(c, f.FieldType == typeof(Transform) ? Obj(f.Name, c.transform).transform : Obj(f.Name, c.transform).AddComponent(f.FieldType));
+            }
+    }
+
+    GameObject[] Objects(string name, int count, Transform parent)
+    {
+        GameObject[] list = new GameObject[count];
+        for (int i = 0; i < count; i++) list[i] = Obj(name + i, parent);
+        return list;
+    }
+
+    /// <summary>The farm scene of a returning player (tutorials seen) entering the farm for the pen.</summary>
+    void BuildFarm(int pen = 0, int coinsSaved = 0)
+    {
+        EngineHost.Reset("Farm");
+        PlayerPrefs.SetInt("TutorialState", 12);
+        PlayerPrefs.SetInt("farmviewtutorial", 1);
+        PlayerPrefs.SetInt("PenValue", pen);
+        PlayerPrefs.SetInt("Coin", coinsSaved);
+        PlayerPrefs.SetInt("Music", 1);
+        PlayerPrefs.SetInt("Sound", 1);
+        foreach (string seen in new[] { "HIDEOUTTUTORIAL", "OBSTACLE", "SKATEBOARDTUTORIAL", "JETPACKTUTORIAL", "FRONTHITTUTORIAL" })
+            PlayerPrefs.SetInt(seen, 1);
+
+        // Kept from the earlier scenes.
+        new GameObject("AudioController").AddComponent<AudioController>();
+        LifeManager lives = new GameObject("LifeManager").AddComponent<LifeManager>();
+        LifeUIView hearts = new GameObject("HeartPanel").AddComponent<LifeUIView>();
+        hearts.Hearts = new Image[5];
+        for (int i = 0; i < 5; i++) hearts.Hearts[i] = new GameObject("Heart").AddComponent<Image>();
+        lives.currentLifeUIPanel = hearts;
+
+        root = new GameObject("Farm");
+        root.SetActive(false);
+
+        GameObject ground = Obj("Ground", null, new Vector3(0f, -5f, 0f));
+        ground.layer = Ground;
+        ground.AddComponent<BoxCollider>().size = new Vector3(800f, 10f, 800f);
+
+        cow = Obj("Cow", null, new Vector3(0f, 0.5f, 0f));
+        cow.tag = "Player";
+        Rigidbody body = cow.AddComponent<Rigidbody>();
+        body.constraints = RigidbodyConstraints.FreezeRotation;
+        cow.AddComponent<NavMeshObstacle>();
+        collisions = cow.AddComponent<CollisionManagerFarm>();
+        Transform rays = Obj("RaycastPoints", cow.transform).transform;
+        Obj("Front", rays, new Vector3(0f, 0f, 1f));
+        Obj("Back", rays, new Vector3(0f, 0f, -1f));
+        cowBody = Obj("Player", cow.transform);
+        cowBody.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 2f);
+        Animation clips = cowBody.AddComponent<Animation>();
+        foreach (string clip in new[] { "Idle", "Run", "Left", "Right", "Run Tail", "Left Tail", "Right Tail", "Hit", "Die", "Anger1" })
+            EngineHost.AddAnimationClip(clips, clip, clip == "Hit" ? 0.6f : 1f, clip != "Hit" && clip != "Die");
+        cowBody.AddComponent<PlayerAnimation>();
+        Obj("PlayerWithJetpack", cow.transform).SetActive(false);
+        GameObject skate = Obj("PlayerWithSkateboard", cow.transform);
+        skate.SetActive(false);
+        foreach (string clip in new[] { "SkateboardIdle", "SkateboardLeft", "SkateboardRight" })
+            EngineHost.AddAnimationClip(skate.AddComponent<Animation>(), clip, 1f, true);
+        Obj("RayStartPoint", cow.transform, new Vector3(0f, 0f, 1f));
+        Obj("ShockWave", cow.transform).AddComponent<SphereCollider>().isTrigger = true;
+        Obj("GPSArrow", cow.transform, new Vector3(0f, 2f, 0f)).AddComponent<MeshRenderer>();
+
+        GameObject rig = Obj("CameraRig");
+        GameObject camera = Obj("Camera", rig.transform, new Vector3(0f, 5f, -10f));
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        camera.AddComponent<CameraFollower>();
+
+        foreach (string tag in new[] { "CoinsParent", "PowerupPositions", "Windmills", "DynamicObjectsParent", "IntrudersParent" })
+            Obj(tag).tag = tag;
+        for (int i = 0; i < 4; i++)
+            Obj("PowerupSpot", GameObject.FindWithTag("PowerupPositions") == null ? FindChild("PowerupPositions") : null,
+                new Vector3(i < 2 ? 80f : -80f, 0.5f, i % 2 == 0 ? 80f : -80f));
+        Transform tutorial = Obj("TutorialScreens").transform;
+        tutorial.gameObject.tag = "TutorialScreens";
+        Objects("Tutorial", 10, tutorial);
+        Transform zones = Obj("Zones").transform;
+        Transform startZone = Obj("Zone0", zones).transform;
+        collisions.initalZone = startZone;
+
+        GameObject managers = Obj("Managers");
+        managers.AddComponent<EnemyData>();
+        // Intruders are not part of these jobs: the spawner stays off, as during the tutorial.
+        managers.AddComponent<EnemyManagerFarmMode>().enabled = false;
+        managers.AddComponent<GPSArrowColors>();
+
+        GameObject uiObject = Obj("HUD");
+        ui = uiObject.AddComponent<UIManager>();
+        Wire(ui);
+        ui.BuyObjectiveButtons = Objects("Buy", 20, uiObject.transform);
+        coins = (Text)Field(ui, "coinsText");
+        health = (Image)Field(ui, "health");
+        gameOver = (GameObject)Field(ui, "gameOver");
+        gameOverWater = (GameObject)Field(ui, "gameOverWater");
+        gameOver.SetActive(false);
+        gameOverWater.SetActive(false);
+        GameObject screen = (GameObject)Field(ui, "objectivesScreen");
+        screen.AddComponent<RectTransform>();
+        screen.AddComponent<DOTweenAnimation>();
+        object objectiveUI = Field(ui, "objectiveUI");
+        GameObject[] ticks = Objects("Tick", 3, screen.transform);
+        foreach (GameObject tick in ticks) tick.SetActive(false);
+        for (int i = 0; i < 3; i++) objectiveTexts[i] = Obj("Objective" + i, screen.transform).AddComponent<Text>();
+        Set(objectiveUI, "tick", ticks);
+        Set(objectiveUI, "objectiveText", objectiveTexts);
+        ui.mlinearCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+
+        GameObject farmObject = Obj("FarmModeManager");
+        farm = farmObject.AddComponent<FarmModeManager>();
+        Wire(farm);
+        Set(farm, "playerObstacles", (LayerMask)(1 << Ground));
+        Set(farm, "frontHitStopPlayer", (LayerMask)(1 << Wall));
+        Set(farm, "collisionManager", collisions);
+        farm.Marker = Objects("Pen", 20, farmObject.transform);
+        foreach (GameObject marker in farm.Marker) Obj("Gate", marker.transform).AddComponent<MeshRenderer>();
+        farm.playerSpawnPoints = new List<PlayerSpawnPoint>();
+        for (int i = 0; i < 20; i++)
+            farm.playerSpawnPoints.Add(new PlayerSpawnPoint { position = new Vector3(i, 0.5f, 0f), zone = startZone });
+        farm.cameraTarget.transform.SetParent(cow.transform);
+        farm.cameraTarget.transform.localPosition = new Vector3(0f, 5f, -10f);
+        Obj("TopView", farm.cameraTarget.transform, new Vector3(0f, 20f, 0f));
+        Obj("JetpackView", farm.cameraTarget.transform, new Vector3(0f, 10f, -20f));
+
+        root.SetActive(true);
+    }
+
+    Transform FindChild(string name)
+    {
+        foreach (Transform t in root.transform) if (t.name == name) return t;
+        return null;
+    }
+
+    /// <summary>A box collider in the farm, tagged as the game's collision code reads it.</summary>
+    GameObject Box(string tag, Vector3 position, Vector3 size, bool trigger = false, int layer = 0)
+    {
+        GameObject go = new GameObject(tag);
+        go.tag = tag;
+        go.layer = layer;
+        go.transform.position = position;
+        BoxCollider box = go.AddComponent<BoxCollider>();
+        box.size = size;
+        box.isTrigger = trigger;
+        return go;
+    }
+
+    float Yaw { get { return cow.transform.eulerAngles.y; } }
+
+    Vector2 RightHalf { get { return new Vector2(Screen.width * 0.75f, Screen.height / 2f); } }
+
+    [Fact]
+    public void RunStartsAtThePenSpawnShowsTheHudPausesResumesAndEndsInWaterAfterTheReviveOffer()
+    {
+        BuildFarm(1, 40);
+        new GameObject("AdManager").AddComponent<AdManagerPrineRia>();
+        GameObject panel = EngineHost.CreatePrefab("RevivePanel");
+        panel.AddComponent<RevivePlayer>().TimerImage = new GameObject("Timer").AddComponent<Image>();
+        panel.GetComponent<RevivePlayer>().TimerImage.transform.SetParent(panel.transform);
+        EngineHost.RegisterResource("RevivePanel", panel);
+
+        EngineHost.Advance(2f);
+        Assert.Equal(GameState.Running, farm.gameState);
+        Assert.Equal("40", coins.text);
+        Assert.Equal(1f, health.fillAmount);
+        Assert.Equal("Collect 300 coins. 300 left.", objectiveTexts[0].text);
+        Assert.Equal("Get 20 head hits. 20 left.", objectiveTexts[1].text);
+        Assert.Equal("Break 10 items. 10 left.", objectiveTexts[2].text);
+        Assert.True(farm.Marker[1].activeSelf && !farm.Marker[0].activeSelf);
+        Assert.Equal(1f, cow.transform.position.x, 2);
+        Assert.InRange(cow.transform.position.z, 3f, 6f);
+
+        ui.Pause();
+        EngineHost.TouchDown(0, RightHalf);
+        EngineHost.Advance(0.5f);
+        Assert.Equal(GameState.Paused, farm.gameState);
+        Assert.Equal(0f, Yaw, 2);
+        ui.Resume();
+        EngineHost.Advance(0.5f);
+        EngineHost.TouchUp(0);
+        Assert.InRange(Yaw, 30f, 90f);
+
+        GameObject water = Box("Water", cow.transform.position + cow.transform.forward * 4f, new Vector3(20f, 2f, 2f), true);
+        Assert.True(EngineHost.RunUntil(() => Time.timeScale == 0f, 1f));
+        Assert.Equal(GameState.Over, farm.gameState);
+        Assert.Equal(4, LifeManager.instance.currentPlayerLives);
+        GameObject offer = GameObject.Find("RevivePanel(Clone)");
+        Assert.Equal(0f, Time.timeScale);
+        EngineHost.Advance(9f);
+        Assert.True(offer != null);
+        Assert.InRange(offer.GetComponent<RevivePlayer>().TimerImage.fillAmount, 0.85f, 0.95f);
+        EngineHost.Advance(1.2f);
+        Assert.True(offer == null);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(gameOverWater.activeSelf && !gameOver.activeSelf);
+    }
+
+}
