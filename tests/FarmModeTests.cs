@@ -13,7 +13,7 @@ public class FarmModeTests : World
 {
     const int Ground = 9, Wall = 10;
 
-    GameObject root, cow, cowBody, gameOver, gameOverWater;
+    GameObject root, ground, cow, cowBody, gameOver, gameOverWater;
     FarmModeManager farm;
     UIManager ui;
     CollisionManagerFarm collisions;
@@ -94,7 +94,7 @@ public class FarmModeTests : World
         root = new GameObject("Farm");
         root.SetActive(false);
 
-        GameObject ground = Obj("Ground", null, new Vector3(0f, -5f, 0f));
+        ground = Obj("Ground", null, new Vector3(0f, -5f, 0f));
         ground.layer = Ground;
         ground.AddComponent<BoxCollider>().size = new Vector3(800f, 10f, 800f);
 
@@ -107,8 +107,10 @@ public class FarmModeTests : World
         Transform rays = Obj("RaycastPoints", cow.transform).transform;
         Obj("Front", rays, new Vector3(0f, 0f, 1f));
         Obj("Back", rays, new Vector3(0f, 0f, -1f));
+        // The model is imported at a tenth of its size and scaled back up.
         cowBody = Obj("Player", cow.transform);
-        cowBody.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 2f);
+        cowBody.transform.localScale = new Vector3(10f, 10f, 10f);
+        cowBody.AddComponent<BoxCollider>().size = new Vector3(0.1f, 0.1f, 0.2f);
         Animation clips = cowBody.AddComponent<Animation>();
         foreach (string clip in new[] { "Idle", "Run", "Left", "Right", "Run Tail", "Left Tail", "Right Tail", "Hit", "Die", "Anger1" })
             EngineHost.AddAnimationClip(clips, clip, clip == "Hit" ? 0.6f : 1f, clip != "Hit" && clip != "Die");
@@ -255,4 +257,123 @@ public class FarmModeTests : World
         Assert.True(gameOverWater.activeSelf && !gameOver.activeSelf);
     }
 
+
+    [Fact]
+    public void CowRunsAheadTurnsWithTheTouchedHalfAndDropsToTheGroundBelowAnEdge()
+    {
+        BuildFarm();
+        ground.GetComponent<BoxCollider>().size = new Vector3(800f, 10f, 440f);
+        ground.transform.position = new Vector3(0f, -5f, -200f);
+        Box("Untagged", new Vector3(0f, -25f, 0f), new Vector3(800f, 10f, 800f), false, Ground);
+        Animation clips = cowBody.GetComponent<Animation>();
+
+        EngineHost.Advance(2f);
+        Assert.True(clips.IsPlaying("Run"));
+        Vector3 from = cow.transform.position;
+        EngineHost.Advance(0.5f);
+        Assert.Equal(5f, cow.transform.position.z - from.z, 0);
+        Assert.Equal(0.5f, cow.transform.position.y, 1);
+
+        EngineHost.TouchDown(0, new Vector2(Screen.width * 0.25f, Screen.height / 2f));
+        EngineHost.Advance(0.5f);
+        Assert.True(clips.IsPlaying("Left"));
+        Assert.InRange(Yaw, 270f, 330f);
+        EngineHost.TouchUp(0);
+        EngineHost.TouchDown(1, RightHalf);
+        EngineHost.Advance(0.5f);
+        EngineHost.TouchUp(1);
+        Assert.True(Yaw < 10f || Yaw > 350f);
+
+        // Off the edge nothing is under the cow: it drops until the lower ground is in reach, then runs on.
+        Assert.True(EngineHost.RunUntil(() => cow.transform.position.y < -10f, 5f));
+        Assert.Equal(0f, cow.GetComponent<Rigidbody>().velocity.z, 1);
+        EngineHost.Advance(1f);
+        Assert.InRange(cow.transform.position.y, -19.5f, -16.5f);
+        Assert.Equal(10f, cow.GetComponent<Rigidbody>().velocity.z, 0);
+    }
+
+    [Fact]
+    public void FieldHidesTheCowUntilTheHideoutTimeEndsAndTheCowLeavesTheField()
+    {
+        BuildFarm();
+        GameObject field = Box("FieldExit", new Vector3(6f, 0.5f, 14f), new Vector3(20f, 4f, 20f), true);
+        field.name = "Field0";
+        Box("Field", Vector3.zero, new Vector3(16f, 4f, 8f), true).transform.SetParent(field.transform, false);
+        GameObject timer = (GameObject)Field(ui, "hideoutUIObject");
+        EngineHost.AddAnimationClip(timer.AddComponent<Animation>(), "Hideout", 1f);
+        Set(timer.AddComponent<EndHideout>(), "player", collisions);
+        GameObject pause = (GameObject)Field(ui, "pauseButton");
+
+        Assert.True(EngineHost.RunUntil(() => farm.hideOutState == HideOutState.OnGoingCowGoingToHideOutPosition, 3f));
+        Assert.True(timer.activeSelf && !pause.activeSelf);
+        Assert.True(EngineHost.RunUntil(() => farm.hideOutState == HideOutState.OnGoingCowIdle, 2f));
+        Vector3 hidden = cow.transform.position;
+        EngineHost.Advance(1f);
+        Assert.InRange(Vector3.Distance(hidden, cow.transform.position), 0f, 0.05f);
+        Assert.InRange(Vector3.Distance(new Vector3(hidden.x, 0.5f, hidden.z), field.transform.position), 0f, 2f);
+        Assert.InRange(Yaw, 45f, 55f);
+        Assert.True(cowBody.GetComponent<Animation>().IsPlaying("Idle"));
+
+        EngineHost.FireAnimationEvent(timer, "End");
+        Assert.Equal(HideOutState.OnGoingCowMoving, farm.hideOutState);
+        Assert.False(timer.activeSelf);
+        Assert.True(EngineHost.RunUntil(() => farm.hideOutState == HideOutState.NoHideOut, 3f));
+        Assert.True(pause.activeSelf);
+        Assert.InRange(cow.transform.position.x, 15f, 18f);
+    }
+
+    /// <summary>An intruder as the spawner places it: agent on the root, body, hit point, effects, and
+    /// the "Enemy" trigger in which the cow strikes.</summary>
+    EnemyFarmMode Intruder(Vector3 position)
+    {
+        GameObject root = Obj("Intruder", GameObject.FindWithTag("IntrudersParent").transform, position);
+        root.AddComponent<NavMeshAgent>();
+        GameObject body = Obj("Body", root.transform);
+        body.AddComponent<SkinnedMeshRenderer>();
+        body.AddComponent<Rigidbody>().isKinematic = true;
+        foreach (string clip in new[] { "Run", "Attack", "Idle", "Hit" })
+            EngineHost.AddAnimationClip(body.AddComponent<Animation>(), clip, 1f, true);
+        Obj("HitPoint", root.transform);
+        Obj("HitEffect", root.transform).AddComponent<ParticleSystem>();
+        Obj("Trail", root.transform).SetActive(false);
+        GameObject reach = Obj("Reach", root.transform);
+        reach.tag = "Enemy";
+        SphereCollider sphere = reach.AddComponent<SphereCollider>();
+        sphere.isTrigger = true;
+        sphere.radius = 10f;
+        EnemyFarmMode enemy = new EnemyFarmMode(root.transform, new Direction(1f, 1f));
+        EnemyManagerFarmMode.instance.enemies.Add(enemy);
+        return enemy;
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void CowLungesAtAnIntruderInReachUnlessSomethingBlocksThePath(bool wall)
+    {
+        BuildFarm();
+        EnemyFarmMode enemy = Intruder(new Vector3(6f, 0.5f, 6f));
+        if (wall) Box("Wall", new Vector3(3.5f, 0.5f, 3.5f), new Vector3(1f, 3f, 1f), false, Wall);
+
+        EngineHost.Advance(0.1f);
+        PlayerFarmMode player = PlayerFarmMode.instance;
+        Assert.Equal(!wall, player.isHitInProgress);
+        if (wall)
+        {
+            Assert.Equal(EnemyState.FollowingCow, enemy.state);
+            return;
+        }
+        Assert.Equal(EnemyState.Dead, enemy.state);
+        Assert.True(EngineHost.RunUntil(() => Yaw > 44f, 2f));
+        Assert.InRange(Vector3.Distance(cow.transform.position, enemy.hitPoint.position), 0.5f, 1.1f);
+
+        EngineHost.FireAnimationEvent(cowBody, "OnHit");
+        Assert.True(enemy.trail.activeSelf && enemy.hitEffect.isPlaying && !enemy.navmesh.enabled);
+        Assert.True(enemy.rigidbody.velocity.y > 1000f);
+        Assert.Equal(0.1f, ((Image)Field(ui, "angerLevel")).fillAmount, 3);
+        EngineHost.FireAnimationEvent(cowBody, "OnHitCompleted");
+        EngineHost.Advance(0.1f);
+        Assert.False(player.isHitInProgress);
+        Assert.True(cowBody.GetComponent<Animation>().IsPlaying("Run"));
+    }
 }

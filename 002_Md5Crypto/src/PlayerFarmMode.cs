@@ -789,7 +789,7 @@ public class PlayerFarmMode : Player {
         movementValue = (movementTarget - rigidbody.position) / 9;
         // The lunge is allowed only if no blocking object lies on the path; the box is the player
         // collider scaled by 23.
-        return !Physics.BoxCast(transform.position + playerCollider.center, playerCollider.size * 23 / 2, rotationTarget.normalized, Quaternion.Euler(rotationTarget), Vector3.Distance(movementTarget, rigidbody.position), objectsThatCanStopFrontHit);
+        return !Physics.BoxCast(transform.position + playerCollider.center, playerCollider.size * 23 / 2, (movementTarget - rigidbody.position).normalized, Quaternion.Euler(rotationTarget), Vector3.Distance(movementTarget, rigidbody.position), objectsThatCanStopFrontHit);
     }
     private float rotationInOneFrame;
     private Vector3 rotationTarget, rotationValue;
