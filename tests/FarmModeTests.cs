@@ -114,9 +114,10 @@ public class FarmModeTests : World
         Animation clips = cowBody.AddComponent<Animation>();
         foreach (string clip in new[] { "Idle", "Run", "Left", "Right", "Run Tail", "Left Tail", "Right Tail", "Hit", "Die", "Anger1" })
             EngineHost.AddAnimationClip(clips, clip, clip == "Hit" ? 0.6f : 1f, clip != "Hit" && clip != "Die");
-        cowBody.AddComponent<PlayerAnimation>();
-        Obj("PlayerWithJetpack", cow.transform).SetActive(false);
-        GameObject skate = Obj("PlayerWithSkateboard", cow.transform);
+        Wire(cowBody.AddComponent<PlayerAnimation>());
+        GameObject plane = Obj("PlayerWithJetpack", cow.transform), skate = Obj("PlayerWithSkateboard", cow.transform);
+        plane.AddComponent<BoxCollider>().size = skate.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 2f);
+        plane.SetActive(false);
         skate.SetActive(false);
         foreach (string clip in new[] { "SkateboardIdle", "SkateboardLeft", "SkateboardRight" })
             EngineHost.AddAnimationClip(skate.AddComponent<Animation>(), clip, 1f, true);
@@ -132,12 +133,10 @@ public class FarmModeTests : World
 
         foreach (string tag in new[] { "CoinsParent", "PowerupPositions", "Windmills", "DynamicObjectsParent", "IntrudersParent" })
             Obj(tag).tag = tag;
-        for (int i = 0; i < 4; i++)
-            Obj("PowerupSpot", GameObject.FindWithTag("PowerupPositions") == null ? FindChild("PowerupPositions") : null,
-                new Vector3(i < 2 ? 80f : -80f, 0.5f, i % 2 == 0 ? 80f : -80f));
+        Obj("PowerupSpot", FindChild("PowerupPositions"), new Vector3(80f, 0.5f, -80f));
         Transform tutorial = Obj("TutorialScreens").transform;
         tutorial.gameObject.tag = "TutorialScreens";
-        Objects("Tutorial", 10, tutorial);
+        foreach (GameObject step in Objects("Tutorial", 10, tutorial)) step.SetActive(false);
         Transform zones = Obj("Zones").transform;
         Transform startZone = Obj("Zone0", zones).transform;
         collisions.initalZone = startZone;
@@ -375,5 +374,137 @@ public class FarmModeTests : World
         EngineHost.Advance(0.1f);
         Assert.False(player.isHitInProgress);
         Assert.True(cowBody.GetComponent<Animation>().IsPlaying("Run"));
+    }
+
+    [Fact]
+    public void BreakingTheLastObstacleOfThePensGoalsShowsThePenAndUnlocksIt()
+    {
+        BuildFarm();
+        EngineHost.Advance(1f);
+        Dictionary<string, int> data = PlayerData.instance.currentData;
+        data["CoinObjectives"] = 100;
+        data["EnemyHitsObjectives"] = 10;
+        data["ObjectHitsObjectives"] = 4;
+        GameObject barrel = Obj("Barrel", null, new Vector3(0f, 0.5f, 12f));
+        Box("ExplodingObstacle", barrel.transform.position, Vector3.one).transform.SetParent(barrel.transform);
+
+        Assert.True(EngineHost.RunUntil(() => farm.gameState == GameState.Paused, 3f));
+        Assert.Equal(5, data["ObjectHitsObjectives"]);
+        Assert.Equal("Break 5 items. 0 left.", objectiveTexts[2].text);
+        Assert.Equal(1, GameObject.FindWithTag("CoinsParent").transform.childCount);
+        EngineHost.Advance(2f);
+        Assert.Equal(farm.Marker[0].transform.position + new Vector3(50f, 50f, 0f), CameraFollower.instance.transform.position);
+        Assert.True(PenUnlockingManager.instance.IsPenAvailableForUnlocking);
+        Assert.True(EngineHost.RunUntil(() => farm.gameState == GameState.Running, 5f));
+        Assert.False(PenUnlockingManager.instance.IsPenAvailableForUnlocking);
+        Assert.Equal(0, PlayerPrefs.GetInt("UnlockedPen"));
+    }
+
+    [Fact]
+    public void CoinsTheCowRunsOverAreCountedShownAndSavedWhenTheFarmCloses()
+    {
+        BuildFarm(0, 40);
+        GameObject coin = Box("Coin", new Vector3(0f, 0.5f, 20f), Vector3.one, true);
+        coin.transform.SetParent(GameObject.FindWithTag("CoinsParent").transform);
+
+        Assert.True(EngineHost.RunUntil(() => coin == null, 4f));
+        Assert.Equal("41", coins.text);
+        Assert.Equal(1, PlayerData.instance.currentData["CoinObjectives"]);
+        Assert.Equal(40, PlayerPrefs.GetInt("Coin"));
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Main");
+        EngineHost.Step(0.02f);
+        Assert.Equal(41, PlayerPrefs.GetInt("Coin"));
+    }
+
+    [Fact]
+    public void VehicleContactCostsHealthEachStepUntilTheRunIsOverAndTheGameOverScreenShows()
+    {
+        BuildFarm();
+        LifeManager.instance.canRevive = false;
+        PlayerData.instance.currentData["Health"] = 25;
+        GameObject car = Box("Vehicle", new Vector3(0f, 1f, 8f), new Vector3(4f, 2f, 2f));
+        car.AddComponent<Rigidbody>().isKinematic = true;
+
+        Assert.True(EngineHost.RunUntil(() => health.fillAmount < 0.02f, 3f));
+        Assert.Equal(GameState.Running, farm.gameState);
+        Assert.True(EngineHost.RunUntil(() => farm.gameState == GameState.Over, 1f));
+        Assert.True(cowBody.GetComponent<Animation>().IsPlaying("Die"));
+        Assert.Equal(4, LifeManager.instance.currentPlayerLives);
+        EngineHost.Advance(1f);
+        EngineHost.FireAnimationEvent(cowBody, "GameOver");
+        EngineHost.Advance(3.2f);
+        Assert.False(gameOver.activeSelf);
+        EngineHost.Advance(0.2f);
+        Assert.True(gameOver.activeSelf && !gameOverWater.activeSelf);
+    }
+
+    [Fact]
+    public void TutorialStepFiveLetsTheCowRunUntilItHasTurnedBothWaysThenPausesForTheObjectives()
+    {
+        BuildFarm();
+        PlayerPrefs.SetInt("TutorialState", 5);
+        EngineHost.Advance(2f);
+        Assert.Equal(GameState.Paused, farm.gameState);
+        Assert.True(EngineHost.RunUntil(() => ui.tutorialObjects[5].activeSelf, 1f));
+        Assert.Equal(GameState.Running, farm.gameState);
+        Assert.True(farm.isTutorialActive && !EnemyManagerFarmMode.instance.enabled);
+
+        EngineHost.TouchDown(0, RightHalf);
+        EngineHost.Advance(0.3f);
+        EngineHost.TouchUp(0);
+        EngineHost.Advance(0.1f);
+        Assert.True(Yaw > 10f);
+        EngineHost.TouchDown(1, new Vector2(10f, 10f));
+        EngineHost.Advance(0.1f);
+        Assert.Equal(6, PlayerPrefs.GetInt("TutorialState"));
+        Assert.True(ui.tutorialObjects[6].activeSelf && !ui.tutorialObjects[5].activeSelf);
+        Assert.Equal(GameState.Paused, farm.gameState);
+    }
+
+    [Fact]
+    public void PlaneClimbsHoversWhileItsFuelLastsAndLandsOnTheGround()
+    {
+        BuildFarm();
+        EngineHost.Advance(2f);
+        ui.Jetpack();
+        Transform views = farm.cameraTarget.transform;
+        Assert.Equal(PowerupState.Jetpack, PlayerFarmMode.instance.powerupState);
+        Assert.True(cow.transform.Find("PlayerWithJetpack").gameObject.activeSelf && !cowBody.activeSelf);
+
+        Assert.True(EngineHost.RunUntil(() => cow.transform.position.y >= 425f, 6f));
+        Assert.Equal(views.Find("JetpackView"), CameraFollower.instance.target);
+        Assert.False(((GameObject)Field(ui, "farm")).activeSelf);
+        float start = Time.time;
+        EngineHost.TouchDown(0, RightHalf);
+        EngineHost.Advance(2f);
+        EngineHost.TouchUp(0);
+        Assert.InRange(cow.transform.position.y, 425f, 427f);
+        Assert.InRange(Yaw, 45f, 65f);
+        Assert.True(EngineHost.RunUntil(() => PlayerFarmMode.instance.CanEndJetPack, 9f));
+        Assert.Equal(10f, Time.time - start, 0);
+
+        Assert.True(EngineHost.RunUntil(() => PlayerFarmMode.instance.powerupState == PowerupState.NoPowerup, 7f));
+        Assert.Equal(0.5f, cow.transform.position.y, 0);
+        Assert.True(cowBody.activeSelf && ((GameObject)Field(ui, "farm")).activeSelf);
+        Assert.Equal(views, CameraFollower.instance.target);
+    }
+
+    [Fact]
+    public void SkateboardDoublesTheSpeedForItsTimeThenTheCowRunsOnFoot()
+    {
+        BuildFarm();
+        EngineHost.Advance(2f);
+        ui.Skateboard();
+        float start = Time.time;
+        EngineHost.Advance(5f);
+        Assert.Equal(20f, cow.GetComponent<Rigidbody>().velocity.z, 0);
+        Assert.True(cow.transform.Find("PlayerWithSkateboard").GetComponent<Animation>().IsPlaying("SkateboardIdle"));
+        Assert.Equal(0.6f, ((Image)Field(ui, "powerupUI")).fillAmount, 1);
+
+        Assert.True(EngineHost.RunUntil(() => PlayerFarmMode.instance.powerupState == PowerupState.NoPowerup, 6f));
+        Assert.Equal(10f, Time.time - start, 0);
+        EngineHost.Advance(0.1f);
+        Assert.Equal(10f, cow.GetComponent<Rigidbody>().velocity.z, 0);
+        Assert.True(cowBody.activeSelf);
     }
 }
