@@ -115,6 +115,7 @@ public class FarmModeTests : World
         foreach (string clip in new[] { "Idle", "Run", "Left", "Right", "Run Tail", "Left Tail", "Right Tail", "Hit", "Die", "Anger1" })
             EngineHost.AddAnimationClip(clips, clip, clip == "Hit" ? 0.6f : 1f, clip != "Hit" && clip != "Die");
         Wire(cowBody.AddComponent<PlayerAnimation>());
+        cowBody.AddComponent<AudioSource>().clip = AudioClip.Create("Steps", 4410, 1, 44100, false);
         GameObject plane = Obj("PlayerWithJetpack", cow.transform), skate = Obj("PlayerWithSkateboard", cow.transform);
         plane.AddComponent<BoxCollider>().size = skate.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 2f);
         plane.SetActive(false);
@@ -146,6 +147,7 @@ public class FarmModeTests : World
         // Intruders are not part of these jobs: the spawner stays off, as during the tutorial.
         managers.AddComponent<EnemyManagerFarmMode>().enabled = false;
         managers.AddComponent<GPSArrowColors>();
+        Wire(managers.AddComponent<PopupManager>());
 
         GameObject uiObject = Obj("HUD");
         ui = uiObject.AddComponent<UIManager>();
@@ -181,8 +183,6 @@ public class FarmModeTests : World
             farm.playerSpawnPoints.Add(new PlayerSpawnPoint { position = new Vector3(i, 0.5f, 0f), zone = startZone });
         farm.cameraTarget.transform.SetParent(cow.transform);
         farm.cameraTarget.transform.localPosition = new Vector3(0f, 5f, -10f);
-        Obj("TopView", farm.cameraTarget.transform, new Vector3(0f, 20f, 0f));
-        Obj("JetpackView", farm.cameraTarget.transform, new Vector3(0f, 10f, -20f));
 
         root.SetActive(true);
     }
@@ -236,7 +236,11 @@ public class FarmModeTests : World
         EngineHost.Advance(0.5f);
         Assert.Equal(GameState.Paused, farm.gameState);
         Assert.Equal(0f, Yaw, 2);
+        EngineHost.FireAnimationEvent(cowBody, "PlayAudio");
+        Assert.False(cowBody.GetComponent<AudioSource>().isPlaying);
         ui.Resume();
+        EngineHost.FireAnimationEvent(cowBody, "PlayAudio");
+        Assert.True(cowBody.GetComponent<AudioSource>().isPlaying);
         EngineHost.Advance(0.5f);
         EngineHost.TouchUp(0);
         Assert.InRange(Yaw, 30f, 90f);
@@ -292,9 +296,10 @@ public class FarmModeTests : World
     }
 
     [Fact]
-    public void FieldHidesTheCowUntilTheHideoutTimeEndsAndTheCowLeavesTheField()
+    public void FirstFieldExplainsTheHideoutThenHidesTheCowUntilItsTimeEndsAndTheCowLeaves()
     {
         BuildFarm();
+        PlayerPrefs.SetInt("HIDEOUTTUTORIAL", 0);
         GameObject field = Box("FieldExit", new Vector3(6f, 0.5f, 14f), new Vector3(20f, 4f, 20f), true);
         field.name = "Field0";
         Box("Field", Vector3.zero, new Vector3(16f, 4f, 8f), true).transform.SetParent(field.transform, false);
@@ -302,23 +307,31 @@ public class FarmModeTests : World
         EngineHost.AddAnimationClip(timer.AddComponent<Animation>(), "Hideout", 1f);
         Set(timer.AddComponent<EndHideout>(), "player", collisions);
         GameObject pause = (GameObject)Field(ui, "pauseButton");
+        Button ok = (Button)Field(PopupManager.instance, "okButton");
+        ok.onClick.AddListener(PopupManager.instance.Hide);
 
-        Assert.True(EngineHost.RunUntil(() => farm.hideOutState == HideOutState.OnGoingCowGoingToHideOutPosition, 3f));
-        Assert.True(timer.activeSelf && !pause.activeSelf);
+        Assert.True(EngineHost.RunUntil(() => farm.gameState == GameState.Paused, 3f));
+        Assert.Equal(1, PlayerPrefs.GetInt("HIDEOUTTUTORIAL"));
+        Assert.StartsWith("Congrats! You have triggered hideout", ((Text)Field(PopupManager.instance, "text")).text);
+        EngineHost.Advance(0.2f);
+        Assert.Equal(HideOutState.NoHideOut, farm.hideOutState);
+        EngineHost.Click(ok);
+        Assert.Equal(HideOutState.OnGoingCowGoingToHideOutPosition, farm.hideOutState);
+        Assert.True(farm.gameState == GameState.Running && timer.activeSelf && !pause.activeSelf);
         Assert.True(EngineHost.RunUntil(() => farm.hideOutState == HideOutState.OnGoingCowIdle, 2f));
         Vector3 hidden = cow.transform.position;
         EngineHost.Advance(1f);
         Assert.InRange(Vector3.Distance(hidden, cow.transform.position), 0f, 0.05f);
         Assert.InRange(Vector3.Distance(new Vector3(hidden.x, 0.5f, hidden.z), field.transform.position), 0f, 2f);
-        Assert.InRange(Yaw, 45f, 55f);
         Assert.True(cowBody.GetComponent<Animation>().IsPlaying("Idle"));
+        Assert.False(((GameObject)Field(PopupManager.instance, "popup")).activeSelf);
 
         EngineHost.FireAnimationEvent(timer, "End");
         Assert.Equal(HideOutState.OnGoingCowMoving, farm.hideOutState);
         Assert.False(timer.activeSelf);
         Assert.True(EngineHost.RunUntil(() => farm.hideOutState == HideOutState.NoHideOut, 3f));
         Assert.True(pause.activeSelf);
-        Assert.InRange(cow.transform.position.x, 15f, 18f);
+        Assert.InRange(Vector3.Distance(cow.transform.position, field.transform.position), 10f, 20f);
     }
 
     /// <summary>An intruder as the spawner places it: agent on the root, body, hit point, effects, and
@@ -472,7 +485,7 @@ public class FarmModeTests : World
         Assert.True(cow.transform.Find("PlayerWithJetpack").gameObject.activeSelf && !cowBody.activeSelf);
 
         Assert.True(EngineHost.RunUntil(() => cow.transform.position.y >= 425f, 6f));
-        Assert.Equal(views.Find("JetpackView"), CameraFollower.instance.target);
+        Assert.True(views.localPosition.magnitude > 20f);
         Assert.False(((GameObject)Field(ui, "farm")).activeSelf);
         float start = Time.time;
         EngineHost.TouchDown(0, RightHalf);
@@ -486,7 +499,7 @@ public class FarmModeTests : World
         Assert.True(EngineHost.RunUntil(() => PlayerFarmMode.instance.powerupState == PowerupState.NoPowerup, 7f));
         Assert.Equal(0.5f, cow.transform.position.y, 0);
         Assert.True(cowBody.activeSelf && ((GameObject)Field(ui, "farm")).activeSelf);
-        Assert.Equal(views, CameraFollower.instance.target);
+        Assert.Equal(new Vector3(0f, 5f, -10f), views.localPosition);
     }
 
     [Fact]

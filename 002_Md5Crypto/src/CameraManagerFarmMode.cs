@@ -1,12 +1,12 @@
 // Game class missing from the shipped scripts, written from its callers: chooses the farm camera's
-// view by setting what CameraFollower follows.
+// view by posing the camera target that CameraFollower follows.
 using UnityEngine;
 
 /// <summary>
 /// Lazily created singleton; FarmModeManager calls Start and then Init by hand, after the player's.
-/// The usual view is FarmModeManager.cameraTarget, a pose behind the cow. Its children "TopView"
-/// (above the cow, used while an obstacle hides the cow) and "JetpackView" (for the plane) are the
-/// other two views.
+/// FarmModeManager.cameraTarget rides with the cow; each view is a CameraState, the target's pose
+/// relative to the cow. The back view is the pose the scene gives the target; the top view looks
+/// down on the cow while an obstacle hides it; the jetpack view keeps the plane in sight.
 /// </summary>
 public class CameraManagerFarmMode
 {
@@ -24,9 +24,10 @@ public class CameraManagerFarmMode
 
     private CameraFollower follower;
     private Transform player;
-    private Transform backView;
-    private Transform topView;
-    private Transform jetpackView;
+    private Transform cameraTarget;
+    private CameraState backView;
+    private CameraState topView = new CameraState { position = new Vector3(0f, 30f, -5f), eulerAngles = new Vector3(80f, 0f, 0f) };
+    private CameraState jetpackView = new CameraState { position = new Vector3(0f, 15f, -30f), eulerAngles = new Vector3(20f, 0f, 0f) };
 
     private CameraManagerFarmMode() { }
 
@@ -42,10 +43,9 @@ public class CameraManagerFarmMode
 
     public void Init()
     {
-        backView = FarmModeManager.instance.cameraTarget.transform;
-        topView = backView.Find("TopView");
-        jetpackView = backView.Find("JetpackView");
-        follower.target = backView;
+        cameraTarget = FarmModeManager.instance.cameraTarget.transform;
+        backView = new CameraState { position = cameraTarget.localPosition, eulerAngles = cameraTarget.localEulerAngles };
+        follower.target = cameraTarget;
     }
 
     /// <summary>
@@ -54,18 +54,24 @@ public class CameraManagerFarmMode
     /// </summary>
     public void CheckIfPlayerIsHidden()
     {
-        Vector3 toCamera = backView.position - player.position;
+        Vector3 toCamera = player.TransformPoint(backView.position) - player.position;
         bool isHidden = Physics.Raycast(player.position, toCamera.normalized, toCamera.magnitude, Utility.instance.cameraObstacles);
-        follower.target = isHidden ? topView : backView;
+        SetView(isHidden ? topView : backView);
     }
 
     public void SwitchToBackView()
     {
-        follower.target = backView;
+        SetView(backView);
     }
 
     public void SwitchToJetpackView()
     {
-        follower.target = jetpackView;
+        SetView(jetpackView);
+    }
+
+    private void SetView(CameraState view)
+    {
+        cameraTarget.localPosition = view.position;
+        cameraTarget.localEulerAngles = view.eulerAngles;
     }
 }
