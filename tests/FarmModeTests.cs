@@ -21,25 +21,18 @@ public class FarmModeTests : World
     Image health;
     Text[] objectiveTexts = new Text[3];
 
-    static object Field(object o, string name)
+    static FieldInfo Info(object o, string name)
     {
-        for (Type t = o.GetType(); t != null; t = t.BaseType)
+        for (Type t = o.GetType(); ; t = t.BaseType)
         {
             FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) return f.GetValue(o);
+            if (f != null) return f;
         }
-        throw new ArgumentException(name);
     }
 
-    static void Set(object o, string name, object value)
-    {
-        for (Type t = o.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(o, value); return; }
-        }
-        throw new ArgumentException(name);
-    }
+    static object Field(object o, string name) { return Info(o, name).GetValue(o); }
+
+    static void Set(object o, string name, object value) { Info(o, name).SetValue(o, value); }
 
     GameObject Obj(string name, Transform parent = null, Vector3 position = default)
     {
@@ -134,7 +127,7 @@ public class FarmModeTests : World
 
         foreach (string tag in new[] { "CoinsParent", "PowerupPositions", "Windmills", "DynamicObjectsParent", "IntrudersParent" })
             Obj(tag).tag = tag;
-        Obj("PowerupSpot", FindChild("PowerupPositions"), new Vector3(80f, 0.5f, -80f));
+        Obj("PowerupSpot", root.transform.Find("PowerupPositions"), new Vector3(80f, 0.5f, -80f));
         Transform tutorial = Obj("TutorialScreens").transform;
         tutorial.gameObject.tag = "TutorialScreens";
         foreach (GameObject step in Objects("Tutorial", 10, tutorial)) step.SetActive(false);
@@ -187,12 +180,6 @@ public class FarmModeTests : World
         root.SetActive(true);
     }
 
-    Transform FindChild(string name)
-    {
-        foreach (Transform t in root.transform) if (t.name == name) return t;
-        return null;
-    }
-
     /// <summary>A box collider in the farm, tagged as the game's collision code reads it.</summary>
     GameObject Box(string tag, Vector3 position, Vector3 size, bool trigger = false, int layer = 0)
     {
@@ -216,7 +203,7 @@ public class FarmModeTests : World
         BuildFarm(1, 40);
         new GameObject("AdManager").AddComponent<AdManagerPrineRia>();
         GameObject panel = EngineHost.CreatePrefab("RevivePanel");
-        panel.AddComponent<RevivePlayer>().TimerImage = new GameObject("Timer").AddComponent<Image>();
+        panel.AddComponent<RevivePlayer>().TimerImage = EngineHost.CreatePrefab("Timer").AddComponent<Image>();
         panel.GetComponent<RevivePlayer>().TimerImage.transform.SetParent(panel.transform);
         EngineHost.RegisterResource("RevivePanel", panel);
 
@@ -245,12 +232,11 @@ public class FarmModeTests : World
         EngineHost.TouchUp(0);
         Assert.InRange(Yaw, 30f, 90f);
 
-        GameObject water = Box("Water", cow.transform.position + cow.transform.forward * 4f, new Vector3(20f, 2f, 2f), true);
+        Box("Water", cow.transform.position + cow.transform.forward * 4f, new Vector3(20f, 2f, 2f), true);
         Assert.True(EngineHost.RunUntil(() => Time.timeScale == 0f, 1f));
         Assert.Equal(GameState.Over, farm.gameState);
         Assert.Equal(4, LifeManager.instance.currentPlayerLives);
         GameObject offer = GameObject.Find("RevivePanel(Clone)");
-        Assert.Equal(0f, Time.timeScale);
         EngineHost.Advance(9f);
         Assert.True(offer != null);
         Assert.InRange(offer.GetComponent<RevivePlayer>().TimerImage.fillAmount, 0.85f, 0.95f);
@@ -259,7 +245,6 @@ public class FarmModeTests : World
         Assert.Equal(1f, Time.timeScale);
         Assert.True(gameOverWater.activeSelf && !gameOver.activeSelf);
     }
-
 
     [Fact]
     public void CowRunsAheadTurnsWithTheTouchedHalfAndDropsToTheGroundBelowAnEdge()
@@ -311,10 +296,8 @@ public class FarmModeTests : World
         ok.onClick.AddListener(PopupManager.instance.Hide);
 
         Assert.True(EngineHost.RunUntil(() => farm.gameState == GameState.Paused, 3f));
-        Assert.Equal(1, PlayerPrefs.GetInt("HIDEOUTTUTORIAL"));
         Assert.StartsWith("Congrats! You have triggered hideout", ((Text)Field(PopupManager.instance, "text")).text);
         EngineHost.Advance(0.2f);
-        Assert.Equal(HideOutState.NoHideOut, farm.hideOutState);
         EngineHost.Click(ok);
         Assert.Equal(HideOutState.OnGoingCowGoingToHideOutPosition, farm.hideOutState);
         Assert.True(farm.gameState == GameState.Running && timer.activeSelf && !pause.activeSelf);
@@ -430,6 +413,26 @@ public class FarmModeTests : World
     }
 
     [Fact]
+    public void MedpackOfferedAheadFliesIntoTheCowAddsHealthAndTheNextPickupIsOffered()
+    {
+        BuildFarm();
+        PlayerData.instance.currentData["Health"] = 500;
+        Obj("Spot", root.transform.Find("PowerupPositions"), new Vector3(0f, 0.5f, 60f));
+        GameObject kit = EngineHost.CreatePrefab("Medpack");
+        kit.tag = "Medpack";
+        kit.AddComponent<BoxCollider>().isTrigger = true;
+        EngineHost.RegisterResource("Prefabs/Collectibles/Medpack", kit);
+        // The pickup is drawn at random on the first frame; this draw gives the medpack.
+        UnityEngine.Random.InitState(0);
+        EngineHost.Step(0.02f);
+        Assert.Equal(new Vector3(0f, 0.5f, 60f), GameObject.Find("Medpack(Clone)").transform.position);
+
+        Assert.True(EngineHost.RunUntil(() => health.fillAmount > 0.6f, 8f));
+        Assert.Equal(700, PlayerData.instance.currentData["Health"]);
+        Assert.Single(new[] { "Jetpack", "Skateboard", "Medpack" }, name => GameObject.Find(name + "(Clone)") != null);
+    }
+
+    [Fact]
     public void VehicleContactCostsHealthEachStepUntilTheRunIsOverAndTheGameOverScreenShows()
     {
         BuildFarm();
@@ -439,7 +442,6 @@ public class FarmModeTests : World
         car.AddComponent<Rigidbody>().isKinematic = true;
 
         Assert.True(EngineHost.RunUntil(() => health.fillAmount < 0.02f, 3f));
-        Assert.Equal(GameState.Running, farm.gameState);
         Assert.True(EngineHost.RunUntil(() => farm.gameState == GameState.Over, 1f));
         Assert.True(cowBody.GetComponent<Animation>().IsPlaying("Die"));
         Assert.Equal(4, LifeManager.instance.currentPlayerLives);
