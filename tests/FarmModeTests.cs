@@ -169,7 +169,7 @@ public class FarmModeTests : World
         Set(farm, "playerObstacles", (LayerMask)(1 << Ground));
         Set(farm, "frontHitStopPlayer", (LayerMask)(1 << Wall));
         Set(farm, "collisionManager", collisions);
-        farm.Marker = Objects("Pen", 20, farmObject.transform);
+        farm.Marker = Objects("Marker", 20, farmObject.transform);
         foreach (GameObject marker in farm.Marker) Obj("Gate", marker.transform).AddComponent<MeshRenderer>();
         farm.playerSpawnPoints = new List<PlayerSpawnPoint>();
         for (int i = 0; i < 20; i++)
@@ -390,9 +390,12 @@ public class FarmModeTests : World
         Assert.Equal(1, GameObject.FindWithTag("CoinsParent").transform.childCount);
         EngineHost.Advance(2f);
         Assert.Equal(farm.Marker[0].transform.position + new Vector3(50f, 50f, 0f), CameraFollower.instance.transform.position);
-        Assert.True(PenUnlockingManager.instance.IsPenAvailableForUnlocking);
+        GameObject arrow = cow.transform.Find("GPSArrow").gameObject;
+        Assert.True(PenUnlockingManager.instance.IsPenAvailableForUnlocking && !arrow.activeSelf);
         Assert.True(EngineHost.RunUntil(() => farm.gameState == GameState.Running, 5f));
+        EngineHost.Step(0.02f);
         Assert.False(PenUnlockingManager.instance.IsPenAvailableForUnlocking);
+        Assert.True(arrow.activeSelf);
         Assert.Equal(0, PlayerPrefs.GetInt("UnlockedPen"));
     }
 
@@ -480,7 +483,12 @@ public class FarmModeTests : World
     public void PlaneClimbsHoversWhileItsFuelLastsAndLandsOnTheGround()
     {
         BuildFarm();
+        GameObject smoke = Box("Untagged", new Vector3(0f, 1f, 40f), Vector3.one, true);
+        smoke.AddComponent<MeshRenderer>();
+        ParticleSystem puffs = smoke.AddComponent<ParticleSystem>();
+        Set(smoke.AddComponent<ParticleEffectManager>(), "particleEffect", puffs);
         EngineHost.Advance(2f);
+        Assert.True(puffs.isPlaying);
         ui.Jetpack();
         Transform views = farm.cameraTarget.transform;
         Assert.Equal(PowerupState.Jetpack, PlayerFarmMode.instance.powerupState);
@@ -488,7 +496,7 @@ public class FarmModeTests : World
 
         Assert.True(EngineHost.RunUntil(() => cow.transform.position.y >= 425f, 6f));
         Assert.True(views.localPosition.magnitude > 20f);
-        Assert.False(((GameObject)Field(ui, "farm")).activeSelf);
+        Assert.False(((GameObject)Field(ui, "farm")).activeSelf || puffs.isPlaying);
         float start = Time.time;
         EngineHost.TouchDown(0, RightHalf);
         EngineHost.Advance(2f);

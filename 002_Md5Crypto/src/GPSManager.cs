@@ -4,9 +4,10 @@ using UnityEngine;
 
 /// <summary>
 /// Lazily created singleton; FarmModeManager calls Init once the pens are set up and
-/// UpdateGPSDirection every physics step of play. The arrow is the cow's child "GPSArrow". It turns
-/// toward the current pen's marker and takes a GPSArrowColors colour telling whether the pen lies
-/// above, below or level with the cow.
+/// UpdateGPSDirection every physics step of play. The arrow is the cow's child "GPSArrow". It shows
+/// while the current pen's gate is open, however it was opened (objectives met, bought, cleared
+/// before), or once EnableGPSExplicitly is called; it turns toward the current pen's marker and takes
+/// a GPSArrowColors colour telling whether the pen lies above, below or level with the cow.
 /// </summary>
 public class GPSManager
 {
@@ -26,32 +27,32 @@ public class GPSManager
     private Transform arrow;
     private Renderer arrowRenderer;
     private Transform pen;
+    private bool isEnabledExplicitly;
     // Height difference, in units, within which the pen counts as level with the cow; the farm's
     // platforms lie about 18 units apart.
     private float levelHeight = 5f;
 
     private GPSManager() { }
 
-    /// <summary>
-    /// The arrow shows at once when the current pen is already unlocked; a pen still waiting for
-    /// its objectives shows it only when EnableGPSExplicitly is called.
-    /// </summary>
     public void Init()
     {
         player = PlayerFarmMode.instance.transform;
         arrow = player.Find("GPSArrow");
         arrowRenderer = arrow.GetComponent<Renderer>();
         pen = FarmModeManager.instance.Marker[PenUnlockingManager.instance.currentPen].transform;
+        isEnabledExplicitly = false;
         arrow.gameObject.SetActive(!PenUnlockingManager.instance.IsPenAvailableForUnlocking);
     }
 
     public void EnableGPSExplicitly()
     {
+        isEnabledExplicitly = true;
         arrow.gameObject.SetActive(true);
     }
 
     public void UpdateGPSDirection()
     {
+        arrow.gameObject.SetActive(isEnabledExplicitly || !PenUnlockingManager.instance.IsPenAvailableForUnlocking);
         if (!arrow.gameObject.activeSelf)
             return;
 

@@ -1,6 +1,7 @@
 // Engine stand-in: the host side of the media module. Not part of the engine's own API: the start
 // program and the tests use it to give an Animation its clips, fire an animation event as a scene's
-// author would have wired it, and set the screen size; the loop uses it to run the clips' clocks.
+// author would have wired it, and set the screen size; the loop uses it to run the clips' clocks and
+// to tell scripts when their renderer comes into or goes out of the camera's view.
 namespace UnityEngine
 {
     public static partial class EngineHost
@@ -34,6 +35,14 @@ namespace UnityEngine
             float dt = Time.deltaTime;
             foreach (Object o in FindObjects(typeof(Animation))) ((Animation)o).Advance(dt);
             foreach (Object o in FindObjects(typeof(AudioSource))) ((AudioSource)o).Advance(dt);
+            foreach (Object o in FindObjects(typeof(Renderer)))
+            {
+                Renderer r = (Renderer)o;
+                bool visible = r.isVisible;
+                if (visible == r.seen) continue;
+                r.seen = visible;
+                Send(r.gameObject, visible ? "OnBecameVisible" : "OnBecameInvisible", null);
+            }
         }
 
         static void ClearMedia()

@@ -41,6 +41,8 @@ namespace UnityEngine
         Material[] shared = new Material[0];
         // Each renderer copies its materials on its own first use of material/materials.
         [NonSerialized] bool instanced;
+        // Whether the main camera saw it last frame (for OnBecameVisible/OnBecameInvisible).
+        [NonSerialized] internal bool seen;
 
         public bool enabled { get; set; } = true;
 
