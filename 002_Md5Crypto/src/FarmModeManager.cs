@@ -226,8 +226,8 @@ public class FarmModeManager : GameManager
     public void PlayMusic()
     {
         AudioController.instance.StopCoroutine("PlayIntervalSounds");
-        // Plays the farm clip with rooster, hen and moo sounds at the given interval times, after
-        // the old interval coroutine is stopped so two loops never run at once.
+        // Plays the farm clip with rooster, hen and moo sounds at the given interval times; the call
+        // replaces the old interval coroutine, so two loops never run at once.
         AudioController.instance.PlayAudioWithIntervalAudios(AudioController.instance.FarmClip, new float[] { 0.1f, 45f, 35f, 41f, 41f, 8f },
             new AudioClip[] { AudioController.instance.Rooster, AudioController.instance.FarmHen, AudioController.instance.CowMoo }, 1f);
         AudioController.instance.playLoopAudio(AudioController.instance.FarmAmbient, true, 1f);
