@@ -45,6 +45,9 @@ public class PlayerMissionMode : Player
         isAmmoFinished = false;
         animation = transform.GetComponent<Animation>();
         inputManager = InputManagerMissionMode.instance;
+        // Each shot of a gun (not the bazooka, which spends its own round) spends one round before
+        // FireBullet plays the muzzle flash.
+        transform.GetComponent<EnemyFire>().onFire = () => WeaponControllerMissionMode.instance.AmmoUpdate();
     }
 
     public override void Move()

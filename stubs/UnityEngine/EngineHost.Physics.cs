@@ -1,5 +1,6 @@
 // Engine stand-in, host side of physics and navigation: hooks their steps into the player loop, and
-// lets a test fire a collision or a trigger directly, as a scene's author would have wired it.
+// lets a test fire a collision, a trigger or a particle's hit directly, as a scene's author would
+// have wired it.
 namespace UnityEngine
 {
     public static partial class EngineHost
@@ -28,6 +29,17 @@ namespace UnityEngine
         public static void Trigger(GameObject target, Collider other, string phase = "Enter")
         {
             Send(target, "OnTrigger" + phase, other);
+        }
+
+        /// <summary>A particle of the playing system hits the object: OnParticleCollision goes to the
+        /// system's scripts, told about the object, and to the object's scripts, told about the
+        /// system, as the engine does. A system that is not playing emits nothing: false.</summary>
+        public static bool ParticleHit(ParticleSystem system, GameObject other)
+        {
+            if (!system.isPlaying) return false;
+            Send(system.gameObject, "OnParticleCollision", other);
+            Send(other, "OnParticleCollision", system.gameObject);
+            return true;
         }
     }
 }

@@ -373,6 +373,8 @@ namespace UnityEngine
                     Finish(c);
                     return;
                 }
+                // The step may have stopped it (its object deactivated or destroyed).
+                if (c.done) return;
                 if (!more)
                 {
                     c.stack.Pop();
