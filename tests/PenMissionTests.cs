@@ -435,3 +435,298 @@ public class J20PenMissionFlowTests : World
         Assert.Equal(offset, s.camera.transform.position - s.cow.transform.position);
     }
 }
+
+public class J21PenCombatTests : World
+{
+    [Fact]
+    public void GunShotsSpendAmmoAndKillAnIntruder()
+    {
+        PenScene s = PenScene.Open("Pen_Mission3", 2).Started();
+        Assert.True(EngineHost.RunUntil(() => s.Intruders().Count == 1, 2.5f));
+        GameObject body = s.Intruders()[0];
+        ParticleSystem shot = s.weapons.ParticleEffect[0];
+        Assert.False(EngineHost.ParticleHit(shot, body));
+
+        s.Shoot(0.9f);
+        Assert.Equal(95, s.weapons.ammoleft);
+        Assert.Equal("95", s.weapons.WeaponAmmoText.text);
+        for (int i = 0; i < 4; i++) EngineHost.ParticleHit(shot, body);
+        Assert.Single(s.Intruders());
+        EngineHost.ParticleHit(shot, body);
+        Assert.Empty(s.Intruders());
+        Assert.True(body.GetComponent<Animation>().IsPlaying("Die"));
+        EngineHost.ParticleHit(shot, body);
+        EngineHost.FireAnimationEvent(body, "Enemy_Die");
+        Assert.Equal("6", s.pen.leftEnemy.text);
+        Assert.Equal(6, s.enemies.KillEnemies);
+        EngineHost.Advance(2.6f);
+        Assert.False(body.activeSelf);
+    }
+
+    [Fact]
+    public void EachGunKeepsItsAmmoAcrossSwitches()
+    {
+        PenScene s = PenScene.Open("Pen_Mission3", 2, 0, new[] { 3, 0, -1, -1, -1 }, new[] { 2, 100 }).Started();
+        Assert.Equal(3, s.weapons.ActiveWeapon);
+        Assert.Equal(2, s.weapons.ammoleft);
+        Assert.Equal(2, s.weapons.Damage);
+        Assert.True(s.weapons.weapon[6].activeSelf && s.weapons.weapon[7].activeSelf && !s.weapons.weapon[0].activeSelf);
+        Assert.Same(s.weapons.SpawnPoint[6].transform, s.cowFire.spawnpoint1);
+        Assert.Equal(100, WeaponsStatus.Instance.GetAmmo(0));
+
+        s.Shoot(0.3f);
+        Assert.Equal(0, WeaponsStatus.Instance.GetAmmo(3));
+        Assert.Equal(0, s.weapons.ActiveWeapon);
+        Assert.Equal(1, s.weapons.Damage);
+        Assert.False(s.weapons.ControlON);
+        s.Shoot(0.4f);
+        Assert.Equal(100, s.weapons.ammoleft);
+        EngineHost.Advance(0.2f);
+        Assert.True(s.weapons.ControlON);
+        s.Shoot(0.1f);
+        Assert.Equal(99, s.weapons.ammoleft);
+
+        s.weapons.OnWeaponButtonpressed();
+        Assert.Equal(3, s.weapons.ActiveWeapon);
+        Assert.Equal(0, s.weapons.ammoleft);
+        Assert.Equal(99, WeaponsStatus.Instance.GetAmmo(0));
+    }
+
+    [Fact]
+    public void RocketsFromWeapon21UpKillAtTenDamage()
+    {
+        PenScene s = PenScene.Open("Pen_Mission3", 2, 0, new[] { 23, -1, -1, -1, -1 }, new[] { 2 }).Started();
+        PlayerPrefs.SetInt("Sound", 0);
+        Assert.True(EngineHost.RunUntil(() => s.Intruders().Count == 1, 2.5f));
+        GameObject body = s.Intruders()[0];
+
+        s.Shoot(0.05f);
+        BulletBazooka[] rockets = Object.FindObjectsOfType<BulletBazooka>();
+        Assert.Single(rockets);
+        Assert.Equal(s.cow.transform.forward * 20f, rockets[0].GetComponent<Rigidbody>().velocity);
+        Assert.Equal(1, s.weapons.ammoleft);
+        EngineHost.Trigger(rockets[0].gameObject, body.GetComponent<Collider>());
+        Assert.False(rockets[0].gameObject.activeSelf);
+        Assert.Equal(1, s.Count("ExplosionNovaFire"));
+        Assert.Equal(10, body.GetComponent<EnemyFire>().Bullet_Hit_Count);
+        Assert.Empty(s.Intruders());
+
+        EngineHost.Advance(0.5f);
+        s.Shoot(0.05f);
+        Assert.Equal(0, s.weapons.ammoleft);
+        EngineHost.Advance(0.55f);
+        Assert.Empty(Object.FindObjectsOfType<BulletBazooka>());
+        Assert.Equal(1, s.Count("ExplosionNovaFire"));
+    }
+
+    [Fact]
+    public void BossBarEmptiesByItsHitsAndTheBossDiesOnce()
+    {
+        PenScene s = PenScene.Open("Pen_Mission3", 2, 0, new[] { 19, -1, -1, -1, -1 }).Started();
+        s.Shoot(0.05f);
+        s.enemies.StartCoroutine(s.enemies.CreateBoss());
+        EngineHost.Advance(1.05f);
+        Assert.True(s.bossRoot.activeSelf);
+        ParticleSystem shot = s.weapons.ParticleEffect[28];
+
+        EngineHost.ParticleHit(shot, s.boss);
+        Assert.Equal(100f - 100f / 49 * 8, s.pen.cur_healthB, 3);
+        Assert.Equal(s.pen.cur_healthB / 100f, s.pen.leftTop.fillAmount, 3);
+        for (int i = 0; i < 5; i++) EngineHost.ParticleHit(shot, s.boss);
+        Assert.True(s.pen.cur_healthB > 0f);
+        Assert.Equal("Player", s.cow.tag);
+        EngineHost.ParticleHit(shot, s.boss);
+        Assert.Equal(0f, s.pen.leftTop.fillAmount);
+        Assert.True(s.boss.GetComponent<EnemyFire>().BossDie);
+        Assert.True(s.boss.GetComponent<Animation>().IsPlaying("Die"));
+        Assert.Empty(s.enemies.enemies.FindAll(e => e.transform == s.bossRoot.transform));
+        Assert.Equal("Untagged", s.cow.tag);
+        EngineHost.ParticleHit(shot, s.boss);
+    }
+
+    [Theory]
+    [InlineData(false, 98f)]
+    [InlineData(true, 99f)]
+    public void ElementsHurtAndKnockTheCowBack(bool shield, float health)
+    {
+        if (shield)
+        {
+            ShieldStatus.Instance.shieldStatus = new ShieldStatus();
+            ShieldStatus.Instance.OnShieldEquipped();
+        }
+        PenScene s = PenScene.Open("Pen_Mission3", 2).Started();
+        GameObject helmet = null;
+        foreach (GameObject go in Object.FindObjectsOfType<GameObject>()) if (go.name == "Helmet") helmet = go;
+        Assert.Equal(shield, helmet != null);
+        GameObject stone = new GameObject("Stone");
+        stone.tag = "Element";
+
+        EngineHost.Collide(s.cow, stone);
+        Assert.Equal(health, s.pen.cur_healthC);
+        Assert.Equal(health / 100f, s.pen.rightTop.fillAmount, 3);
+        Assert.Equal(250f, s.cowBody.velocity.y, 3);
+        PlayerMissionMode.instance.transform.GetComponent<Animation>().Play("Cow Die");
+        EngineHost.Collide(s.cow, stone);
+        Assert.Equal(health, s.pen.cur_healthC);
+    }
+
+    [Fact]
+    public void HealthAtZeroOffersOneRevive()
+    {
+        PenScene s = PenScene.Open("Pen_Mission3", 2).Started();
+        new GameObject("Ads").AddComponent<AdManagerPrineRia>();
+        GameObject panel = EngineHost.CreatePrefab("RevivePanel");
+        panel.AddComponent<RevivePlayer>().TimerImage = PenScene.Child(panel, "Timer").AddComponent<Image>();
+        EngineHost.RegisterResource("RevivePanel", panel);
+        EngineHost.Step(0.02f);
+        GameObject stone = new GameObject("Stone");
+        stone.tag = "Element";
+
+        s.pen.cur_healthC = 1f;
+        EngineHost.Collide(s.cow, stone);
+        RevivePlayer revive = Object.FindObjectOfType<RevivePlayer>();
+        Assert.NotNull(revive);
+        Assert.Same(s.canvas.transform, revive.transform.parent);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.False(PlayerMissionMode.instance.die);
+        EngineHost.Step(0.02f);
+        revive.OnWatchAdsPressed();
+        EngineHost.Step(0.02f);
+        Assert.Equal(50f, s.pen.cur_healthC);
+        Assert.Equal(1f, Time.timeScale);
+
+        s.pen.cur_healthC = 2f;
+        EngineHost.Collide(s.cow, stone);
+        Assert.Null(Object.FindObjectOfType<RevivePlayer>());
+        Assert.True(PlayerMissionMode.instance.die);
+        EngineHost.Advance(1.05f);
+        Assert.True(s.pen.LoseImage.activeSelf);
+    }
+
+    [Fact]
+    public void EnemyShotsHurtTheCowAtMostTwiceASecond()
+    {
+        PenScene s = PenScene.Open("Pen_Mission3", 2).Started();
+        GameObject gun = new GameObject("EnemyShots");
+        gun.tag = "BulletEnemy";
+        ParticleSystem shots = gun.AddComponent<ParticleSystem>();
+        gun.AddComponent<CollisionManagerMission>();
+        shots.Play();
+
+        EngineHost.ParticleHit(shots, s.cow);
+        EngineHost.ParticleHit(shots, s.cow);
+        Assert.Equal(98f, s.pen.cur_healthC);
+        EngineHost.Advance(0.52f);
+        EngineHost.ParticleHit(shots, s.cow);
+        Assert.Equal(96f, s.pen.cur_healthC);
+    }
+
+    [Fact]
+    public void EnemyRocketsAndBossShotsHitAndPushTheCow()
+    {
+        PenScene s = PenScene.Open("Pen_Mission3", 2).Started();
+        GameObject rocket = Object.Instantiate(s.rocketPrefab, new Vector3(0f, 0f, 3f), Quaternion.identity);
+        rocket.tag = "BulletEnemy";
+        EngineHost.Trigger(rocket, s.cow.GetComponent<Collider>());
+        Assert.Equal(98f, s.pen.cur_healthC);
+        Assert.Equal(500f, s.cowBody.velocity.y, 3);
+        Assert.Equal(1, s.Count("ExplosionNovaFire"));
+        EngineHost.Step(0.02f);
+        Assert.True(rocket == null);
+
+        s.cowBody.velocity = Vector3.zero;
+        GameObject bullet = EngineHost.CreatePrefab("BossShot");
+        bullet.tag = "BulletEnemy";
+        bullet.AddComponent<Rigidbody>().useGravity = false;
+        bullet.AddComponent<SphereCollider>().isTrigger = true;
+        bullet.AddComponent<BulletFinalBoss>();
+        EnemyFire bossFire = s.boss.GetComponent<EnemyFire>();
+        bossFire.BigBullet = bullet;
+        bossFire.spawnpoint1 = PenScene.Child(s.boss, "Mouth").transform;
+        bossFire.spawnpoint1.localPosition = new Vector3(0f, 1f, -2f);
+        s.bossRoot.transform.position = new Vector3(0f, 0f, 8f);
+        s.bossRoot.SetActive(true);
+        s.pen.cur_healthC = 2f;
+        EngineHost.FireAnimationEvent(s.boss, "BossShoot");
+        Assert.True(EngineHost.RunUntil(() => s.pen.cur_healthC <= 0f, 1f));
+        Assert.True(PlayerMissionMode.instance.die);
+        Assert.Equal(Vector3.zero, s.cowBody.velocity);
+        EngineHost.Advance(1.05f);
+        Assert.True(s.pen.LoseImage.activeSelf);
+    }
+
+    [Fact]
+    public void BatHitsOnlyWhileTheCowTurns()
+    {
+        PenScene s = PenScene.Open("Pen_Mission3", 2, 0, new[] { 8, -1, -1, -1, -1 }).Started();
+        new GameObject("Audio").AddComponent<AudioController>();
+        GameObject bat = PenScene.Child(s.cow, "Bat");
+        bat.tag = "bat";
+        bat.AddComponent<BoxCollider>().isTrigger = true;
+        bat.AddComponent<Bat>();
+        Assert.True(EngineHost.RunUntil(() => s.Intruders().Count == 1, 2.5f));
+        GameObject body = s.Intruders()[0];
+        EnemyFire fire = body.GetComponent<EnemyFire>();
+
+        EngineHost.Trigger(bat, body.GetComponent<Collider>());
+        Assert.Equal(0, fire.Bullet_Hit_Count);
+        s.pen.RightRotation();
+        EngineHost.Trigger(bat, body.GetComponent<Collider>());
+        Assert.Equal(4, fire.Bullet_Hit_Count);
+        Assert.True(body.GetComponent<Animation>().IsPlaying("bathit"));
+        Assert.Equal(500f, body.GetComponent<Rigidbody>().velocity.magnitude, 2);
+        EngineHost.Trigger(bat, body.GetComponent<Collider>());
+        Assert.Single(s.Intruders());
+        EngineHost.Trigger(bat, body.GetComponent<Collider>());
+        Assert.Empty(s.Intruders());
+        Assert.True(body.GetComponent<Animation>().IsPlaying("Die"));
+    }
+
+    [Fact]
+    public void WaterDrownsIntrudersAndTheBoss()
+    {
+        PenScene s = PenScene.Open("Pen_Mission3", 2).Started();
+        GameObject pond = new GameObject("Pond");
+        pond.AddComponent<BoxCollider>();
+        pond.AddComponent<WaterEnemyCollision>();
+        Assert.True(EngineHost.RunUntil(() => s.Intruders().Count == 1, 2.5f));
+        GameObject body = s.Intruders()[0];
+
+        EngineHost.Collide(pond, body);
+        Assert.True(body.GetComponent<EnemyFire>().EnemyDie);
+        Assert.Empty(s.Intruders());
+        Assert.True(body.GetComponent<Animation>().IsPlaying("Die"));
+
+        s.enemies.StartCoroutine(s.enemies.CreateBoss());
+        EngineHost.Advance(1.05f);
+        EngineHost.Collide(pond, s.boss);
+        Assert.True(s.boss.GetComponent<EnemyFire>().BossDie);
+        Assert.True(s.boss.GetComponent<Animation>().IsPlaying("Die"));
+        Assert.Empty(s.enemies.enemies);
+        Assert.Equal("Untagged", s.cow.tag);
+    }
+
+    [Fact]
+    public void TheCowDrownsInWater()
+    {
+        PenScene s = PenScene.Open("Pen_Mission3", 2).Started();
+        GameObject lake = new GameObject("Lake");
+        lake.tag = "Water";
+        Transform shadow = s.cow.transform.GetChild(1);
+
+        EngineHost.Collide(s.cow, lake);
+        Assert.False(lake.activeSelf);
+        Assert.True(PlayerMissionMode.instance.die);
+        Assert.Equal(1, s.Count("RipplesPlane"));
+        Assert.Null(shadow.parent);
+        Assert.Equal(10f, s.cowBody.mass);
+        EngineHost.Advance(0.32f);
+        Assert.True(s.cowBody.isKinematic);
+        GameObject stone = new GameObject("Stone");
+        stone.tag = "Element";
+        EngineHost.Collide(s.cow, stone);
+        Assert.Equal(100f, s.pen.cur_healthC);
+        Assert.True(EngineHost.RunUntil(() => s.pen.LoseImage.activeSelf, 1.1f));
+        Assert.Equal(4, s.life.currentPlayerLives);
+    }
+}

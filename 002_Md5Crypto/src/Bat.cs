@@ -39,10 +39,10 @@ public class Bat : MonoBehaviour {
                     // Hits count only while the cow is rotating.
                     if (PlayerMissionMode.instance.isCowRotating)
                     {
-                        collider.gameObject.GetComponent<EnemyFire>().Bullet_Hit_Count = collider.gameObject.GetComponent<EnemyFire>().Bullet_Hit_Count - WeaponControllerMissionMode.instance.Damage;
+                        collider.gameObject.GetComponent<EnemyFire>().Bullet_Hit_Count = collider.gameObject.GetComponent<EnemyFire>().Bullet_Hit_Count + WeaponControllerMissionMode.instance.Damage;
                         // EnemyDie guards against a second kill, since several trigger enters can
                         // follow in a row.
-                        if (collider.gameObject.GetComponent<EnemyFire>().Bullet_Hit_Count <= 0 && collider.gameObject.CompareTag("Enemy") && !collider.gameObject.GetComponent<EnemyFire>().EnemyDie)
+                        if (collider.gameObject.GetComponent<EnemyFire>().Bullet_Hit_Count >= 10 && collider.gameObject.CompareTag("Enemy") && !collider.gameObject.GetComponent<EnemyFire>().EnemyDie)
                         {
                             collider.gameObject.GetComponent<EnemyFire>().EnemyDie = true;
                             // The enemy record is matched on the collider's parent transform. If

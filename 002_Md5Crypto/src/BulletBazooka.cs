@@ -103,8 +103,6 @@ public class BulletBazooka : MonoBehaviour {
                     Blood_Spawn(collider.gameObject);
                 }
                 gameObject.SetActive(false);
-                // Runs for every hit, so an Enemy hit spawns two explosions.
-                Blood_Spawn(collider.gameObject);
                 if (collider.gameObject.GetComponent<EnemyFire>() != null)
                 {
                     // Damage adds up per target and an Enemy dies at a total of 10. With Damage 4

@@ -209,14 +209,14 @@ public class EnemyFire : MonoBehaviour {
     }
 
     public void BazookaShoot(){
-        // AmmoUpdate(true) gates the shot; the sound check calls AmmoUpdate(false) as well.
-        if(!PlayerMissionMode.instance.die && WeaponControllerMissionMode.instance.AmmoUpdate(true)){
+        // AmmoUpdate(false) spends the round that gates the shot; the sound check only checks.
+        if(!PlayerMissionMode.instance.die && WeaponControllerMissionMode.instance.AmmoUpdate(false)){
             PrineRiaLog.Log("rocket", null);
             GameObject x = Instantiate(this.BigBulletP, this.spawnpoint1.transform.position, Quaternion.identity);
             x.transform.position = this.spawnpoint1.position;
             x.transform.GetComponent<Rigidbody>().AddForce(this.transform.forward * 20, ForceMode.Impulse);
             if(this.playerSource != null && this.playerSource.clip != null && PlayerPrefs.GetInt("Sound") == 1 
-											&& WeaponControllerMissionMode.instance.AmmoUpdate(false))
+											&& WeaponControllerMissionMode.instance.AmmoUpdate(true))
                this.playerSource.Play();
         }
     }

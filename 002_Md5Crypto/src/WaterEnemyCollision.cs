@@ -13,7 +13,7 @@ public class WaterEnemyCollision : MonoBehaviour {
 			// The enemy is flagged dead on its EnemyFire, then taken out of the mission list
 			// before its death animation plays.
 			other.gameObject.GetComponent<EnemyFire> ().EnemyDie = true;
-			EnemyMission enemy = EnemyMissionManager.instance.enemies.Find(em1 => em1.transform == GetComponent<Collider>().transform.parent);
+			EnemyMission enemy = EnemyMissionManager.instance.enemies.Find(em1 => em1.transform == other.transform.parent);
 			EnemyMissionManager.instance.enemies.Remove (enemy);
 			enemy.PlayAnimation ("Die");
 		}
@@ -21,7 +21,7 @@ public class WaterEnemyCollision : MonoBehaviour {
 		if (other.gameObject.CompareTag ("Boss")) {
 
 			other.gameObject.GetComponent<EnemyFire> ().BossDie = true;
-			EnemyMission enemy = EnemyMissionManager.instance.enemies.Find(em1 => em1.transform == GetComponent<Collider>().transform.parent);
+			EnemyMission enemy = EnemyMissionManager.instance.enemies.Find(em1 => em1.transform == other.transform.parent);
 			EnemyMissionManager.instance.enemies.Remove (enemy);
 			enemy.PlayAnimation ("Die");
 			// Bosses also run their own death routine after the shared handling.

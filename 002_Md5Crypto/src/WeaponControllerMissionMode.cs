@@ -77,7 +77,7 @@ public class WeaponControllerMissionMode : MonoBehaviour
             GameObject.Find("Helmet").SetActive(false);
         // Slot 0 is assumed to hold a weapon; if it holds -1, the WeaponSprite lookups on slot 0
         // fail.
-        ammoleft = WeaponsStatus.Instance.GetAmmo(SelectedWeapon[0]);
+        ammoleft = WeaponsStatus.Instance.GetAmmo(ActiveWeapon = SelectedWeapon[0]);
         ActivateWeapon(0);
         currentActivatedWeapon = 0;
         RecordingAudio();
