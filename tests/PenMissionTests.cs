@@ -569,6 +569,29 @@ public class J21PenCombatTests : World
     }
 
     [Fact]
+    public void EnemyRocketsWearTheBoughtHelperDown()
+    {
+        PlayerPrefs.SetInt("humanroidvalue", 1);
+        PlayerPrefs.SetInt("OpenPopUp", 1);
+        PenScene s = PenScene.Open("Pen_Mission5", 4);
+        s.pen.FDecrease[0] = 50f;
+        GameObject helper = s.helpers[0];
+        helper.AddComponent<BoxCollider>().isTrigger = true;
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject rocket = Object.Instantiate(s.rocket, new Vector3(50f, 0f, 50f), Quaternion.identity);
+            rocket.tag = "BulletEnemy";
+            EngineHost.Trigger(rocket, helper.GetComponent<Collider>());
+            Assert.Equal(50f - 50f * i, s.pen.cur_healthF);
+        }
+        Assert.Equal(0f, s.pen.FriendImg[0].fillAmount);
+        Assert.True(helper.GetComponent<EnemyFire>().HumanroidDie && s.enemies.navmesh_H.isStopped);
+        Assert.Equal(100f, s.pen.cur_healthC);
+        EngineHost.Advance(2.6f);
+        Assert.False(helper.activeSelf);
+    }
+
+    [Fact]
     public void BatHitsOnlyWhileTheCowTurns()
     {
         PenScene s = PenScene.Open("Pen_Mission3", 2, 0, new[] { 8, -1, -1, -1, -1 });
@@ -660,6 +683,7 @@ public class J22PenHazardTests : World
         bow.Effect = PenScene.Make<ParticleSystem>("Twang", bow.gameObject);
         GameObject logs = new GameObject("LogTrap");
         logs.SetActive(false);
+        logs.transform.position = new Vector3(0f, 50f, 0f);
         WoodenlogMechanics log = logs.AddComponent<WoodenlogMechanics>();
         log.StartPos = PenScene.Make<Transform>("Chute", logs);
         log.Woodenlog = Template("Log");

@@ -1,7 +1,7 @@
 // Game class missing from the shipped scripts, written from its callers: the cow in a pen mission,
 // made like PlayerFarmMode: one instance around the scene's "Player" object. It runs by the
-// movement axes, turns toward where it runs unless the gun is aiming, and dies with the "Cow Die"
-// clip and the lose screen.
+// movement axes, turns toward where it runs unless the gun is aiming, spends a round per gun shot
+// (EnemyFire.onFire, which nothing else sets), and dies with the "Cow Die" clip and the lose screen.
 using UnityEngine;
 
 public class PlayerMissionMode : Player
