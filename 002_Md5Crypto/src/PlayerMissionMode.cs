@@ -1,7 +1,7 @@
 // Game class missing from the shipped scripts, written from its callers: the cow in a pen mission,
 // made like PlayerFarmMode: one instance around the scene's "Player" object. It runs by the
-// movement axes, turns toward where it runs unless the gun is aiming, and dies with the "Cow Die"
-// clip and the lose screen.
+// movement axes, turns toward where it runs unless the gun is aiming, spends a round per gun shot
+// (EnemyFire.onFire, which nothing else sets), and dies with the "Cow Die" clip and the lose screen.
 using UnityEngine;
 
 public class PlayerMissionMode : Player
@@ -45,6 +45,9 @@ public class PlayerMissionMode : Player
         isAmmoFinished = false;
         animation = transform.GetComponent<Animation>();
         inputManager = InputManagerMissionMode.instance;
+        // Each shot of a gun (not the bazooka, which spends its own round) spends one round before
+        // FireBullet plays the muzzle flash.
+        transform.GetComponent<EnemyFire>().onFire = () => WeaponControllerMissionMode.instance.AmmoUpdate();
     }
 
     public override void Move()
