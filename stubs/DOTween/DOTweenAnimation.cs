@@ -50,12 +50,9 @@ namespace DG.Tweening
             if (built != null) built.Kill();
         }
 
-        public void DOPlay() { if (tween != null) built.Play(); }
         public void DOPlayForward() { if (tween != null) built.PlayForward(); }
         public void DOPlayBackwards() { if (tween != null) built.PlayBackwards(); }
         public void DOPause() { if (tween != null) built.Pause(); }
-        public void DORestart() { if (tween != null) built.Restart(); }
-        public void DORewind() { if (tween != null) built.Rewind(); }
 
         void CreateTween()
         {

@@ -185,29 +185,6 @@ namespace DG.Tweening
 
         internal void Pause() { playing = false; }
 
-        internal void Restart()
-        {
-            Goto0();
-            if (alive) playing = true;
-        }
-
-        internal void Rewind()
-        {
-            bool was = AtStart;
-            Goto0();
-            playing = false;
-            if (!was) Fire(onRewind);
-        }
-
-        void Goto0()
-        {
-            position = 0f;
-            completedLoops = 0;
-            delayDone = 0f;
-            isBackwards = false;
-            Apply();
-        }
-
         internal void Kill()
         {
             alive = false;

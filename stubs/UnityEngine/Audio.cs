@@ -162,13 +162,6 @@ namespace UnityEngine
             return recording != null && (looping || Time.realtimeSinceStartup - startedAt < recording.length);
         }
 
-        public static int GetPosition(string deviceName)
-        {
-            if (recording == null || recording.samples == 0) return 0;
-            int pos = (int)((Time.realtimeSinceStartup - startedAt) * recording.frequency);
-            return looping ? pos % recording.samples : Math.Min(pos, recording.samples);
-        }
-
         internal static void Reset() { recording = null; }
     }
 }

@@ -34,19 +34,6 @@ namespace UnityEngine
             return Reachable(go) && Execute<IPointerUpHandler>(go, h => h.OnPointerUp(data ?? new PointerEventData(null)));
         }
 
-        public static bool PointerClick(GameObject go, PointerEventData data = null)
-        {
-            return Reachable(go) && Execute<IPointerClickHandler>(go, h => h.OnPointerClick(data ?? new PointerEventData(null)));
-        }
-
-        /// <summary>Drags the slider's handle to the value (clamped; fires onValueChanged on a change).
-        /// False when the slider cannot be reached or is not interactable.</summary>
-        public static bool Drag(Slider slider, float value)
-        {
-            if (!Reachable(slider.gameObject) || !slider.IsActive() || !slider.IsInteractable()) return false;
-            slider.value = value;
-            return true;
-        }
 
         /// <summary>Pointer rays reach only active objects whose canvases are enabled and whose canvas
         /// groups let rays through.</summary>

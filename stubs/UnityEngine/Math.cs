@@ -13,7 +13,6 @@ namespace UnityEngine
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Cos(float f) { return (float)Math.Cos(f); }
         public static float Tan(float f) { return (float)Math.Tan(f); }
-        public static float Atan(float f) { return (float)Math.Atan(f); }
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
         public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
         public static float Abs(float f) { return Math.Abs(f); }
@@ -232,7 +231,6 @@ namespace UnityEngine
                 }
                 return new Vector3(Wrap(ax * Mathf.Rad2Deg), Wrap(ay * Mathf.Rad2Deg), Wrap(az * Mathf.Rad2Deg));
             }
-            set { this = Euler(value); }
         }
 
         static float Wrap(float a)
@@ -370,9 +368,7 @@ namespace UnityEngine
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 
         public Vector2 size { get { return new Vector2(width, height); } }
-        public float xMin { get { return Math.Min(x, x + width); } }
         public float xMax { get { return Math.Max(x, x + width); } }
-        public float yMin { get { return Math.Min(y, y + height); } }
         public float yMax { get { return Math.Max(y, y + height); } }
 
         /// <summary>The point's place inside the rectangle, each coordinate 0..1.</summary>

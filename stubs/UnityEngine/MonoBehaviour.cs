@@ -111,7 +111,6 @@ namespace UnityEngine
         public static float unscaledTime { get { return unscaled; } }
         public static float unscaledDeltaTime { get { return unscaledDelta; } }
         public static float realtimeSinceStartup { get { return unscaled; } }
-        public static float fixedTime { get { return fixedClock; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get { return frames; } }
         public static float timeScale

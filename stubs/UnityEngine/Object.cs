@@ -30,8 +30,6 @@ namespace UnityEngine
             }
         }
 
-        public int GetInstanceID() { return instanceId; }
-
         internal static int NextId() { return ++nextId; }
 
         static bool Alive(Object o) { return !ReferenceEquals(o, null) && !o.destroyed; }
@@ -261,16 +259,6 @@ namespace UnityEngine
             found.AddRange(go.GetComponents<T>());
             foreach (Transform child in go.transform.children) Collect(child.gameObject, includeInactive, found);
         }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parentRef)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null && t.gameObject.activeInHierarchy) return c;
-            }
-            return default(T);
-        }
     }
 
     public class Component : Object
@@ -283,15 +271,11 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return gameObjectRef.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObjectRef.GetComponent(type); }
-        public T[] GetComponents<T>() { return gameObjectRef.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return gameObjectRef.GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return gameObjectRef.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return gameObjectRef.GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObjectRef.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return gameObjectRef.GetComponentInParent<T>(); }
-        public bool CompareTag(string t) { return gameObjectRef.tag == t; }
-        public void SendMessage(string methodName) { gameObjectRef.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { gameObjectRef.SendMessage(methodName, value); }
+
     }
 
     public class Behaviour : Component

@@ -121,9 +121,7 @@ namespace UnityEngine
     public class Mesh : Object
     {
         Vector3[] vertexData = new Vector3[0];
-        Vector3[] normalData = new Vector3[0];
         int[] triangleData = new int[0];
-        Bounds meshBounds;
 
         public Vector3[] vertices
         {
@@ -131,85 +129,37 @@ namespace UnityEngine
             set { vertexData = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
         }
 
-        public Vector3[] normals
-        {
-            get { return (Vector3[])normalData.Clone(); }
-            set { normalData = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
-        }
-
-        /// <summary>Setting the triangles recalculates the bounds, as the engine does.</summary>
         public int[] triangles
         {
             get { return (int[])triangleData.Clone(); }
-            set
-            {
-                triangleData = value == null ? new int[0] : (int[])value.Clone();
-                RecalculateBounds();
-            }
+            set { triangleData = value == null ? new int[0] : (int[])value.Clone(); }
         }
 
-        public Bounds bounds { get { return meshBounds; } }
-
-        public void RecalculateBounds()
-        {
-            if (vertexData.Length == 0) { meshBounds = new Bounds(Vector3.zero, Vector3.zero); return; }
-            Vector3 min = vertexData[0], max = vertexData[0];
-            foreach (Vector3 v in vertexData)
-            {
-                min = new Vector3(Math.Min(min.x, v.x), Math.Min(min.y, v.y), Math.Min(min.z, v.z));
-                max = new Vector3(Math.Max(max.x, v.x), Math.Max(max.y, v.y), Math.Max(max.z, v.z));
-            }
-            meshBounds = new Bounds((min + max) * 0.5f, max - min);
-        }
-
-        /// <summary>Each vertex normal is the normalized sum of its triangles' area-weighted normals.</summary>
-        public void RecalculateNormals()
-        {
-            Vector3[] n = new Vector3[vertexData.Length];
-            for (int t = 0; t + 2 < triangleData.Length; t += 3)
-            {
-                int a = triangleData[t], b = triangleData[t + 1], c = triangleData[t + 2];
-                Vector3 face = Vector3.Cross(vertexData[b] - vertexData[a], vertexData[c] - vertexData[a]);
-                n[a] += face;
-                n[b] += face;
-                n[c] += face;
-            }
-            for (int i = 0; i < n.Length; i++)
-            {
-                float m = n[i].magnitude;
-                n[i] = m > 1E-12f ? n[i] / m : Vector3.zero;
-            }
-            normalData = n;
-        }
+        /// <summary>Nothing reads a mesh's bounds or normals back, so there is nothing to recalculate.</summary>
+        public void RecalculateBounds() { }
+        public void RecalculateNormals() { }
 
         /// <summary>Joins the instances' meshes into this one, each moved by its matrix, as one sub-mesh.</summary>
         public void CombineMeshes(CombineInstance[] combine)
         {
             var verts = new List<Vector3>();
-            var norms = new List<Vector3>();
             var tris = new List<int>();
-            bool allNormals = true;
             foreach (CombineInstance ci in combine)
             {
                 if (ci.mesh == null) { Debug.Log("Combine mesh instance is null"); continue; }
                 Mesh m = ci.mesh;
                 int offset = verts.Count;
                 foreach (Vector3 v in m.vertexData) verts.Add(ci.transform.MultiplyPoint3x4(v));
-                if (m.normalData.Length == m.vertexData.Length)
-                    foreach (Vector3 v in m.normalData) norms.Add(ci.transform.MultiplyVector(v).normalized);
-                else allNormals = false;
                 foreach (int i in m.triangleData) tris.Add(i + offset);
             }
             vertexData = verts.ToArray();
-            normalData = allNormals ? norms.ToArray() : new Vector3[0];
             triangleData = tris.ToArray();
-            RecalculateBounds();
         }
 
         internal Mesh Copy()
         {
             // The arrays are never changed in place, so the copy may share them.
-            return new Mesh { name = name + " Instance", vertexData = vertexData, normalData = normalData, triangleData = triangleData, meshBounds = meshBounds };
+            return new Mesh { name = name + " Instance", vertexData = vertexData, triangleData = triangleData };
         }
     }
 

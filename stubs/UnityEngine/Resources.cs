@@ -48,8 +48,5 @@ namespace UnityEngine
         }
     }
 
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject { return Activator.CreateInstance<T>(); }
-    }
+    public class ScriptableObject : Object { }
 }

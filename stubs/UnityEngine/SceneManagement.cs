@@ -16,13 +16,11 @@ namespace UnityEngine
         public bool isDone { get { return done; } }
         public float progress { get { return progressValue; } }
         public bool allowSceneActivation { get; set; } = true;
-        public event Action<AsyncOperation> completed;
 
         internal void Complete()
         {
             done = true;
             progressValue = 1f;
-            if (completed != null) completed(this);
         }
     }
 
@@ -84,8 +82,6 @@ namespace UnityEngine.SceneManagement
     {
         internal string sceneName;
         public string name { get { return sceneName; } }
-        public bool isLoaded { get { return sceneName != null && sceneName == SceneManager.activeSceneName; } }
-        public bool IsValid() { return sceneName != null; }
     }
 
     public static class SceneManager

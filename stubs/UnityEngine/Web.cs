@@ -73,7 +73,6 @@ namespace UnityEngine
         public bool isDone { get { return task.IsCompleted; } }
         public override bool keepWaiting { get { return !isDone; } }
         public string error { get { return isDone ? failure : null; } }
-        public byte[] bytes { get { return isDone ? body : new byte[0]; } }
         public string text { get { return isDone ? Encoding.UTF8.GetString(body) : ""; } }
 
         public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
