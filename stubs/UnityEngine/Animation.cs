@@ -142,7 +142,6 @@ namespace UnityEngine
         public void SetTrigger(string name) { Set(name, true); }
 
         /// <summary>Also reads a trigger: true once set.</summary>
-        public bool GetBool(string name) { object v = Get(name); return v is bool && (bool)v; }
         public int GetInteger(string name) { object v = Get(name); return v is int ? (int)v : 0; }
     }
 }

@@ -56,6 +56,4 @@ namespace UnityEngine
     }
 
     public enum Space { World, Self }
-
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 }

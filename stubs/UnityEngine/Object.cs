@@ -168,17 +168,6 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        /// <summary>Calls the named method on every script of this object that has it.</summary>
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            if (!EngineHost.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
         public bool activeSelf { get { return activeSelfFlag; } }
 
         public bool activeInHierarchy

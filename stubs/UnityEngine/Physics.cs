@@ -9,8 +9,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
     }
 
     /// <summary>What a script is told about the other side of a contact.</summary>
@@ -26,7 +24,6 @@ namespace UnityEngine
             obj = body != null ? body.gameObject : other != null ? other.gameObject : fallback;
         }
 
-        public Collider collider { get { return other; } }
         /// <summary>The other body's object, or the other collider's when it has no body (as the engine does).</summary>
         public GameObject gameObject { get { return obj; } }
         public Transform transform { get { return obj == null ? null : obj.transform; } }
@@ -84,8 +81,6 @@ namespace UnityEngine
                 if (t < 0f || t > maxDistance || t >= best) continue;
                 best = t;
                 hit.collider = col;
-                hit.distance = t;
-                hit.point = col.ClosestPoint(origin + d * t);
             }
             return hit.collider != null;
         }

@@ -54,20 +54,9 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        [Serializable]
-        public class SliderEvent : UnityEvent<float> { }
-
         [SerializeField] float m_MinValue;
         [SerializeField] float m_MaxValue = 1f;
         [SerializeField] float m_Value;
-        [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
-
-        public SliderEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
-        }
-
         public float minValue
         {
             get { return m_MinValue; }
@@ -80,7 +69,7 @@ namespace UnityEngine.UI
             set { m_MaxValue = value; Set(m_Value); }
         }
 
-        /// <summary>Clamped to minValue..maxValue; a change fires onValueChanged.</summary>
+        /// <summary>Clamped to minValue..maxValue.</summary>
         public float value
         {
             get { return m_Value; }
@@ -89,10 +78,7 @@ namespace UnityEngine.UI
 
         void Set(float input)
         {
-            float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-            if (v == m_Value) return;
-            m_Value = v;
-            m_OnValueChanged.Invoke(v);
+            m_Value = Mathf.Clamp(input, m_MinValue, m_MaxValue);
         }
     }
 
