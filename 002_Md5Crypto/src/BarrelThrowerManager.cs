@@ -79,8 +79,9 @@ public class BarrelThrowerManager : MonoBehaviour
         // anchor.
         if (availablePositions.Count > 0 && availablePositions[0] != null)
         {
-            // Only the position moves. currentAnchor and the parent still point to the old anchor.
             _barrelThrower.transform.position = availablePositions[0].transform.position;
+            _barrelThrower.GetComponent<EnemyBarrelThrower>().currentAnchor = availablePositions[0];
+            _barrelThrower.transform.parent = availablePositions[0].transform;
             currentBarrelThrowerPositions.Add(availablePositions[0]);
             availablePositions.RemoveAt(0);
         }

@@ -53,11 +53,11 @@ public class EnemyManagerFarmMode : MonoBehaviour
         enemies = new List<EnemyFarmMode>();
         respawnEnemies = new List<EnemyFarmMode>();
 
+        gameManager = FarmModeManager.instance;
         StartCoroutine(CreateEnemies());
         StartCoroutine(RespawnEnemies());
 
         playerPoints = new List<Vector3>();
-        gameManager = FarmModeManager.instance;
         StartCoroutine(AI());
         BarrelThrower = Resources.Load("Prefabs/BarrelThrower") as GameObject;
         PrineRiaLog.Log("Started barrel invoke ");

@@ -249,6 +249,7 @@ namespace UnityEngine
                 if (!g.activeSelfFlag && g != go) continue;
                 foreach (Component c in g.components.ToList())
                 {
+                    if (!nowActive && c is AI.NavMeshAgent) ((AI.NavMeshAgent)c).Leave();
                     MonoBehaviour mb = c as MonoBehaviour;
                     if (mb == null) continue;
                     if (nowActive && g.activeInHierarchy) Wake(mb);
@@ -263,6 +264,7 @@ namespace UnityEngine
 
         internal static void OnEnabledChanged(Behaviour b)
         {
+            if (!b.enabledFlag && b is AI.NavMeshAgent) ((AI.NavMeshAgent)b).Leave();
             MonoBehaviour mb = b as MonoBehaviour;
             if (mb == null || !b.gameObject.activeInHierarchy) return;
             if (b.enabledFlag) Wake(mb);

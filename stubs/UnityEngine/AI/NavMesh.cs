@@ -97,6 +97,13 @@ namespace UnityEngine.AI
             return true;
         }
 
+        /// <summary>Disabled or deactivated, the agent leaves the nav mesh: it comes back with no path and not stopped.</summary>
+        internal void Leave()
+        {
+            pathSet = stopped = false;
+            velocity = Vector3.zero;
+        }
+
         /// <summary>The engine refuses these calls on an agent that is disabled or inactive, and logs it.</summary>
         bool Usable(string what)
         {
