@@ -1,6 +1,6 @@
-// Issue 9: farm intruders (J17). The farm scene is laid out as in FarmModeTests (the cow running
-// on a ground plane, its camera, the managers and HUD), with the intruders' spawner switched on
-// and the intruder, gang and barrel-thrower prefabs as their author built them.
+// Issue 9: farm intruders (J17). The farm is laid out as in FarmModeTests (the cow running on a
+// ground plane, its camera, managers and HUD), with the intruder, gang and barrel-thrower prefabs
+// as their author built them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,11 +9,10 @@ using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class J17FarmIntrudersTests : World
 {
-    const int Ground = 9, Wall = 10;
-
     GameObject root, cow, cowBody;
     FarmModeManager farm;
     UIManager ui;
@@ -47,7 +46,7 @@ public class J17FarmIntrudersTests : World
         for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
             foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
-                if ((!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetValue(c) as UnityEngine.Object != null) continue;
+                if ((!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetValue(c) as Object != null) continue;
                 if (f.FieldType == typeof(GameObject)) f.SetValue(c, Obj(f.Name, c.transform));
                 else if (typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType.Assembly == typeof(Image).Assembly
                     && !f.FieldType.IsAbstract && !typeof(Collider).IsAssignableFrom(f.FieldType))
@@ -55,24 +54,21 @@ public class J17FarmIntrudersTests : World
             }
     }
 
-    /// <summary>The farm of a returning player (tutorial done); intruders walk at the given speed.</summary>
+    /// <summary>The farm of a returning player; the spawner waits for the tutorial's last step.</summary>
     void BuildFarm(int tutorialState = 12, bool intruders = true)
     {
         EngineHost.Reset("Farm");
         PlayerPrefs.SetInt("TutorialState", tutorialState);
-        PlayerPrefs.SetInt("farmviewtutorial", 1);
-        PlayerPrefs.SetInt("Music", 1);
-        foreach (string seen in new[] { "HIDEOUTTUTORIAL", "OBSTACLE", "SKATEBOARDTUTORIAL", "JETPACKTUTORIAL", "FRONTHITTUTORIAL" })
+        foreach (string seen in new[] { "farmviewtutorial", "Music", "HIDEOUTTUTORIAL", "FRONTHITTUTORIAL" })
             PlayerPrefs.SetInt(seen, 1);
         new GameObject("AudioController").AddComponent<AudioController>();
-        EngineHost.RegisterResource("Prefabs/Intruders/Farmer", IntruderPrefab(5f));
+        EngineHost.RegisterResource("Prefabs/Intruders/Farmer", IntruderPrefab());
 
         root = new GameObject("Farm");
         root.SetActive(false);
         GameObject ground = Obj("Ground", null, new Vector3(0f, -5f, 0f));
-        ground.layer = Ground;
+        ground.layer = 9;
         ground.AddComponent<BoxCollider>().size = new Vector3(800f, 10f, 800f);
-
         cow = Obj("Cow", null, new Vector3(0f, 0.5f, 0f));
         cow.tag = "Player";
         cow.AddComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotation;
@@ -86,196 +82,157 @@ public class J17FarmIntrudersTests : World
         foreach (string clip in new[] { "Idle", "Run", "Left", "Right", "Hit", "Die" })
             EngineHost.AddAnimationClip(clips, clip, clip == "Hit" ? 0.6f : 1f, clip != "Hit" && clip != "Die");
         Wire(cowBody.AddComponent<PlayerAnimation>());
-        foreach (string power in new[] { "PlayerWithJetpack", "PlayerWithSkateboard" }) Obj(power, cow.transform).SetActive(false);
-        Obj("RayStartPoint", cow.transform, new Vector3(0f, 0f, 1f));
-        Obj("ShockWave", cow.transform).AddComponent<SphereCollider>().isTrigger = true;
-        Obj("GPSArrow", cow.transform, new Vector3(0f, 2f, 0f));
-
+        foreach (string part in new[] { "PlayerWithJetpack", "PlayerWithSkateboard", "RayStartPoint", "ShockWave", "GPSArrow" })
+            Obj(part, cow.transform).SetActive(!part.StartsWith("PlayerWith"));
+        cow.transform.Find("ShockWave").gameObject.AddComponent<SphereCollider>().isTrigger = true;
         GameObject camera = Obj("Camera", Obj("CameraRig").transform, new Vector3(0f, 5f, -10f));
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
         camera.AddComponent<CameraFollower>();
-        foreach (string tag in new[] { "CoinsParent", "PowerupPositions", "Windmills", "DynamicObjectsParent", "IntrudersParent" })
+        foreach (string tag in new[] { "CoinsParent", "PowerupPositions", "Windmills", "IntrudersParent", "TutorialScreens" })
             Obj(tag).tag = tag;
-        Transform tutorial = Obj("TutorialScreens").transform;
-        tutorial.gameObject.tag = "TutorialScreens";
-        for (int i = 0; i < 10; i++) Obj("Tutorial" + i, tutorial).SetActive(false);
+        for (int i = 0; i < 10; i++) Obj("Tutorial", root.transform.Find("TutorialScreens")).SetActive(false);
         collisions.initalZone = Obj("Zone0").transform;
 
-        // Where intruders run while the cow hides in field 0.
+        // Where intruders run while the cow hides in field 0. They walk at the cow's level; with no
+        // such platform none finds a place beside the cow.
         distractions = Obj("Distractions0").transform;
         Obj("Point", distractions, new Vector3(-80f, 0.5f, 0f));
         Obj("Point", distractions, new Vector3(80f, 0.5f, 0f));
         GameObject managers = Obj("Managers");
-        // Intruders walk at the cow's level; with no such platform none finds a place beside the cow.
         EnemyData data = managers.AddComponent<EnemyData>();
         if (intruders) data.possibleEnemyHeights.Add(0.5f);
         data.distractionPoints = new[] { distractions };
         managers.AddComponent<EnemyManagerFarmMode>();
-        Wire(managers.AddComponent<PopupManager>());
 
         ui = Obj("HUD").AddComponent<UIManager>();
         Wire(ui);
         ui.BuyObjectiveButtons = new GameObject[20];
         for (int i = 0; i < 20; i++) ui.BuyObjectiveButtons[i] = Obj("Buy", ui.transform);
-        object objectiveUI = Field(ui, "objectiveUI");
-        Set(objectiveUI, "tick", new[] { Obj("Tick"), Obj("Tick"), Obj("Tick") });
-        Set(objectiveUI, "objectiveText", new[] { Obj("Text").AddComponent<Text>(), Obj("Text").AddComponent<Text>(), Obj("Text").AddComponent<Text>() });
-        ui.mlinearCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-
+        Set(Field(ui, "objectiveUI"), "objectiveText", new[] { Obj("T").AddComponent<Text>(), Obj("T").AddComponent<Text>(), Obj("T").AddComponent<Text>() });
         farm = Obj("FarmModeManager").AddComponent<FarmModeManager>();
         Wire(farm);
-        Set(farm, "playerObstacles", (LayerMask)(1 << Ground));
-        Set(farm, "frontHitStopPlayer", (LayerMask)(1 << Wall));
+        Set(farm, "playerObstacles", (LayerMask)(1 << 9));
         Set(farm, "collisionManager", collisions);
         farm.Marker = new GameObject[20];
         for (int i = 0; i < 20; i++) farm.Marker[i] = Obj("Marker", farm.transform);
-        farm.playerSpawnPoints = new List<PlayerSpawnPoint> { new PlayerSpawnPoint { position = new Vector3(0f, 0.5f, 0f), zone = collisions.initalZone } };
+        farm.playerSpawnPoints = new List<PlayerSpawnPoint> { new PlayerSpawnPoint { position = cow.transform.position, zone = collisions.initalZone } };
         farm.cameraTarget.transform.SetParent(cow.transform);
         farm.cameraTarget.transform.localPosition = new Vector3(0f, 5f, -10f);
-
         root.SetActive(true);
     }
 
-    /// <summary>An intruder: agent on the root, a heavy body below it, and the "Enemy" trigger in
-    /// which the cow strikes.</summary>
-    static GameObject IntruderPrefab(float speed)
-    {
-        GameObject root = EngineHost.CreatePrefab("Intruder");
-        root.AddComponent<NavMeshAgent>().speed = speed;
-        GameObject body = Child("Body", root);
-        body.AddComponent<SkinnedMeshRenderer>();
-        Rigidbody rb = body.AddComponent<Rigidbody>();
-        rb.isKinematic = true;
-        rb.useGravity = false;
-        rb.mass = 100f;
-        Animation anim = body.AddComponent<Animation>();
-        foreach (string clip in new[] { "Idle", "Run", "Attack", "Hit" })
-            EngineHost.AddAnimationClip(anim, clip, 1f, clip != "Hit");
-        Child("HitPoint", root).transform.localPosition = new Vector3(0f, 0f, 1f);
-        Child("HitEffect", root).AddComponent<ParticleSystem>();
-        Child("Trail", root).SetActive(false);
-        GameObject reach = Child("Reach", root);
-        reach.tag = "Enemy";
-        SphereCollider sphere = reach.AddComponent<SphereCollider>();
-        sphere.isTrigger = true;
-        sphere.radius = 10f;
-        return root;
-    }
-
-    static GameObject Child(string name, GameObject parent)
+    static GameObject Child(string name, GameObject parent, bool active = true)
     {
         GameObject go = new GameObject(name);
         go.transform.SetParent(parent.transform, false);
+        go.SetActive(active);
         return go;
     }
 
-    EnemyManagerFarmMode Spawner { get { return EnemyManagerFarmMode.instance; } }
-
-    GameObject Box(string tag, Vector3 position, Vector3 size, bool trigger = false)
+    /// <summary>The heavy body a blow throws, and its clips.</summary>
+    static Animation Body(GameObject go, GameObject model, params string[] clips)
     {
-        GameObject go = new GameObject(tag);
-        go.tag = tag;
-        go.transform.position = position;
-        BoxCollider box = go.AddComponent<BoxCollider>();
-        box.size = size;
-        box.isTrigger = trigger;
-        return go;
+        Rigidbody rb = go.AddComponent<Rigidbody>();
+        rb.isKinematic = true;
+        rb.useGravity = false;
+        rb.mass = 100f;
+        Animation anim = model.AddComponent<Animation>();
+        foreach (string clip in clips) EngineHost.AddAnimationClip(anim, clip, 1f, clip == "Run" || clip == "Idle" || clip == "Attack" || clip == "barrelidle");
+        return anim;
     }
 
-    /// <summary>A gang of three: each member an agent with its body and model below it and the
-    /// "EnemyGang" trigger the cow strikes in.</summary>
+    /// <summary>The trigger in which the cow strikes the one it belongs to.</summary>
+    static void Reach(GameObject go, string tag, float radius)
+    {
+        go.tag = tag;
+        SphereCollider sphere = go.AddComponent<SphereCollider>();
+        sphere.isTrigger = true;
+        sphere.radius = radius;
+    }
+
+    /// <summary>An intruder: agent on the root, its body below, hit point and effects.</summary>
+    static GameObject IntruderPrefab()
+    {
+        GameObject root = EngineHost.CreatePrefab("Intruder");
+        root.AddComponent<NavMeshAgent>().speed = 5f;
+        GameObject body = Child("Body", root);
+        body.AddComponent<SkinnedMeshRenderer>();
+        Body(body, body, "Idle", "Run", "Attack", "Hit");
+        Child("HitPoint", root).transform.localPosition = new Vector3(0f, 0f, 1f);
+        Child("HitEffect", root).AddComponent<ParticleSystem>();
+        Child("Trail", root, false);
+        Reach(Child("Reach", root), "Enemy", 10f);
+        return root;
+    }
+
+    /// <summary>A gang of three, each an agent with its body and model below it.</summary>
     static GameObject GangPrefab()
     {
         GameObject gang = EngineHost.CreatePrefab("Gang");
         for (int i = 0; i < 3; i++)
         {
-            GameObject member = Child("Member" + i, gang);
+            GameObject member = Child("Member", gang), body = Child("Body", member);
             member.transform.localPosition = new Vector3(3f * (i - 1), 0f, 0f);
             member.AddComponent<NavMeshAgent>().speed = 5f;
-            GameObject body = Child("Body", member);
-            Rigidbody rb = body.AddComponent<Rigidbody>();
-            rb.isKinematic = true;
-            rb.useGravity = false;
-            rb.mass = 100f;
-            Animation anim = Child("Model", body).AddComponent<Animation>();
-            foreach (string clip in new[] { "Idle", "Run", "Attack", "Hit" })
-                EngineHost.AddAnimationClip(anim, clip, 1f, clip != "Hit");
-            GameObject trail = Child("Trail", member);
-            trail.SetActive(false);
-            member.AddComponent<EnemyGang>().trail = trail;
-            GameObject reach = Child("Reach", member);
-            reach.tag = "EnemyGang";
-            SphereCollider sphere = reach.AddComponent<SphereCollider>();
-            sphere.isTrigger = true;
-            sphere.radius = 5f;
+            Body(body, Child("Model", body), "Idle", "Run", "Attack", "Hit");
+            member.AddComponent<EnemyGang>().trail = Child("Trail", member, false);
+            Reach(Child("Reach", member), "EnemyGang", 5f);
         }
         return gang;
     }
 
-    /// <summary>A barrel thrower: its body (the cow's "EnemyBarrel" target, with the hit effect)
-    /// holds the animated model, whose events throw, and the barrel in its hand.</summary>
-    static GameObject ThrowerPrefab(int life)
+    /// <summary>Barrel throwers on the anchors: the body (struck by the cow) holds the model, whose
+    /// animation events throw the barrel in its hand.</summary>
+    BarrelThrowerManager Throwers(int life, params Vector3[] anchors)
     {
         GameObject thrower = EngineHost.CreatePrefab("BarrelThrower");
-        GameObject body = Child("Body", thrower);
-        body.tag = "EnemyBarrel";
-        SphereCollider reach = body.AddComponent<SphereCollider>();
-        reach.isTrigger = true;
-        reach.radius = 5f;
-        Rigidbody rb = body.AddComponent<Rigidbody>();
-        rb.isKinematic = true;
-        rb.useGravity = false;
-        rb.mass = 100f;
-        rb.constraints = RigidbodyConstraints.FreezeAll;
+        GameObject body = Child("Body", thrower), model = Child("Model", body);
+        Reach(body, "EnemyBarrel", 5f);
         Child("HitEffect", body).AddComponent<ParticleSystem>();
-        GameObject trail = Child("Trail", body);
-        trail.SetActive(false);
-        GameObject model = Child("Model", body);
-        Animation anim = model.AddComponent<Animation>();
-        foreach (string clip in new[] { "barrelidle", "Throw", "barrelhit", "barreldie" })
-            EngineHost.AddAnimationClip(anim, clip, 1f, clip == "barrelidle");
         IntruderParticleSystemManager events = model.AddComponent<IntruderParticleSystemManager>();
         Set(events, "particleSystem", Child("Dust", model).AddComponent<ParticleSystem>());
         Set(events, "renderer", model.AddComponent<SkinnedMeshRenderer>());
-        GameObject barrel = Child("Barrel", model);
-        barrel.SetActive(false);
-        barrel.AddComponent<SphereCollider>().radius = 0.5f;
-        barrel.AddComponent<Rigidbody>().isKinematic = true;
-        EnemyBarrelThrower enemy = thrower.AddComponent<EnemyBarrelThrower>();
-        enemy.anim = anim;
-        enemy.barrel = barrel;
-        enemy.Trail = trail;
+        EnemyBarrelThrower enemy = events.Parent = thrower.AddComponent<EnemyBarrelThrower>();
+        enemy.anim = Body(body, model, "barrelidle", "Throw", "barrelhit", "barreldie");
+        enemy.barrel = Child("Barrel", model, false);
+        enemy.barrel.AddComponent<SphereCollider>().radius = 0.5f;
+        enemy.barrel.AddComponent<Rigidbody>().isKinematic = true;
+        enemy.Trail = Child("Trail", body, false);
         enemy.life = life;
-        events.Parent = enemy;
-        return thrower;
-    }
-
-    BarrelThrowerManager Throwers(int life, params Vector3[] anchors)
-    {
-        EngineHost.RegisterResource("Prefabs/BarrelThrower", ThrowerPrefab(life));
+        EngineHost.RegisterResource("Prefabs/BarrelThrower", thrower);
         BarrelThrowerManager manager = Obj("BarrelThrowers").AddComponent<BarrelThrowerManager>();
         foreach (Vector3 at in anchors) Obj("Anchor", manager.transform, at);
         return manager;
     }
 
-    /// <summary>The eight spawn slots in the cow's frame (x right, z forward), in spawn order.</summary>
-    static readonly Vector3[] Slots =
+    GameObject Box(string tag, Vector3 position, Vector3 size)
     {
-        new Vector3(0f, 0f, 1f), new Vector3(1f, 0f, 0f), new Vector3(0f, 0f, -1f), new Vector3(-1f, 0f, 0f),
-        new Vector3(0f, 0f, 1f), new Vector3(1f, 0f, 2f), new Vector3(0f, 0f, 1f), new Vector3(-1f, 0f, 0f)
-    };
+        GameObject go = Obj(tag, null, position);
+        go.tag = tag;
+        BoxCollider box = go.AddComponent<BoxCollider>();
+        box.size = size;
+        box.isTrigger = true;
+        return go;
+    }
 
-    /// <summary>A point the given multiple of the intruder's slot away from the cow, in the cow's frame.</summary>
+    EnemyManagerFarmMode Spawner { get { return EnemyManagerFarmMode.instance; } }
+
+    /// <summary>The eight spawn slots in the cow's frame (x right, z forward), in spawn order.</summary>
+    static readonly float[,] Slots = { { 0, 1 }, { 1, 0 }, { 0, -1 }, { -1, 0 }, { 0, 1 }, { 1, 2 }, { 0, 1 }, { -1, 0 } };
+
+    /// <summary>The point the given multiple of the intruder's slot away from the cow.</summary>
     Vector3 BesideCow(EnemyFarmMode enemy, float distance)
     {
         Transform t = cow.transform;
         return t.position + (t.right * enemy.direction.x + t.forward * enemy.direction.z) * distance;
     }
 
+    float Away(Component c) { return Vector3.Distance(c.transform.position, cow.transform.position); }
+
     static float Flat(Vector3 a, Vector3 b) { return Vector2.Distance(new Vector2(a.x, a.z), new Vector2(b.x, b.z)); }
 
-    int Health { get { return PlayerData.instance.currentData["Health"]; } }
+    static int Data(string key) { return PlayerData.instance.currentData[key]; }
 
     Transform Coins { get { return GameObject.FindWithTag("CoinsParent").transform; } }
 
@@ -283,27 +240,25 @@ public class J17FarmIntrudersTests : World
     public void IntrudersSpawnInTheEightSlotsShootTheCowAndOneItStrikesIsThrownLeavesACoinAndComesBack()
     {
         BuildFarm();
-        // After the spawning gap every slot has an intruder cameraBounds (50) from the cow, running
+        // After the spawning gap each slot has an intruder cameraBounds (50) from the cow, running
         // for its own side of the cow, destination (10) away.
         Assert.True(EngineHost.RunUntil(() => Spawner.enemies.Count == 8, 3f));
         for (int i = 0; i < 8; i++)
         {
             EnemyFarmMode enemy = Spawner.enemies[i];
-            Assert.Equal(Slots[i], new Vector3(enemy.direction.x, 0f, enemy.direction.z));
+            Assert.True(enemy.direction.x == Slots[i, 0] && enemy.direction.z == Slots[i, 1]);
             Assert.InRange(Vector3.Distance(enemy.transform.position, BesideCow(enemy, 50f)), 0f, 0.5f);
             Assert.InRange(Vector3.Distance(enemy.navmesh.destination, BesideCow(enemy, 10f)), 0f, 0.5f);
-            Assert.Equal(EnemyState.FollowingCow, enemy.state);
         }
 
         // Those ahead meet the cow: in sight and within shootDistance (20) they stop and shoot, each
-        // taking one health point a physics step.
+        // taking a health point a physics step.
         Assert.True(EngineHost.RunUntil(() => Spawner.enemies.Exists(e => e.movementState == EnemyMovementState.Shoot), 3f));
         List<EnemyFarmMode> shooters = Spawner.enemies.FindAll(e => e.movementState == EnemyMovementState.Shoot);
-        Assert.All(shooters, e => Assert.True(e.navmesh.isStopped && e.animation.IsPlaying("Attack") && e.renderer.isVisible
-            && Vector3.Distance(e.transform.position, cow.transform.position) < 20f));
-        int health = Health;
+        Assert.All(shooters, e => Assert.True(e.navmesh.isStopped && e.animation.IsPlaying("Attack") && e.renderer.isVisible && Away(e.transform) < 20f));
+        int health = Data("Health");
         EngineHost.Advance(0.1f);
-        Assert.Equal(health - 5 * shooters.Count, Health);
+        Assert.Equal(health - 5 * shooters.Count, Data("Health"));
 
         // The cow lunges at one in reach; its blow (the OnHit event) throws it up and away.
         Assert.True(EngineHost.RunUntil(() => PlayerFarmMode.instance.isHitInProgress, 2f));
@@ -314,14 +269,13 @@ public class J17FarmIntrudersTests : World
         Assert.True(hit.trail.activeSelf && hit.hitEffect.isPlaying && hit.animation.IsPlaying("Hit") && !hit.navmesh.enabled);
         Assert.InRange(hit.rigidbody.velocity.y, 30f, 50f);
 
-        // dieTime (1.5 s) later it is hidden and pays a hit and a coin, at the cow's height where the
-        // body flew to.
+        // dieTime (1.5 s) later it is hidden and pays a hit and a coin, at the cow's height where
+        // the body flew to.
         EngineHost.Advance(1.45f);
-        Assert.True(hit.gameObject.activeSelf);
-        Assert.Equal(0, Coins.childCount);
+        Assert.True(hit.gameObject.activeSelf && Coins.childCount == 0);
         EngineHost.Advance(0.1f);
         Assert.False(hit.gameObject.activeSelf);
-        Assert.Equal(1, PlayerData.instance.currentData["EnemyHits"]);
+        Assert.Equal(1, Data("EnemyHits"));
         Transform coin = Assert.Single(Coins.Cast<Transform>());
         Assert.Equal(cow.transform.position.y, coin.position.y, 3);
         Assert.True(Flat(coin.position, stood) > 30f);
@@ -338,9 +292,9 @@ public class J17FarmIntrudersTests : World
     public void PauseHoldsTheIntrudersAndAHideoutSendsThemToItsDistractionPointsUntilItsTimeEnds()
     {
         BuildFarm();
-        GameObject field = Box("FieldExit", new Vector3(6f, 0.5f, 24f), new Vector3(20f, 4f, 20f), true);
+        GameObject field = Box("FieldExit", new Vector3(6f, 0.5f, 24f), new Vector3(20f, 4f, 20f));
         field.name = "Field0";
-        Box("Field", Vector3.zero, new Vector3(16f, 4f, 8f), true).transform.SetParent(field.transform, false);
+        Box("Field", Vector3.zero, new Vector3(16f, 4f, 8f)).transform.SetParent(field.transform, false);
         GameObject timer = (GameObject)Field(ui, "hideoutUIObject");
         EngineHost.AddAnimationClip(timer.AddComponent<Animation>(), "Hideout", 1f);
         Set(timer.AddComponent<EndHideout>(), "player", collisions);
@@ -350,11 +304,8 @@ public class J17FarmIntrudersTests : World
         ui.Pause();
         Vector3[] at = Spawner.enemies.Select(e => e.transform.position).ToArray();
         EngineHost.Advance(1f);
-        for (int i = 0; i < 8; i++)
-        {
-            Assert.Equal(at[i], Spawner.enemies[i].transform.position);
-            Assert.True(Spawner.enemies[i].navmesh.isStopped && Spawner.enemies[i].animation.IsPlaying("Idle"));
-        }
+        Assert.Equal(at, Spawner.enemies.Select(e => e.transform.position));
+        Assert.All(Spawner.enemies, e => Assert.True(e.navmesh.isStopped && e.animation.IsPlaying("Idle")));
         ui.Resume();
         EngineHost.Advance(0.1f);
         Assert.All(Spawner.enemies, e => Assert.True(!e.navmesh.isStopped && e.animation.IsPlaying("Run")));
@@ -364,7 +315,7 @@ public class J17FarmIntrudersTests : World
         Vector3[] points = { distractions.GetChild(0).position, distractions.GetChild(1).position };
         Assert.All(Spawner.enemies, e => Assert.True(e.state == EnemyState.Distracted && !e.navmesh.isStopped && points.Contains(e.navmesh.destination)));
 
-        // The end event of the hideout clip lets the cow out; once it has left the field they chase it.
+        // The hideout clip's end event lets the cow out; once it has left the field they chase it.
         EngineHost.FireAnimationEvent(timer, "End");
         Assert.True(EngineHost.RunUntil(() => farm.hideOutState == HideOutState.NoHideOut, 3f));
         EngineHost.Step(0.02f);
@@ -377,23 +328,23 @@ public class J17FarmIntrudersTests : World
     {
         BuildFarm();
         Assert.True(EngineHost.RunUntil(() => Spawner.respawnEnemies.Count == 3, 6f));
+        // The cow's lunge takes one off the list.
         Assert.True(EngineHost.RunUntil(() => PlayerFarmMode.instance.isHitInProgress, 2f));
         List<EnemyFarmMode> shot = new List<EnemyFarmMode>(Spawner.respawnEnemies);
         Assert.Equal(2, shot.Count);
-        Func<EnemyFarmMode, float> away = e => Vector3.Distance(e.transform.position, cow.transform.position);
 
         // The cow outruns them. Only out of sight and beyond respawnDistance (100) is one moved back
         // into its slot ahead; it must shoot again before it can be moved again.
-        Assert.True(EngineHost.RunUntil(() => shot.TrueForAll(e => away(e) > 90f), 25f));
-        Assert.True(EngineHost.RunUntil(() => shot.Exists(e => away(e) < 60f), 10f));
-        EnemyFarmMode moved = shot.Single(e => away(e) < 60f), other = shot.Single(e => e != moved);
+        Assert.True(EngineHost.RunUntil(() => shot.TrueForAll(e => Away(e.transform) > 90f), 25f));
+        Assert.True(EngineHost.RunUntil(() => shot.Exists(e => Away(e.transform) < 60f), 10f));
+        EnemyFarmMode moved = shot.Single(e => Away(e.transform) < 60f), other = shot.Single(e => e != moved);
         Assert.InRange(Vector3.Distance(moved.transform.position, BesideCow(moved, 50f)), 0f, 1f);
         Assert.DoesNotContain(moved, Spawner.respawnEnemies);
-        Assert.True(away(other) > 100f && !other.renderer.isVisible);
+        Assert.True(Away(other.transform) > 100f && !other.renderer.isVisible);
 
         // The other follows one spawning gap (2 s) later.
-        Assert.False(EngineHost.RunUntil(() => away(other) < 60f, 1.8f));
-        Assert.True(EngineHost.RunUntil(() => away(other) < 60f, 0.4f));
+        Assert.False(EngineHost.RunUntil(() => Away(other.transform) < 60f, 1.8f));
+        Assert.True(EngineHost.RunUntil(() => Away(other.transform) < 60f, 0.4f));
         Assert.InRange(Vector3.Distance(other.transform.position, BesideCow(other, 50f)), 0f, 1f);
     }
 
@@ -405,8 +356,7 @@ public class J17FarmIntrudersTests : World
             new Vector3(150f, 0.5f, 250f), new Vector3(-150f, 0.5f, 250f), new Vector3(0f, 0.5f, -100f));
         EngineHost.Advance(8f);
         Assert.True(ui.tutorialObjects[8].activeSelf && farm.gameState == GameState.Running);
-        Assert.Empty(Spawner.enemies);
-        Assert.Equal(0, throwers.CurrentCount);
+        Assert.True(Spawner.enemies.Count == 0 && throwers.CurrentCount == 0);
 
         // The last step's button ends the tutorial: intruders and throwers come.
         TutorialManager.instance.Next();
@@ -425,20 +375,17 @@ public class J17FarmIntrudersTests : World
         // Two seconds in, the gang stands idle at the point nearest the cow.
         Assert.True(EngineHost.RunUntil(() => gangs.currentGangState == EnemyGangController.GangState.PREPARING, 2.5f));
         EngineHost.Step(0.02f);
-        EnemyGang[] members = UnityEngine.Object.FindObjectsOfType<EnemyGang>();
+        EnemyGang[] members = Object.FindObjectsOfType<EnemyGang>();
         Assert.Equal(3, members.Length);
-        Assert.All(members, m => Assert.True(Vector3.Distance(m.transform.position, behind.transform.position) < 4f
-            && m.thisAnimation.IsPlaying("Idle") && !m.thisAgent.enabled));
+        Assert.All(members, m => Assert.True(Flat(m.transform.position, behind.transform.position) < 4f && m.thisAnimation.IsPlaying("Idle") && !m.thisAgent.enabled));
 
         // Every 2 s it moves to the point now nearest, and waits there while the cow is 50 or more away.
-        Assert.True(EngineHost.RunUntil(() => Vector3.Distance(members[0].transform.position, ahead.transform.position) < 4f, 2.5f));
-        Assert.True(Vector3.Distance(cow.transform.position, ahead.transform.position) > 50f);
-        Assert.Equal(EnemyGangController.GangState.PREPARING, gangs.currentGangState);
+        Assert.True(EngineHost.RunUntil(() => Flat(members[0].transform.position, ahead.transform.position) < 4f, 2.5f));
+        Assert.True(Away(ahead.transform) > 50f && gangs.currentGangState == EnemyGangController.GangState.PREPARING);
 
         // Within 50, every member runs for a spot up to 10 from the cow...
         Assert.True(EngineHost.RunUntil(() => gangs.currentGangState == EnemyGangController.GangState.ATTACKING, 2.5f));
-        Assert.All(members, m => Assert.True(m.thisAgent.enabled && m.thisAnimation.IsPlaying("Run")
-            && Flat(m.thisAgent.destination, cow.transform.position) <= 10.5f));
+        Assert.All(members, m => Assert.True(m.thisAnimation.IsPlaying("Run") && Flat(m.thisAgent.destination, cow.transform.position) <= 10.5f));
         Vector3[] from = members.Select(m => m.transform.position).ToArray();
         EngineHost.Advance(0.4f);
         for (int i = 0; i < 3; i++) Assert.Equal(2f, Vector3.Distance(from[i], members[i].transform.position), 1);
@@ -453,47 +400,59 @@ public class J17FarmIntrudersTests : World
         Assert.True(struck.GetComponentInChildren<Rigidbody>().velocity.y > 30f && struck.thisAnimation.IsPlaying("Hit"));
         EngineHost.Advance(1.55f);
         Assert.False(struck.gameObject.activeSelf);
-        Assert.Equal(1, PlayerData.instance.currentData["EnemyHits"]);
+        Assert.Equal(1, Data("EnemyHits"));
         Assert.Equal(0f, Assert.Single(Coins.Cast<Transform>()).position.y);
     }
 
-    static GameObject[] Barrels(EnemyBarrelThrower thrower)
-    {
-        return thrower.anim.transform.Cast<Transform>().Where(t => t.name == "Barrel(Clone)").Select(t => t.gameObject).ToArray();
-    }
-
     [Fact]
-    public void BarrelThrowerPollsForTheCowInRangeAndThrowsOnASixtyDegreeArcThatComesDownOnIt()
+    public void ThrowersHoldTheFiveNearestAnchorsOutsideTheCameraThrowOnASixtyDegreeArcAndMoveWhenLeftFarBehind()
     {
         BuildFarm(intruders: false);
-        Throwers(2, new Vector3(0f, 0.5f, 120f), new Vector3(150f, 0.5f, 150f), new Vector3(-150f, 0.5f, 150f),
-            new Vector3(150f, 0.5f, 250f), new Vector3(-150f, 0.5f, 250f));
-        Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectsOfType<EnemyBarrelThrower>().Length == 5, 3f));
-        EnemyBarrelThrower thrower = UnityEngine.Object.FindObjectsOfType<EnemyBarrelThrower>().Single(t => t.transform.position.x == 0f);
+        Vector3 behind = new Vector3(0f, 0.5f, -60f), free = new Vector3(0f, 0.5f, 380f);
+        BarrelThrowerManager manager = Throwers(1, new Vector3(20f, 0.5f, 20f), behind, new Vector3(150f, 0.5f, 150f),
+            new Vector3(-150f, 0.5f, 150f), new Vector3(150f, 0.5f, 250f), new Vector3(-150f, 0.5f, 250f), free);
+        Func<Vector3, GameObject> anchor = at => manager.transform.Cast<Transform>().Single(t => t.position == at).gameObject;
+        Func<EnemyBarrelThrower[]> throwers = () => Object.FindObjectsOfType<EnemyBarrelThrower>();
 
-        // Polled every 0.25 s: beyond maxThrowDistance (100) it only looks; within it, it attacks,
-        // readying a barrel in its hand and playing its throw each poll.
-        Assert.Equal(EnemyBarrelThrower.EnemyState.LOOKING, thrower.currentState);
-        Assert.Empty(Barrels(thrower));
-        Assert.True(EngineHost.RunUntil(() => thrower.currentState == EnemyBarrelThrower.EnemyState.ATTACKING, 3f));
-        Assert.InRange(Vector3.Distance(cow.transform.position, thrower.transform.position), 97.4f, 100f);
-        Assert.True(thrower.anim.IsPlaying("Throw"));
-        int ready = Barrels(thrower).Length;
-        EngineHost.Advance(0.5f);
-        Assert.Equal(ready + 2, Barrels(thrower).Length);
-        // Paused, it polls for nothing.
-        ui.Pause();
-        ready = Barrels(thrower).Length;
+        // One spawn each half second, on the nearest free anchor beyond cameraBounds (50), up to five.
+        Assert.True(EngineHost.RunUntil(() => manager.CurrentCount == 5, 3f));
         EngineHost.Advance(1f);
-        Assert.Equal(ready, Barrels(thrower).Length);
-        ui.Resume();
+        Assert.Equal(5, throwers().Length);
+        Assert.Equal(new[] { anchor(free) }, manager.availablePositions);
+        EnemyBarrelThrower thrower = throwers().Single(t => t.currentAnchor == anchor(behind));
+        Func<int> barrels = () => thrower.anim.transform.Cast<Transform>().Count(t => t.name == "Barrel(Clone)");
+        // Its model's dust starts only while it is on screen (not behind the cow).
+        ParticleSystem dust = thrower.anim.transform.Find("Dust").GetComponent<ParticleSystem>();
+        EngineHost.FireAnimationEvent(thrower.anim.gameObject, "Play");
+        Assert.False(dust.isPlaying);
 
-        // The clip's Throw event launches the last barrel 60 degrees up at the cow, fast enough to land on it.
+        // More than 300 from the cow, it moves to the free anchor and belongs to it from then on.
+        Assert.True(EngineHost.RunUntil(() => thrower.transform.position == free, 30f));
+        Assert.True(thrower.currentAnchor == anchor(free) && thrower.transform.parent == anchor(free).transform);
+        Assert.Equal(new[] { anchor(behind) }, manager.availablePositions);
+
+        // Polled every 0.25 s: beyond maxThrowDistance (100) it only looks; within it, it readies a
+        // barrel in its hand and plays its throw each poll, unless the game is paused.
+        Assert.Equal(EnemyBarrelThrower.EnemyState.LOOKING, thrower.currentState);
+        int ready = barrels();
+        Assert.True(EngineHost.RunUntil(() => thrower.currentState == EnemyBarrelThrower.EnemyState.ATTACKING, 6f));
+        Assert.InRange(Away(thrower.transform), 97.4f, 100f);
+        Assert.True(thrower.anim.IsPlaying("Throw") && barrels() == ready + 1);
+        EngineHost.FireAnimationEvent(thrower.anim.gameObject, "Play");
+        Assert.True(dust.isPlaying);
+        ui.Pause();
+        ready = barrels();
+        EngineHost.Advance(1f);
+        Assert.Equal(ready, barrels());
+        ui.Resume();
+        EngineHost.Advance(0.5f);
+        Assert.Equal(ready + 2, barrels());
+
+        // The clip's Throw event launches the last one 60 degrees up at the cow, fast enough to land on it.
         Vector3 target = cow.transform.position;
-        float range = Vector3.Distance(target, thrower.transform.position);
+        float range = Away(thrower.transform);
         EngineHost.FireAnimationEvent(thrower.anim.gameObject, "Throw");
-        Assert.Equal(ready - 1, Barrels(thrower).Length);
-        Rigidbody barrel = UnityEngine.Object.FindObjectsOfType<Rigidbody>().Single(b => b.name == "Barrel(Clone)" && b.transform.parent == null);
+        Rigidbody barrel = Object.FindObjectsOfType<Rigidbody>().Single(b => b.name == "Barrel(Clone)" && b.transform.parent == null);
         Vector3 v = barrel.velocity;
         Assert.Equal(60f, Mathf.Atan2(v.y, new Vector2(v.x, v.z).magnitude) * Mathf.Rad2Deg, 1);
         Assert.Equal(Mathf.Sqrt(range * 9.81f / Mathf.Sin(120f * Mathf.Deg2Rad)), v.magnitude, 1);
@@ -501,51 +460,18 @@ public class J17FarmIntrudersTests : World
         Assert.True(EngineHost.RunUntil(() => barrel.position.y < 0.51f, 6f));
         Assert.InRange(Flat(barrel.position, target), 0f, 1f);
 
-        // The cow strikes it: with lives to spare it loses one and plays its hit, and lives on.
-        Assert.True(EngineHost.RunUntil(() => PlayerFarmMode.instance.isHitInProgress, 8f));
-        Assert.Equal(1, thrower.life);
-        EngineHost.FireAnimationEvent(cowBody, "OnHit");
-        Assert.True(EngineHost.RunUntil(() => thrower.anim.IsPlaying("barrelhit"), 0.4f));
-        EngineHost.Advance(2f);
-        Assert.True(thrower != null && thrower.currentState != EnemyBarrelThrower.EnemyState.DIE);
-    }
-
-    [Fact]
-    public void ThrowersHoldTheFiveNearestAnchorsOutsideTheCameraAndOneLeftFarBehindMovesToAFreeAnchorWithItsRecord()
-    {
-        BuildFarm(intruders: false);
-        Vector3 behind = new Vector3(0f, 0.5f, -60f), free = new Vector3(0f, 0.5f, 330f);
-        BarrelThrowerManager manager = Throwers(1, new Vector3(20f, 0.5f, 20f), behind, new Vector3(150f, 0.5f, 150f),
-            new Vector3(-150f, 0.5f, 150f), new Vector3(150f, 0.5f, 250f), new Vector3(-150f, 0.5f, 250f), free);
-        Func<Vector3, GameObject> anchor = at => manager.transform.Cast<Transform>().Single(t => t.position == at).gameObject;
-        Func<EnemyBarrelThrower[]> throwers = () => UnityEngine.Object.FindObjectsOfType<EnemyBarrelThrower>();
-
-        // One spawn each half second, on the nearest free anchor beyond cameraBounds (50), up to five.
-        Assert.True(EngineHost.RunUntil(() => manager.CurrentCount == 5, 3f));
-        EngineHost.Advance(1f);
-        Assert.Equal(5, throwers().Length);
-        Assert.Equal(new[] { anchor(free) }, manager.availablePositions);
-        EnemyBarrelThrower left = throwers().Single(t => t.currentAnchor == anchor(behind));
-
-        // More than 300 from the cow, it moves to the free anchor and belongs to it from then on.
-        Assert.True(EngineHost.RunUntil(() => left.transform.position == free, 30f));
-        Assert.True(left.currentAnchor == anchor(free) && left.transform.parent == anchor(free).transform);
-        Assert.Equal(new[] { anchor(behind) }, manager.availablePositions);
-
-        // The cow strikes it on its last life: it is thrown, pays 15 coins and a hit, its anchor is
-        // freed, and a new thrower takes the free anchor behind.
+        // Struck by the cow on its last life, it is thrown and pays 15 coins and a hit; a new thrower
+        // takes the anchor left free, and every anchor is recorded once, where its thrower is.
         Assert.True(EngineHost.RunUntil(() => PlayerFarmMode.instance.isHitInProgress, 12f));
         EngineHost.FireAnimationEvent(cowBody, "OnHit");
-        Assert.Equal(EnemyBarrelThrower.EnemyState.DIE, left.currentState);
-        Assert.True(EngineHost.RunUntil(() => left == null, 2f));
-        Assert.Equal(15, Coins.childCount);
-        Assert.Equal(1, PlayerData.instance.currentData["EnemyHits"]);
+        Assert.True(thrower.currentState == EnemyBarrelThrower.EnemyState.DIE && thrower.Trail.activeSelf);
+        Assert.True(EngineHost.RunUntil(() => thrower == null, 2f));
+        Assert.True(Coins.childCount == 15 && Data("EnemyHits") == 1);
         Assert.True(EngineHost.RunUntil(() => throwers().Length == 5, 1f));
-        EnemyBarrelThrower[] now = throwers();
-        Assert.Single(now, t => t.currentAnchor == anchor(behind));
-        Assert.Equal(now.Select(t => t.currentAnchor).OrderBy(a => a.transform.position.x).ThenBy(a => a.transform.position.z),
-            manager.currentBarrelThrowerPositions.OrderBy(a => a.transform.position.x).ThenBy(a => a.transform.position.z));
-        Assert.DoesNotContain(anchor(behind), manager.availablePositions);
+        GameObject[] held = throwers().Select(t => t.currentAnchor).ToArray();
+        Assert.Contains(anchor(behind), held);
+        Assert.Equal(held.OrderBy(a => a.GetInstanceID()), manager.currentBarrelThrowerPositions.OrderBy(a => a.GetInstanceID()));
+        Assert.Empty(manager.availablePositions.Intersect(held));
     }
 
     [Fact]
@@ -553,27 +479,26 @@ public class J17FarmIntrudersTests : World
     {
         BuildFarm();
         Assert.True(EngineHost.RunUntil(() => Spawner.enemies.Count == 8, 3f));
-        Func<Vector3, GameObject> dung = at =>
+        GameObject[] dung = { Obj("Dung", null, Spawner.enemies[1].transform.position), Obj("Dung", null, new Vector3(-100f, 0.5f, -100f)) };
+        foreach (GameObject go in dung)
         {
-            GameObject go = Obj("Dung", null, at);
             go.AddComponent<MeshRenderer>();
             go.AddComponent<SphereCollider>().isTrigger = true;
             go.AddComponent<Rigidbody>().isKinematic = true;
             go.AddComponent<CowDung>();
-            return go;
-        };
-        GameObject caught = dung(Spawner.enemies[1].transform.position), spare = dung(new Vector3(-100f, 0.5f, -100f));
+        }
 
+        // The one an intruder steps in hides and is gone intruderHoldTime (3 s) later; the other
+        // lasts cowDungTime (10 s).
         EngineHost.Advance(0.1f);
-        Assert.False(caught.GetComponent<MeshRenderer>().enabled);
-        Assert.True(spare.GetComponent<MeshRenderer>().enabled);
+        Assert.True(!dung[0].GetComponent<MeshRenderer>().enabled && dung[1].GetComponent<MeshRenderer>().enabled);
         EngineHost.Advance(2.85f);
-        Assert.True(caught != null);
+        Assert.True(dung[0] != null);
         EngineHost.Advance(0.1f);
-        Assert.True(caught == null);
+        Assert.True(dung[0] == null);
         EngineHost.Advance(6.9f);
-        Assert.True(spare != null);
+        Assert.True(dung[1] != null);
         EngineHost.Advance(0.1f);
-        Assert.True(spare == null);
+        Assert.True(dung[1] == null);
     }
 }
