@@ -470,7 +470,7 @@ public class J17FarmIntrudersTests : World
         Assert.True(EngineHost.RunUntil(() => throwers().Length == 5, 1f));
         GameObject[] held = throwers().Select(t => t.currentAnchor).ToArray();
         Assert.Contains(anchor(behind), held);
-        Assert.Equal(held.OrderBy(a => a.GetInstanceID()), manager.currentBarrelThrowerPositions.OrderBy(a => a.GetInstanceID()));
+        Assert.True(held.ToHashSet().SetEquals(manager.currentBarrelThrowerPositions));
         Assert.Empty(manager.availablePositions.Intersect(held));
     }
 
