@@ -494,8 +494,10 @@ public class J21PenCombatTests : World
         Assert.Equal(health, s.pen.cur_healthC);
     }
 
-    [Fact]
-    public void HealthAtZeroOffersOneRevive()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void HealthAtZeroOffersOneRevive(bool watchAd)
     {
         PenScene s = PenScene.Open("Pen_Mission3", 2);
         new GameObject("Ads").AddComponent<AdManagerPrineRia>();
@@ -512,6 +514,15 @@ public class J21PenCombatTests : World
         Assert.Equal(0f, Time.timeScale);
         Assert.False(PlayerMissionMode.instance.die);
         EngineHost.Step(0.02f);
+        if (!watchAd)
+        {
+            // Declining ends the mission through the pen scene's own lose path.
+            revive.DiscardRevive();
+            Assert.True(PlayerMissionMode.instance.die);
+            EngineHost.Advance(1.05f);
+            Assert.True(s.pen.LoseImage.activeSelf);
+            return;
+        }
         revive.OnWatchAdsPressed();
         EngineHost.Step(0.02f);
         Assert.Equal(50f, s.pen.cur_healthC);

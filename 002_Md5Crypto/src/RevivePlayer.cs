@@ -60,12 +60,15 @@ public class RevivePlayer : MonoBehaviour {
     }
 
     
-    /// <summary>
-    /// This always discards through UIManager, even in the pen scene.
-    /// </summary>
     public void DiscardRevive()
     {
-        UIManager.instance.DiscardRevive();
+        if (currentRevivePosition == RevivePosition.PEN)
+        {
+            penMode.instance.DiscardRevive();
+        }
+        else {
+            UIManager.instance.DiscardRevive();
+        }
         Destroy(gameObject);
         Time.timeScale = 1f;
     }
