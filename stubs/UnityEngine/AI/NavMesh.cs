@@ -55,10 +55,6 @@ namespace UnityEngine.AI
         public NavMeshAgent() { all.Add(this); }
 
         public float speed { get; set; } = 3.5f;
-        public float stoppingDistance { get; set; }
-        public Vector3 velocity { get; private set; }
-        public bool hasPath { get { return pathSet; } }
-        public float remainingDistance { get { return pathSet ? (target - transform.position).magnitude : 0f; } }
 
         public Vector3 destination
         {
@@ -82,18 +78,12 @@ namespace UnityEngine.AI
 
         public void Stop() { isStopped = true; }
 
-        public void ResetPath()
-        {
-            if (Usable("ResetPath")) pathSet = false;
-        }
-
         /// <summary>Puts the agent at the point at once; its path is dropped.</summary>
         public bool Warp(Vector3 newPosition)
         {
             if (!isActiveAndEnabled) return false;
             transform.position = newPosition;
             pathSet = false;
-            velocity = Vector3.zero;
             return true;
         }
 
@@ -101,7 +91,6 @@ namespace UnityEngine.AI
         internal void Leave()
         {
             pathSet = stopped = false;
-            velocity = Vector3.zero;
         }
 
         /// <summary>The engine refuses these calls on an agent that is disabled or inactive, and logs it.</summary>
@@ -118,15 +107,13 @@ namespace UnityEngine.AI
             all.RemoveAll(a => a.destroyed);
             foreach (NavMeshAgent a in all.ToArray())
             {
-                a.velocity = Vector3.zero;
                 if (!a.isActiveAndEnabled || !a.pathSet || a.stopped) continue;
                 Vector3 to = a.target - a.transform.position;
                 float dist = to.magnitude;
-                float move = Mathf.Min(a.speed * Time.deltaTime, dist - a.stoppingDistance);
+                float move = Mathf.Min(a.speed * Time.deltaTime, dist);
                 if (move <= 0f || dist < 1E-5f) continue;
                 Vector3 dir = to / dist;
                 a.transform.position += dir * move;
-                if (Time.deltaTime > 0f) a.velocity = dir * (move / Time.deltaTime);
                 Vector3 flat = new Vector3(dir.x, 0f, dir.z);
                 if (flat.sqrMagnitude > 1E-6f) a.transform.rotation = Quaternion.LookRotation(flat);
             }
