@@ -411,7 +411,7 @@ public class SplashTransitionsAudioTests : World
         Assert.Equal(1, Playing(audio.MainAmbient));
         Assert.Equal(1, Playing(audio.ButtonClick));
         EngineHost.Advance(0.3f);   // the click's object goes once the clip is over; the music loops on
-        Assert.Empty(Object.FindObjectsOfType<AudioSource>().Where(a => a.clip == audio.ButtonClick));
+        Assert.DoesNotContain(Object.FindObjectsOfType<AudioSource>(), a => a.clip == audio.ButtonClick);
         EngineHost.Advance(25f);
         Assert.Equal(1, Playing(audio.MainAmbient));
 
