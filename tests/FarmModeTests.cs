@@ -21,19 +21,6 @@ public class FarmModeTests : World
     Image health;
     Text[] objectiveTexts = new Text[3];
 
-    static FieldInfo Info(object o, string name)
-    {
-        for (Type t = o.GetType(); ; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) return f;
-        }
-    }
-
-    static object Field(object o, string name) { return Info(o, name).GetValue(o); }
-
-    static void Set(object o, string name, object value) { Info(o, name).SetValue(o, value); }
-
     GameObject Obj(string name, Transform parent = null, Vector3 position = default)
     {
         GameObject go = new GameObject(name);

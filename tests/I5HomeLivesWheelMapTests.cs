@@ -37,10 +37,6 @@ class HomeScene
         return go;
     }
 
-    public static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
-    }
 
     /// <summary>A tween that fades its canvas group in when played forward.</summary>
     public static DOTweenAnimation Fade(string name, Transform parent, float duration = 0.3f)
@@ -74,12 +70,12 @@ class HomeScene
     {
         DOTweenAnimation popup = Fade("Popup", Child("PopupRoot", owner.transform).transform, 0.2f);
         popup.gameObject.SetActive(false);
-        Set(owner, "Popup", popup);
-        Set(owner, "popupScaleAnimation", Fade("PopupScale", owner.transform));
-        Set(owner, "SingleOption", Child("Single", popup.transform));
-        Set(owner, "DoubleOption", Child("Double", popup.transform));
+        World.Set(owner, "Popup", popup);
+        World.Set(owner, "popupScaleAnimation", Fade("PopupScale", owner.transform));
+        World.Set(owner, "SingleOption", Child("Single", popup.transform));
+        World.Set(owner, "DoubleOption", Child("Double", popup.transform));
         foreach (string text in new[] { "PopupMessage", "OkPopup", "CancelButtonText", "OkSingleText" })
-            Set(owner, text, Make<Text>(text, popup.transform));
+            World.Set(owner, text, Make<Text>(text, popup.transform));
     }
 
     /// <summary>Five hearts; a prefab (in no scene) or a panel of the scene.</summary>
@@ -120,11 +116,11 @@ class HomeScene
         Make<WOFController>("WOFController", root("Wof"));
         s.audio = Make<AudioController>("AudioController", root("Audio"));
         foreach (string clip in new[] { "FarmClip", "Rooster", "FarmHen", "CowMoo", "ButtonClick", "WheelRotate", "HeartRevive" })
-            Set(s.audio, clip, AudioClip.Create(clip, 22050, 1, 44100, false));
+            World.Set(s.audio, clip, AudioClip.Create(clip, 22050, 1, 44100, false));
 
         s.loader = Make<SceneLoader>("SceneLoader", root("Loader"));
         foreach (string tween in new[] { "thisAnimation", "loaderAnimation", "loadingRotator", "loadingScaler" })
-            Set(s.loader, tween, Fade(tween, s.loader.transform));
+            World.Set(s.loader, tween, Fade(tween, s.loader.transform));
         s.loader.loadingBufferTime = 0.2f;
         Popup(s.loader);
         s.lives = Make<LifeManager>("LifeManager", root("Lives"));
@@ -138,14 +134,14 @@ class HomeScene
         Make<Text>("Label", s.home.armoryButton.transform);
         Make<Text>("Label", Child("FB", h).transform);
         foreach (string panel in new[] { "Setting", "Share", "Shop", "CreditsPanel", "WOF" })
-            Set(s.home, panel, Child(panel, h, false));
+            World.Set(s.home, panel, Child(panel, h, false));
         s.home.Cow = Child("Cow", h);
         s.home.wofTime = Make<Text>("WofTime", h);
         s.home.WOFButton = Make<RawImage>("WofButton", h);
         s.hearts = HeartPanel(h, false);
         s.settings = s.home.Setting.AddComponent<SettingsScreen>();
-        Set(s.settings, "soundOff", Child("SoundOff", s.home.Setting.transform, false));
-        Set(s.settings, "musicOff", Child("MusicOff", s.home.Setting.transform, false));
+        World.Set(s.settings, "soundOff", Child("SoundOff", s.home.Setting.transform, false));
+        World.Set(s.settings, "musicOff", Child("MusicOff", s.home.Setting.transform, false));
 
         s.wheel = s.home.WOFRotationController = Make<SampleRotation>("Wheel", s.home.WOF.transform);
         s.wheel.numberOfRotations = 4;
@@ -158,7 +154,7 @@ class HomeScene
         {
             Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
             sprite.name = prize;
-            Set(s.wheel, prize, sprite);
+            World.Set(s.wheel, prize, sprite);
         }
         s.wheel.mAnim = s.wheel.gameObject.AddComponent<Animator>();
         s.wheel.ResultPanel = Fade("Result", s.home.WOF.transform);

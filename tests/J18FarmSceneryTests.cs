@@ -16,10 +16,6 @@ public class J18FarmSceneryTests : World
         return go;
     }
 
-    static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-    }
 
     /// <summary>AnimalGrp with 7 rabbits and 8 birds, each with a looping "Run" clip and the animation events.</summary>
     static AnimalAnm Animals()

@@ -15,10 +15,6 @@ public class J19SplinesVehiclesTests : World
         return go;
     }
 
-    static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-    }
 
     static string Text(Vector3 v) { return "(" + v.x + ", " + v.y + ", " + v.z + ")"; }
 

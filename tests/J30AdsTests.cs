@@ -11,16 +11,6 @@ public class J30AdsTests : World
 {
     const string Placement = "REVIVE01";
 
-    static void Set(object target, string field, object value)
-    {
-        for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, value); return; }
-        }
-        throw new System.MissingFieldException(field);
-    }
-
     static GameObject Child(GameObject parent, string name)
     {
         GameObject go = new GameObject(name);

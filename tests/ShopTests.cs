@@ -50,7 +50,6 @@ public class ShopTests : World
         }
     }
 
-    static void Set(object target, string field, object value) { target.GetType().GetField(field, Fields).SetValue(target, value); }
 
     static T Get<T>(object target, string field) { return (T)target.GetType().GetField(field, Fields).GetValue(target); }
 

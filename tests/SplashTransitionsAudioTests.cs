@@ -13,10 +13,6 @@ public class SplashTransitionsAudioTests : World
 {
     // ---- scene building -------------------------------------------------------------------------
 
-    static void SetField(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-    }
 
     static AudioClip Clip(string name, float seconds)
     {
@@ -110,8 +106,8 @@ public class SplashTransitionsAudioTests : World
         GameObject go = Child(view.Splash.transform, "SplashFlow", false);
         go.AddComponent<AudioSource>().clip = Clip("CowSound", 2f);
         SplashFlow splash = go.AddComponent<SplashFlow>();
-        SetField(splash, "maxGapBetweenScreens", gap);
-        SetField(splash, "allScreens", screens);
+        Set(splash, "maxGapBetweenScreens", gap);
+        Set(splash, "allScreens", screens);
         foreach (GameObject screen in screens)
             screen.AddComponent<Button>().onClick.AddListener(splash.NextScreen);
         splash.ScreensAnimations = animations;
@@ -392,7 +388,7 @@ public class SplashTransitionsAudioTests : World
         GameObject go = new GameObject("Loading");
         go.SetActive(false);
         AsyncLoading loading = go.AddComponent<AsyncLoading>();
-        SetField(loading, "loadingDots", Child(go.transform, "Dots").AddComponent<Text>());
+        Set(loading, "loadingDots", Child(go.transform, "Dots").AddComponent<Text>());
         go.SetActive(true);
         Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == Utility.instance.sceneToBeLoaded, 1f));
         Assert.Equal("Main", SceneManager.GetActiveScene().name);
