@@ -29,20 +29,6 @@ public class FarmModeTests : World
         return go;
     }
 
-    /// <summary>Gives every unset inspector reference of the script its own object, as the scene does.</summary>
-    void Wire(Component c)
-    {
-        for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-            {
-                if ((!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetValue(c) as UnityEngine.Object != null) continue;
-                if (f.FieldType == typeof(GameObject)) f.SetValue(c, Obj(f.Name, c.transform));
-                else if (typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType.Assembly == typeof(Image).Assembly
-                    && !f.FieldType.IsAbstract && !typeof(Collider).IsAssignableFrom(f.FieldType))
-                    f.SetValue(c, f.FieldType == typeof(Transform) ? Obj(f.Name, c.transform).transform : Obj(f.Name, c.transform).AddComponent(f.FieldType));
-            }
-    }
-
     GameObject[] Objects(string name, int count, Transform parent)
     {
         GameObject[] list = new GameObject[count];

@@ -27,20 +27,6 @@ public class J17FarmIntrudersTests : World
         return go;
     }
 
-    /// <summary>Gives every unset inspector reference of the script its own object, as the scene does.</summary>
-    void Wire(Component c)
-    {
-        for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-            {
-                if ((!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetValue(c) as Object != null) continue;
-                if (f.FieldType == typeof(GameObject)) f.SetValue(c, Obj(f.Name, c.transform));
-                else if (typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType.Assembly == typeof(Image).Assembly
-                    && !f.FieldType.IsAbstract && !typeof(Collider).IsAssignableFrom(f.FieldType))
-                    f.SetValue(c, f.FieldType == typeof(Transform) ? Obj(f.Name, c.transform).transform : Obj(f.Name, c.transform).AddComponent(f.FieldType));
-            }
-    }
-
     /// <summary>The farm of a returning player; the spawner waits for the tutorial's last step.</summary>
     void BuildFarm(int tutorialState = 12, bool intruders = true)
     {

@@ -6,16 +6,6 @@ using Xunit;
 
 public class J18FarmSceneryTests : World
 {
-    /// <summary>An object built while inactive, then woken, as a scene loads it with its fields set.</summary>
-    static GameObject Scene(string name, Action<GameObject> build)
-    {
-        GameObject go = new GameObject(name);
-        go.SetActive(false);
-        build(go);
-        go.SetActive(true);
-        return go;
-    }
-
 
     /// <summary>AnimalGrp with 7 rabbits and 8 birds, each with a looping "Run" clip and the animation events.</summary>
     static AnimalAnm Animals()

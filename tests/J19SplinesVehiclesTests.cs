@@ -6,15 +6,6 @@ using Xunit;
 
 public class J19SplinesVehiclesTests : World
 {
-    static GameObject Scene(string name, Action<GameObject> build)
-    {
-        GameObject go = new GameObject(name);
-        go.SetActive(false);
-        build(go);
-        go.SetActive(true);
-        return go;
-    }
-
 
     static string Text(Vector3 v) { return "(" + v.x + ", " + v.y + ", " + v.z + ")"; }
 
