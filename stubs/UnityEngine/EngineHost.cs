@@ -249,7 +249,7 @@ namespace UnityEngine
                 if (!g.activeSelfFlag && g != go) continue;
                 foreach (Component c in g.components.ToList())
                 {
-                    if (!nowActive && c is AI.NavMeshAgent) ((AI.NavMeshAgent)c).Leave();
+                    if (!nowActive && c is Behaviour) ((Behaviour)c).Disabled();
                     MonoBehaviour mb = c as MonoBehaviour;
                     if (mb == null) continue;
                     if (nowActive && g.activeInHierarchy) Wake(mb);
@@ -264,7 +264,7 @@ namespace UnityEngine
 
         internal static void OnEnabledChanged(Behaviour b)
         {
-            if (!b.enabledFlag && b is AI.NavMeshAgent) ((AI.NavMeshAgent)b).Leave();
+            if (!b.enabledFlag) b.Disabled();
             MonoBehaviour mb = b as MonoBehaviour;
             if (mb == null || !b.gameObject.activeInHierarchy) return;
             if (b.enabledFlag) Wake(mb);

@@ -271,6 +271,9 @@ namespace UnityEngine
     {
         internal bool enabledFlag = true;
 
+        /// <summary>Run when the component is disabled or its object deactivated.</summary>
+        internal virtual void Disabled() { }
+
         public bool enabled
         {
             get { return enabledFlag; }

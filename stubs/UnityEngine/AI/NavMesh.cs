@@ -88,7 +88,7 @@ namespace UnityEngine.AI
         }
 
         /// <summary>Disabled or deactivated, the agent leaves the nav mesh: it comes back with no path and not stopped.</summary>
-        internal void Leave()
+        internal override void Disabled()
         {
             pathSet = stopped = false;
         }
