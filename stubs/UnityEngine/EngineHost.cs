@@ -417,7 +417,7 @@ namespace UnityEngine
         {
             foreach (Coroutine c in coroutines.ToList())
             {
-                if (c.done || !coroutines.Contains(c)) continue;
+                if (c.done) continue;
                 if (c.owner.destroyed) { Finish(c); continue; }
                 if (Ready(c, phase)) Advance(c);
             }
