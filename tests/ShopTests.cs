@@ -385,7 +385,6 @@ public class ShopTests : World
     {
         Coins(100);
         var (ammo, plus, minus, buy, ok) = AmmoScene();
-        Gun0(ammo).isBuy = true;
         Assert.Same(Gun0(ammo).gameObject, weaponActivation.instance.findDetected);
         Assert.Equal(100, Gun0(ammo).totalBullets);
 
@@ -417,6 +416,7 @@ public class ShopTests : World
     public void AmmoShopRefusesNoRoundsAGunNotOwnedAndACostAboveThePurse()
     {
         Coins(25);
+        WeaponsStatus.getInstance().weaponsBought = new List<int> { 3 };
         var (ammo, plus, minus, buy, ok) = AmmoScene();
         PopupManagerSelection popups = PopupManagerSelection.instance;
         GameObject notice = Get<GameObject>(popups, "popup");
@@ -435,7 +435,10 @@ public class ShopTests : World
         EngineHost.Click(buy);
         Assert.Equal("Buy Weapon first", Get<Text>(popups, "text").text);
 
-        Gun0(ammo).isBuy = true;
+        // Once gun 0 is bought, the panel's next opening sells its rounds, as far as the purse goes.
+        WeaponsStatus.getInstance().weaponsBought.Add(0);
+        ammo.gameObject.SetActive(false);
+        ammo.gameObject.SetActive(true);
         EngineHost.Click(buy);
         EngineHost.Click(ok);
         Assert.Equal(25, Coins());

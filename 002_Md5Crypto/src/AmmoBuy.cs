@@ -43,6 +43,7 @@ public class AmmoBuy : MonoBehaviour
         for (int i = 0; i < WeaponsStatus.getInstance().currentAmmo.Length; i++)
         {
             FindObjectOfType<ListPositionCtrl>().listBoxes[GetGunNumber(i)].totalBullets = WeaponsStatus.getInstance().currentAmmo[i];
+            FindObjectOfType<ListPositionCtrl>().listBoxes[GetGunNumber(i)].isBuy = WeaponsStatus.getInstance().weaponsBought.Contains(i);
         }
     }
 
