@@ -517,11 +517,12 @@ public class ShopTests : World
     {
         Menu();
         ListBoxControlShield list = Scene<ListBoxControlShield>("Shields", l =>
-            l.listBoxes = new[] { Ui<ListBoxShield>("Shield0", l.transform), Ui<ListBoxShield>("Shield1", l.transform) });
-        list.listBoxes[1].armerNumber = 1;
+            l.listBoxes = new[] { Ui<ListBoxShield>("Shield0", l.transform), Ui<ListBoxShield>("Shield1", l.transform), Ui<ListBoxShield>("Shield2", l.transform) });
+        for (int i = 0; i < 3; i++) list.listBoxes[i].armerNumber = i;
         ShieldManager shields = Scene<ShieldManager>("ShieldManager", s =>
         {
             s.findDetected = list.listBoxes[0].gameObject;
+            s.ShieldCategory = new List<GameObject> { Child("Model0", s.transform), Child("Model1", s.transform), Child("Model2", s.transform) };
             Fill(s);
             s.buyButton.onClick.AddListener(s.equipPressing);
         });
@@ -532,27 +533,32 @@ public class ShopTests : World
     [Fact]
     public void ShieldIsBoughtFor500CoinsThenEquippedAndBothAreKept()
     {
-        Coins(700);
+        Coins(1200);
         ShieldManager shields = ShieldScene();
-        ListBoxShield first = shields.findDetected.GetComponent<ListBoxShield>();
+        ListBoxShield[] boxes = UnityEngine.Object.FindObjectOfType<ListBoxControlShield>().listBoxes;
         EngineHost.Click(shields.buyButton);
-        Assert.Equal(200, Coins());
-        Assert.True(first.isBuy && !first.isEquip);
+        Assert.Equal(700, Coins());
+        Assert.True(boxes[0].isBuy && !boxes[0].isEquip);
         Assert.Equal("EQUIP", shields.buyText.text);
         EngineHost.Click(shields.buyButton);
-        Assert.True(first.isEquip);
+        Assert.True(boxes[0].isEquip);
         Assert.Equal("EQUIPPED", shields.buyText.text);
 
-        // The second shield costs 500 too: with 200 coins it stays unbought.
-        shields.findDetected = GameObject.Find("Shield1");
+        // The button acts on the shield chosen: the second one is bought for 500 too.
+        shields.activeShield(1);
         EngineHost.Click(shields.buyButton);
         Assert.Equal(200, Coins());
-        Assert.False(shields.findDetected.GetComponent<ListBoxShield>().isBuy);
+        Assert.True(boxes[1].isBuy && !boxes[1].isEquip);
+        // With 200 coins the third stays unbought.
+        shields.activeShield(2);
+        EngineHost.Click(shields.buyButton);
+        Assert.Equal(200, Coins());
+        Assert.False(boxes[2].isBuy);
 
         Restart();
         ShieldScene();
-        ListBoxShield[] boxes = UnityEngine.Object.FindObjectOfType<ListBoxControlShield>().listBoxes;
-        Assert.True(boxes[0].isBuy && boxes[0].isEquip && !boxes[1].isBuy);
+        boxes = UnityEngine.Object.FindObjectOfType<ListBoxControlShield>().listBoxes;
+        Assert.True(boxes[0].isBuy && boxes[0].isEquip && boxes[1].isBuy && !boxes[2].isBuy);
         Assert.True(ShieldStatus.Instance.isSheildEquipped);
     }
 

@@ -40,6 +40,7 @@ public class ShieldManager : MonoBehaviour
     {
         ShieldCategory[currentShield].SetActive(false);
         currentShield = index;
+        findDetected = FindObjectOfType<ListBoxControlShield>().listBoxes[index].gameObject;
         ShieldCategory[currentShield].SetActive(true);
     }
 
