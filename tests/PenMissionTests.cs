@@ -449,6 +449,17 @@ public class J21PenCombatTests : World
     }
 
     [Fact]
+    public void NoShotFiresOnceEveryGunIsEmpty()
+    {
+        PenScene s = PenScene.Open("Pen_Mission3", 2, 0, new[] { 3, 10, -1, -1, -1 }, new[] { 0, 0 });
+        GameObject body = s.FirstIntruder();
+        s.Shoot(1f);
+        Assert.True(PlayerMissionMode.instance.isAmmoFinished);
+        Assert.False(EngineHost.ParticleHit(s.cow.GetComponent<EnemyFire>().Fire, body));
+        Assert.Single(s.Intruders());
+    }
+
+    [Fact]
     public void RocketsFromWeapon21UpKillAtTenDamage()
     {
         PenScene s = PenScene.Open("Pen_Mission3", 2, 0, new[] { 23, -1, -1, -1, -1 }, new[] { 2 });

@@ -1,6 +1,6 @@
 // Game class missing from the shipped scripts, written from its callers: reads the pen mission's
 // controls each frame: the movement axes for the cow, and the shoot button
-// (MissionManager.shooting), which fires the cow's gun at the gun's rate.
+// (MissionManager.shooting), which fires the cow's gun at the gun's rate while AmmoUpdate lets it.
 using UnityEngine;
 
 public class InputManagerMissionMode
@@ -39,7 +39,7 @@ public class InputManagerMissionMode
         vertical = Input.GetAxis("Vertical");
 
         WeaponControllerMissionMode weapons = WeaponControllerMissionMode.instance;
-        if (MissionManager.instance.shooting && playerFire != null && weapons != null && weapons.ControlON && Time.time >= nextFireTime)
+        if (MissionManager.instance.shooting && playerFire != null && weapons != null && weapons.ControlON && Time.time >= nextFireTime && weapons.AmmoUpdate(true))
         {
             nextFireTime = Time.time + fireInterval;
             playerFire.FireBullet();
