@@ -326,14 +326,18 @@ public class J17FarmIntrudersTests : World
     {
         BuildFarm(tutorialState: 8);
         BarrelThrowerManager throwers = Throwers(5, new Vector3(150f, 0.5f, 150f), new Vector3(-150f, 0.5f, 150f),
-            new Vector3(150f, 0.5f, 250f), new Vector3(-150f, 0.5f, 250f), new Vector3(0f, 0.5f, -100f));
+            new Vector3(150f, 0.5f, 250f), new Vector3(-150f, 0.5f, 250f), new Vector3(0f, 0.5f, 100f));
         EngineHost.Advance(8f);
         Assert.True(ui.tutorialObjects[8].activeSelf && farm.gameState == GameState.Running);
         Assert.True(Spawner.enemies.Count == 0 && throwers.CurrentCount == 0);
 
-        // The last step's button ends the tutorial: intruders and throwers come.
+        // The last step's button ends the tutorial: intruders and throwers come, none on the anchor
+        // within cameraBounds (50) of the cow (now at z 80); with no free anchor left, the ticks idle.
         TutorialManager.instance.Next();
-        Assert.True(EngineHost.RunUntil(() => Spawner.enemies.Count == 8 && throwers.CurrentCount == 5, 4f));
+        Assert.True(EngineHost.RunUntil(() => Spawner.enemies.Count == 8 && throwers.CurrentCount == 4, 4f));
+        EngineHost.Advance(1f);
+        Assert.True(throwers.CurrentCount == 4 && throwers.availablePositions.Count == 0);
+        Assert.Empty(EngineHost.Exceptions);
     }
 
     [Fact]

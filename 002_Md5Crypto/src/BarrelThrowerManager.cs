@@ -53,8 +53,10 @@ public class BarrelThrowerManager : MonoBehaviour
             repositioningEnabled = true;
             return;
         }
-        // Index 0 is the nearest free anchor outside the camera bounds after sorting. This throws
-        // if the filter has emptied the list.
+        // Index 0 is the nearest free anchor outside the camera bounds after sorting. While the
+        // filter has emptied the list, the tick spawns nothing.
+        if (availablePositions.Count == 0)
+            return;
         GameObject instance = Instantiate(BarrelThrower, availablePositions[0].transform.position, Quaternion.identity);
         currentBarrelThrowerPositions.Add(availablePositions[0]);
         instance.GetComponent<EnemyBarrelThrower>().currentAnchor = availablePositions[0];
