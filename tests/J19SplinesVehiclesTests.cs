@@ -233,7 +233,7 @@ public class J19SplinesVehiclesTests : World
         Assert.True(speed() > 0.2f);
 
         // At the end it waits, hides once out of the cow's sight, and comes back to its start only
-        // when the cow is out of sight of the start.
+        // when the cow is out of sight of the start, to drive its path again.
         for (int i = 0; i < 300 && car.activeSelf; i++) drive(1);
         Assert.False(car.activeSelf);
         Near(new Vector3(0f, 0f, 60f), car.transform.position);
@@ -243,6 +243,8 @@ public class J19SplinesVehiclesTests : World
         drive(1);
         Assert.True(car.activeSelf);
         Near(Vector3.zero, car.transform.position);
+        drive(20);
+        Assert.InRange(car.transform.position.z, 4.78f, 4.92f);
     }
 
     [Theory]

@@ -101,7 +101,8 @@ public class Vehicle : MonoBehaviour
             // cameraBounds from its start point.
             if (Vector3.Distance(player.position, startingPoint) > Utility.instance.cameraBounds)
             {
-                shouldMove = shouldRespawn = false;
+                shouldRespawn = false;
+                shouldMove = true;
                 SetVehiclePosition();
                 // Resync after the jump back to the start, so the next tyre steer does not see the
                 // change in heading.
