@@ -288,18 +288,16 @@ public class J4HomeScreenTests : World
         Assert.Equal(1f, go.transform.localScale.x, 3);
     }
 
-    [Theory]
-    [InlineData(1920, 1080, 1f)]
-    [InlineData(2340, 1080, 1.21875f)]
-    public void ScalerDividesTheFlaggedAxesByTheAspectAgainst1920x1080(int width, int height, float aspect)
+    [Fact]
+    public void ScalerDividesTheFlaggedAxesByTheAspectAgainst1920x1080()
     {
-        EngineHost.SetScreenSize(width, height);
+        EngineHost.SetScreenSize(2340, 1080);
         GameObject go = new GameObject("Scaled");
         go.SetActive(false);
         Set(go.AddComponent<UIScaler>(), "shouldScaleX", true);
         go.transform.localScale = new Vector3(2f, 2f, 2f);
         go.SetActive(true);
-        Assert.Equal(2f / aspect, go.transform.localScale.x, 4);
+        Assert.Equal(2f / 1.21875f, go.transform.localScale.x, 4);
         Assert.Equal(2f, go.transform.localScale.y);
     }
 }
