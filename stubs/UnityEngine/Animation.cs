@@ -106,7 +106,6 @@ namespace UnityEngine
         }
     }
 
-    public class RuntimeAnimatorController : Object { }
 
     /// <summary>Parameters as the scripts set them; no state machine runs, so triggers stay set.</summary>
     public class Animator : Behaviour

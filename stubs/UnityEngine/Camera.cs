@@ -36,9 +36,9 @@ namespace UnityEngine
             }
         }
 
-        public float fieldOfView { get; set; } = 60f;
+        public float fieldOfView { get; } = 60f;
         public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 5f;
+        public float orthographicSize { get; } = 5f;
         public float depth { get; set; }
 
         public int pixelWidth { get { return Screen.width; } }

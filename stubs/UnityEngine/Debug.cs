@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         public static void Log(object message) { Console.WriteLine(message == null ? "Null" : message.ToString()); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogError(object message) { Log(message); }
         public static void LogError(object message, Object context) { Log(message); }
 
         /// <summary>Pauses the editor; there is no editor here.</summary>

@@ -8,7 +8,6 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
-        public const float Epsilon = 1.401298E-45f;
 
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Cos(float f) { return (float)Math.Cos(f); }
@@ -21,7 +20,6 @@ namespace UnityEngine
         public static float Max(float a, float b) { return a > b ? a : b; }
         public static int Max(int a, int b) { return a > b ? a : b; }
         public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
-        public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
         public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
@@ -63,9 +61,7 @@ namespace UnityEngine
 
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
         public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-        public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
         public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-        public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
         public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
 
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
@@ -321,12 +317,6 @@ namespace UnityEngine
             return new Quaternion(a.x * sa + b.x * sb, a.y * sa + b.y * sb, a.z * sa + b.z * sb, a.w * sa + b.w * sb);
         }
 
-        public static bool operator ==(Quaternion a, Quaternion b)
-        {
-            return Math.Abs(a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w) > 0.999999f;
-        }
-        public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
-
         public bool Equals(Quaternion other) { return x == other.x && y == other.y && z == other.z && w == other.w; }
         public override bool Equals(object obj) { return obj is Quaternion && Equals((Quaternion)obj); }
         public override int GetHashCode() { return HashCode.Combine(x, y, z, w); }
@@ -417,7 +407,6 @@ namespace UnityEngine
     {
         public float time, value, inTangent, outTangent;
 
-        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
 
         public Keyframe(float time, float value, float inTangent, float outTangent)
         {
@@ -468,19 +457,11 @@ namespace UnityEngine
         }
     }
 
-    [Serializable]
-    public struct Bounds
-    {
-        public Vector3 center, size;
-
-        public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-    }
-
     /// <summary>A transformation matrix; only its upper 3x4 part is used (position, rotation, scale).</summary>
     [Serializable]
     public struct Matrix4x4
     {
-        public float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33;
+        public float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23;
 
         /// <summary>Translation, rotation and scale, applied scale first.</summary>
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
@@ -490,8 +471,7 @@ namespace UnityEngine
             {
                 m00 = x.x, m01 = y.x, m02 = z.x, m03 = pos.x,
                 m10 = x.y, m11 = y.y, m12 = z.y, m13 = pos.y,
-                m20 = x.z, m21 = y.z, m22 = z.z, m23 = pos.z,
-                m33 = 1f
+                m20 = x.z, m21 = y.z, m22 = z.z, m23 = pos.z
             };
         }
 

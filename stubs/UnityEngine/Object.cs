@@ -82,11 +82,6 @@ namespace UnityEngine
             return (T)EngineHost.Clone(original, parent, false, null, null);
         }
 
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-        {
-            return (T)EngineHost.Clone(original, parent, instantiateInWorldSpace, null, null);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)EngineHost.Clone(original, null, false, position, rotation);
@@ -130,11 +125,6 @@ namespace UnityEngine
             isAsset = asset;
             if (!asset) EngineHost.Register(this);
             ownTransform = (Transform)AddComponent(typeof(Transform));
-        }
-
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components) AddComponent(t);
         }
 
         public Transform transform { get { return ownTransform; } }
@@ -259,11 +249,8 @@ namespace UnityEngine
         public string tag { get { return gameObjectRef.tag; } set { gameObjectRef.tag = value; } }
 
         public T GetComponent<T>() { return gameObjectRef.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObjectRef.GetComponent(type); }
         public T GetComponentInChildren<T>() { return gameObjectRef.GetComponentInChildren<T>(false); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return gameObjectRef.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return gameObjectRef.GetComponentsInChildren<T>(false); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObjectRef.GetComponentsInChildren<T>(includeInactive); }
 
     }
 

@@ -33,7 +33,6 @@ namespace UnityEngine
     {
         const int DefaultRaycastLayers = ~4;
         const float Touching = 1E-3f;
-        static Vector3 gravityValue = new Vector3(0f, -9.81f, 0f);
         static Dictionary<long, Contact> contacts = new Dictionary<long, Contact>();
 
         class Contact
@@ -44,7 +43,7 @@ namespace UnityEngine
             public float depth;
         }
 
-        public static Vector3 gravity { get { return gravityValue; } set { gravityValue = value; } }
+        public static Vector3 gravity { get { return new Vector3(0f, -9.81f, 0f); } }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
         {
@@ -126,7 +125,6 @@ namespace UnityEngine
             Rigidbody.all.Clear();
             Collider.all.Clear();
             contacts.Clear();
-            gravityValue = new Vector3(0f, -9.81f, 0f);
         }
 
         internal static void Simulate()

@@ -116,7 +116,7 @@ namespace UnityEngine
 
         protected Collider() { all.Add(this); }
 
-        public bool enabled { get; set; } = true;
+        public bool enabled { get; } = true;
         public bool isTrigger { get; set; }
 
         /// <summary>The body this collider moves with: on its own object or the nearest parent.</summary>
@@ -165,7 +165,7 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center { get; set; }
+        public Vector3 center { get; }
         public Vector3 size { get; set; } = Vector3.one;
 
         internal override void Shape(out Vector3 c, out Vector3 half, out float radius)
@@ -178,7 +178,7 @@ namespace UnityEngine
 
     public class SphereCollider : Collider
     {
-        public Vector3 center { get; set; }
+        public Vector3 center { get; }
         public float radius { get; set; } = 0.5f;
 
         internal override void Shape(out Vector3 c, out Vector3 half, out float r)

@@ -72,7 +72,6 @@ namespace UnityEngine
         public Material material
         {
             get { Instance(); return shared[0]; }
-            set { sharedMaterial = value; }
         }
 
         public Material[] materials

@@ -18,17 +18,7 @@ namespace UnityEngine.UI
             set { m_Interactable = value; }
         }
 
-        /// <summary>False when the control or an enclosing CanvasGroup is not interactable.</summary>
-        public virtual bool IsInteractable()
-        {
-            if (!m_Interactable) return false;
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                CanvasGroup g = t.GetComponent<CanvasGroup>();
-                if (g != null && g.enabled && !g.interactable) return false;
-            }
-            return true;
-        }
+        public virtual bool IsInteractable() { return m_Interactable; }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -41,7 +31,6 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick
         {
             get { return m_OnClick; }
-            set { m_OnClick = value; }
         }
 
         /// <summary>A click does nothing on an inactive, disabled or non-interactable button.</summary>
@@ -54,14 +43,9 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        [SerializeField] float m_MinValue;
         [SerializeField] float m_MaxValue = 1f;
         [SerializeField] float m_Value;
-        public float minValue
-        {
-            get { return m_MinValue; }
-            set { m_MinValue = value; Set(m_Value); }
-        }
+        public float minValue { get { return 0f; } }
 
         public float maxValue
         {
@@ -78,7 +62,7 @@ namespace UnityEngine.UI
 
         void Set(float input)
         {
-            m_Value = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+            m_Value = Mathf.Clamp(input, minValue, m_MaxValue);
         }
     }
 
@@ -94,7 +78,6 @@ namespace UnityEngine.UI
         public ToggleEvent onValueChanged
         {
             get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         public ToggleGroup group
@@ -112,7 +95,7 @@ namespace UnityEngine.UI
             }
         }
 
-        /// <summary>A change fires onValueChanged; in a group that may not be all off, the last toggle on stays on.</summary>
+        /// <summary>A change fires onValueChanged; in a group, the last toggle on stays on.</summary>
         public bool isOn
         {
             get { return m_IsOn; }
@@ -122,7 +105,7 @@ namespace UnityEngine.UI
                 m_IsOn = value;
                 if (m_Group != null && m_Group.isActiveAndEnabled && IsActive())
                 {
-                    if (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff))
+                    if (m_IsOn || !m_Group.AnyTogglesOn())
                     {
                         m_IsOn = true;
                         m_Group.NotifyToggleOn(this);
@@ -153,14 +136,6 @@ namespace UnityEngine.UI
     public class ToggleGroup : UIBehaviour
     {
         internal readonly List<Toggle> toggles = new List<Toggle>();
-
-        [SerializeField] bool m_AllowSwitchOff;
-
-        public bool allowSwitchOff
-        {
-            get { return m_AllowSwitchOff; }
-            set { m_AllowSwitchOff = value; }
-        }
 
         internal bool AnyTogglesOn()
         {

@@ -1,4 +1,4 @@
-// Engine stand-in: textures and sprites. Hold no pixels; keep the size, and a sprite's texture and rect.
+// Engine stand-in: textures and sprites. Hold no pixels; keep the size, and a sprite's texture.
 namespace UnityEngine
 {
     public class Texture : Object
@@ -24,16 +24,14 @@ namespace UnityEngine
     public sealed class Sprite : Object
     {
         Texture2D m_Texture;
-        Rect m_Rect;
 
         Sprite() { }
 
         public Texture2D texture { get { return m_Texture; } }
-        public Rect rect { get { return m_Rect; } }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { m_Texture = texture, m_Rect = rect };
+            return new Sprite { m_Texture = texture };
         }
     }
 }
