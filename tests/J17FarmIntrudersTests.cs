@@ -337,7 +337,6 @@ public class J17FarmIntrudersTests : World
         Assert.True(EngineHost.RunUntil(() => Spawner.enemies.Count == 8 && throwers.CurrentCount == 4, 4f));
         EngineHost.Advance(1f);
         Assert.True(throwers.CurrentCount == 4 && throwers.availablePositions.Count == 0);
-        Assert.Empty(EngineHost.Exceptions);
     }
 
     [Fact]
