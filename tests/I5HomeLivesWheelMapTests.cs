@@ -357,6 +357,9 @@ public class J6LivesTests : World
     public void ALifeLostBeforeThePanelIsLinkedEmptiesItsHeart()
     {
         PlayerPrefs.SetInt("lifecount", 3);
+        // Saved to the tick, as closed a moment ago: the game's own whole-second save time would
+        // credit up to a second more, by the clock's fraction.
+        PlayerPrefs.SetString("savetime", DateTime.Now.ToString("o"));
         HomeScene s = Build();
         EngineHost.Advance(10f);
         Assert.Equal(new[] { 1f, 1f, 1f, 0.5f, 0f }, Fill(s.hearts));
