@@ -8,7 +8,7 @@ namespace Md5_Crypto
 {
     public class MD5Crypt
     {
-        public static string DATA_ENCRYPTION_KEY = "ABC";
+        public static readonly string DATA_ENCRYPTION_KEY = Environment.GetEnvironmentVariable("DATA_ENCRYPTION_KEY");
 
         public MD5Crypt()
         {
