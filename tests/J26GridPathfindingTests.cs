@@ -93,6 +93,18 @@ public class J26GridPathfindingTests : World
     }
 
     [Fact]
+    public void ANodeAtTheOriginDoesNotEndThePlan()
+    {
+        Block("base", -10f, 10f, -5f, 5f);
+        // 10 rows and 4 columns: 2 by 2.5 cells, so the grid has points on z = 0, one at x = 0.
+        Grid(10, 4);
+        AITest cow = Agent("Cow", new Vector3(6.5f, 0.5f, 0.5f), null);
+        AITest dog = Agent("Dog", new Vector3(-8f, 0.5f, 0f), cow);
+        EngineHost.Step(0.01f);
+        SamePoints(Points(-6, 0, -4, 0, -2, 0, 0, 0, 2, 0, 4, 0, 6, 0), PlannedPath(dog));
+    }
+
+    [Fact]
     public void OnlyPointsOverBaseWithinReachAreWalkable()
     {
         Block("base", -10f, 7f, -5f, 5f);

@@ -94,9 +94,9 @@ public class AITest : MonoBehaviour {
             return;
         }
         Vector3 temp = NodeCalculate.NextNode(nodePoints[nodePoints.Count - 1], target.nearestPoint);
-        // NextNode returns x and z of 0 once the source reaches the target, which ends this plan.
-        // Replanning follows after 0.5 s.
-        if (temp.x == 0 && temp.z == 0)
+        // The plan ends once its last node has reached the target (NextNode then returns x and z
+        // of 0, which a real node can hold too). Replanning follows after 0.5 s.
+        if (nodePoints[nodePoints.Count - 1].x == target.nearestPoint.x && nodePoints[nodePoints.Count - 1].z == target.nearestPoint.z)
         {
             // CancelInvoke also stops a repeating FillPoints.
             CancelInvoke();
@@ -154,7 +154,7 @@ public static class NodeCalculate
         float temp_z = sourceNode.z - targetNode.z;
 
         Vector3 point = new Vector3(0.0f, 1.1f, 0.0f);
-        // Reaching the target returns (0, 1.1, 0), which callers treat as the end marker.
+        // Reaching the target returns (0, 1.1, 0).
         if (temp_x == 0 && temp_z == 0)
         {
             pointsCalculated.Add(point);
