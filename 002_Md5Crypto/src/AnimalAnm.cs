@@ -169,11 +169,10 @@ public class AnimalAnm : MonoBehaviour
 
     public void getRandNum(GameObject childRabbit)
     {
-        // A new System.Random per call is seeded from the clock, so calls made in the same frame
-        // can yield identical headings for every animal.
-        System.Random rnd = new System.Random();
-        // Next(1, 9) returns 1 to 8 inclusive, so every branch below is reachable.
-        dirInt = rnd.Next(1, 9);
+        // Every call draws from the engine's one generator, so animals sent off in the same frame
+        // still head different ways. Range(1, 9) returns 1 to 8 inclusive, so every branch below
+        // is reachable.
+        dirInt = UnityEngine.Random.Range(1, 9);
 
         float bcklft = 0;
         float lft = 45;
@@ -240,8 +239,7 @@ public class AnimalAnm : MonoBehaviour
 
     public void getRandNumBird(GameObject childRabbit)
     {
-        System.Random rnd = new System.Random();
-        dirIntBird = rnd.Next(1, 9);
+        dirIntBird = UnityEngine.Random.Range(1, 9);
         PrineRiaLog.Log(dirIntBird, null);
         float bcklft = 0;
         float lft = 45;
