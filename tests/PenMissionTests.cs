@@ -553,6 +553,8 @@ public class J21PenCombatTests : World
         ParticleSystem shots = PenScene.Tagged("EnemyShots", "BulletEnemy").AddComponent<ParticleSystem>();
         shots.gameObject.AddComponent<CollisionManagerMission>();
         shots.Play();
+        EngineHost.ParticleHit(shots, new GameObject("Wall"));
+        Assert.Equal(100f, s.pen.cur_healthC);
         EngineHost.ParticleHit(shots, s.cow);
         EngineHost.ParticleHit(shots, s.cow);
         Assert.Equal(98f, s.pen.cur_healthC);

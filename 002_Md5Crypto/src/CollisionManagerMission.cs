@@ -98,7 +98,7 @@ public class CollisionManagerMission : CollisionManager
         PrineRiaLog.Log(other.name, null);
         // Enemy bullets damage at most once per 0.5 s; particlehit is cleared here and restored by
         // the coroutine below.
-        if (!other.CompareTag("Enemy") && base.gameObject.CompareTag("BulletEnemy") && this.particlehit && !PlayerMissionMode.instance.die)
+        if (other.CompareTag("Player") && base.gameObject.CompareTag("BulletEnemy") && this.particlehit && !PlayerMissionMode.instance.die)
         {
             if (PlayerMissionMode.instance.transform.GetComponent<Animation>().IsPlaying("Cow Die"))
             {
