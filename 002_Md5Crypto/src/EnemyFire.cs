@@ -233,9 +233,9 @@ public class EnemyFire : MonoBehaviour {
         }
     }
 	public void Humanroid_Die(){
-        // These stop calls pass new enumerators, not the ones that are running.
-        StopCoroutine(EnemyMissionManager.instance.Humanroid_AI());
-		StopCoroutine(EnemyMissionManager.instance.H_AI());
+        // The helper's AI runs on the manager, started by name, so it is stopped there by name.
+        EnemyMissionManager.instance.StopCoroutine("Humanroid_AI");
+		EnemyMissionManager.instance.StopCoroutine("H_AI");
         StartCoroutine(EnemyMissionManager.instance.AI());
         StartCoroutine(EnemyMissionManager.instance.DeactivateHumanroid());
         EnemyMissionManager.instance.navmesh_H.Stop();

@@ -52,8 +52,9 @@ public class EnemyMissionManager : EnemyManager
         {
             humanroidFire = humanroid.GetComponent<EnemyFire>();
             navmesh_H = humanroid.GetComponent<NavMeshAgent>();
-            StartCoroutine(Humanroid_AI());
-            StartCoroutine(H_AI());
+            // Started by name, so EnemyFire can stop them by name when the helper dies.
+            StartCoroutine("Humanroid_AI");
+            StartCoroutine("H_AI");
         }
         StartCoroutine(AI());
     }
