@@ -141,10 +141,9 @@ public class FbLogin : MonoBehaviour
 		{
 			PrineRiaLog.Log ("Fetching friends");
 			SceneLoader.instance.SetLoader (true);
+			// The friends are asked for once the profile is in (NameCallBack). The stored callback
+			// fires only from FriendsCallBack, which also hides the loader.
 			FB.API("me?fields=name,first_name" , HttpMethod.GET , NameCallBack);
-			// Both requests are in flight at once. The stored callback fires only from
-			// FriendsCallBack, which also hides the loader.
-			FB.API("me/friends" , HttpMethod.GET, FriendsCallBack);
 
 			if(callback != null)
 			{
@@ -201,6 +200,7 @@ public class FbLogin : MonoBehaviour
 		friendName.Clear ();
 		friendID.Add (myId);
 		friendName.Add (dictionary["name"].ToString());
+		FB.API("me/friends" , HttpMethod.GET, FriendsCallBack);
 	}
 
 	void FriendsCallBack(IGraphResult result)
