@@ -354,6 +354,14 @@ public class J6LivesTests : World
     }
 
     [Fact]
+    public void HeartsShownBeforeTheLifeManagerWaitForIt()
+    {
+        LifeUIView view = HomeScene.HeartPanel(null, false);
+        EngineHost.Advance(0.1f);
+        Assert.Equal(new[] { 0f, 0f, 0f, 0f, 0f }, Fill(view));
+    }
+
+    [Fact]
     public void ALifeLostBeforeThePanelIsLinkedEmptiesItsHeart()
     {
         PlayerPrefs.SetInt("lifecount", 3);
@@ -676,5 +684,25 @@ public class J8MapTests : World
             Assert.True(scroll.enabled);
         }
         Assert.Null(GameObject.Find("Pivot"));
+    }
+
+    [Fact]
+    public void AFingerDragScrollsTheMapWhichEasesToAStop()
+    {
+        Make<ButPress>("Buttons").Panel = Child("Panel", null, false);
+        scrollNew scroll = Make<scrollNew>("Scroller");
+        scroll.Plain = Child("Plain", null);
+        scroll.upLimit = -50f;
+        scroll.downLimit = 50f;
+        EngineHost.TouchDown(0, Vector2.zero);
+        for (int i = 1; i <= 5; i++)
+        {
+            EngineHost.TouchMove(0, new Vector2(0f, 10f * i));
+            Step();
+        }
+        EngineHost.TouchUp(0);
+        EngineHost.Advance(5f);
+        Assert.False((bool)Field(scroll, "isMOve"));
+        Assert.InRange(scroll.Plain.transform.position.x, 1f, 50f);
     }
 }

@@ -31,7 +31,7 @@ public class LifeUIView : MonoBehaviour {
 
 	void Update()
 	{
-		if(LifeManager.instance.isTimerAvailable())
+		if(LifeManager.instance!=null && LifeManager.instance.isTimerAvailable())
 		{
 			// The heart just past the full ones shows refill progress. It only runs below 5 lives,
 			// so the index stays in 0–4.

@@ -16,11 +16,12 @@ public class scrollNew : MonoBehaviour {
 	private Vector2 prevPos;
 
 	/// <summary>
-	/// Eases the speed toward zero at a rate scaled by frame time. Each touched frame starts
-	/// another copy, so the most recent writer sets sensitivity.
+	/// Eases the speed toward zero at a rate scaled by frame time, until it is below a hundredth of
+	/// a unit a second (it never becomes exactly zero). Each touched frame starts another copy, so
+	/// the most recent writer sets sensitivity.
 	/// </summary>
 	IEnumerator Move(float speed){
-		while (speed != 0f) {
+		while (Mathf.Abs (speed) >= 0.01f) {
 			speed = Mathf.Lerp (speed, 0f, Time.deltaTime * 2f);
 			sensitivity = speed;
 			isMOve = true;
