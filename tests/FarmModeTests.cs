@@ -503,4 +503,51 @@ public class FarmModeTests : World
         Assert.Equal(10f, cow.GetComponent<Rigidbody>().velocity.z, 0);
         Assert.True(cowBody.activeSelf);
     }
+
+    [Fact]
+    public void AnEnemyTheCowLeftRisesAndStopsItsEffectAfterTheCowTouchesSomethingElse()
+    {
+        ParticleController touch = new GameObject("CowTouch").AddComponent<ParticleController>();
+        Func<string, GameObject> touched = tag =>
+        {
+            GameObject go = new GameObject(tag);
+            go.tag = tag;
+            go.AddComponent<BoxCollider>();
+            new GameObject("Effect").AddComponent<ParticleSystem>().transform.SetParent(go.transform);
+            return go;
+        };
+        GameObject enemy = touched("Enemy"), item = touched("PowerItems");
+        EngineHost.Trigger(touch.gameObject, enemy.GetComponent<Collider>());
+        EngineHost.Trigger(touch.gameObject, enemy.GetComponent<Collider>(), "Exit");
+        EngineHost.Trigger(touch.gameObject, item.GetComponent<Collider>());
+        EngineHost.Advance(5.1f);
+        Assert.Equal(100f, enemy.transform.position.y);
+        Assert.Equal(0f, item.transform.position.y);
+        Assert.False(enemy.GetComponentInChildren<ParticleSystem>().isPlaying);
+        Assert.True(item.GetComponentInChildren<ParticleSystem>().isPlaying);
+    }
+
+    [Fact]
+    public void ATutorialStepShowsItsScreenAndThePreviousScreenCanBeShownAgain()
+    {
+        GameObject go = new GameObject("Tutorial");
+        go.SetActive(false);
+        UIFlow flow = go.AddComponent<UIFlow>();
+        TutorialScreen[] screens = new TutorialScreen[2];
+        for (int i = 0; i < 2; i++) screens[i] = new TutorialScreen { screen = new GameObject("Step" + i), extraObjects = new List<GameObject>() };
+        screens[0].screen.SetActive(false);
+        Set(flow, "allScreens", screens);
+        Set(flow, "specialItemsParent", new GameObject("Special"));
+        Set(flow, "coinsParent", new GameObject("Coins"));
+        flow.checkIfCoinsRequiredIndex = flow.topHUDStartAnimationIndex = flow.topHUDEndAnimationIndex = flow.specialItemIndex = flow.coinsIndex = 9;
+        go.SetActive(true);
+        EngineHost.Step(0.02f);
+        Assert.True(screens[0].screen.activeSelf);
+        Assert.Equal(1, PlayerPrefs.GetInt("TutorialState"));
+
+        flow.SetPreviousScreen(false);
+        Assert.False(screens[0].screen.activeSelf);
+        flow.SetPreviousScreen(true);
+        Assert.True(screens[0].screen.activeSelf);
+    }
 }

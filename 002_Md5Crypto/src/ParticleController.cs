@@ -165,17 +165,20 @@ public class ParticleController : MonoBehaviour
     IEnumerator StartEnemyHitEffect()
     {
         // Moves 0.5 units per frame, so the speed depends on frame rate; starting at y 0 takes 200
-        // frames to reach 100.
-        while (BaseObj.transform.position.y < 100)
+        // frames to reach 100. The enemy is kept, as a later trigger moves BaseObj on.
+        GameObject enemy = BaseObj;
+        while (enemy.transform.position.y < 100)
         {
-            BaseObj.transform.Translate(Vector3.up * 0.5f);
+            enemy.transform.Translate(Vector3.up * 0.5f);
             yield return new WaitForEndOfFrame();
         }
     }
 
     IEnumerator StopEnemyHitEffect(float WaitTime)
     {
+        GameObject enemy = BaseObj;
         yield return new WaitForSeconds(WaitTime);
+        BaseObj = enemy;
         particleObject = PrtclSystem;
         if (particleObject.isPlaying == true)
         {

@@ -109,7 +109,7 @@ public class UIFlow : MonoBehaviour
     public void SetPreviousScreen(bool value)
     {
         // The index has already moved past the shown screen, hence the - 1.
-        allScreens[currentScreenIndex - 1].screen.SetActive(false);
+        allScreens[currentScreenIndex - 1].screen.SetActive(value);
     }
     #endregion
 }
