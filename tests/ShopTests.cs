@@ -428,6 +428,12 @@ public class ShopTests : World
         EngineHost.Advance(2f);
         Assert.Equal(Vector3.one, Get<GameObject>(popups, "PopUP").transform.localScale);
         Assert.True(notice.activeSelf);
+        // OK closes the notice, which came with no action of its own.
+        Button close = Get<Button>(popups, "okButton");
+        close.onClick.AddListener(popups.Hide);
+        EngineHost.Click(close);
+        EngineHost.Advance(0.5f);
+        Assert.False(notice.activeSelf);
 
         // Steps pass while the purse is above the cost: 0, 10 and 20 pass, so the cost ends at 30.
         Hold(plus, 1f);

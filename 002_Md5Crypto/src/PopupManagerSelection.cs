@@ -45,9 +45,11 @@ public class PopupManagerSelection : MonoBehaviour
     }
     public void Show(string value, string value1, UnityAction okButtonAction = null)
     {
-        // Adds a listener on every call and never removes it itself; callers must pair this with
-        // RemoveListener, or earlier actions fire again on later OK presses.
-        okButton.onClick.AddListener(okButtonAction);
+        // Adds a listener (when an action is given) on every call and never removes it itself;
+        // callers must pair this with RemoveListener, or earlier actions fire again on later OK
+        // presses.
+        if (okButtonAction != null)
+            okButton.onClick.AddListener(okButtonAction);
         text.text = value;
         popup.SetActive(true);
         
