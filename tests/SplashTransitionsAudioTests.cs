@@ -230,7 +230,14 @@ public class SplashTransitionsAudioTests : World
         HomeViewController view = MakeHomeView();
         GameObject[] animations = Screens(view.Splash.transform, "Comic", 3);
         SplashFlow splash = MakeSplash(view, Screens(view.Splash.transform, "Screen", 3), animations, 3f);
-        animations[1].SetActive(true);   // the intro has moved to its second screen, as the index has
+
+        splash.SwitchScreen();   // the first: its screen and the cinema holder come under the overlay
+        EngineHost.Advance(0.52f);
+        Assert.True(animations[0].activeSelf && splash.CinemaHolder.activeSelf);
+        EngineHost.Advance(0.5f);
+        splash.SwitchScreen();
+        EngineHost.Advance(1.02f);
+        Assert.True(animations[1].activeSelf && !animations[0].activeSelf);
 
         splash.SwitchScreen();
         EngineHost.Advance(0.48f);

@@ -3,8 +3,8 @@ using DG.Tweening;
 using System.Collections;
 
 /// <summary>
-/// Both NextScreen and the overlay sequence share currentScreenIndex, so advancing one moves the
-/// other's position too.
+/// NextScreen steps through allScreens by currentScreenIndex; the overlay sequence steps through
+/// ScreensAnimations by its own currentAnimationIndex.
 /// </summary>
 public class SplashFlow : MonoBehaviour {
     [SerializeField]
@@ -12,6 +12,7 @@ public class SplashFlow : MonoBehaviour {
     [SerializeField]
     private GameObject[] allScreens;
     private int currentScreenIndex = 0;
+    private int currentAnimationIndex = 0;
 
     public GameObject SecondAudio;
     public GameObject Camera;
@@ -39,14 +40,14 @@ public class SplashFlow : MonoBehaviour {
     }
     public void SwitchScreen()
     {
-        if(currentScreenIndex == 0 && !isloaded)
+        if(currentAnimationIndex == 0 && !isloaded)
         {
             StartCoroutine(StartSequence());
             // This is set so the start sequence runs only once, even if the index is still 0 on a
             // later call.
             isloaded = true;
         }
-        else if(currentScreenIndex < ScreensAnimations.Length - 1)
+        else if(currentAnimationIndex < ScreensAnimations.Length - 1)
         {
             StartCoroutine(ContinueSequence());
             
@@ -62,7 +63,7 @@ public class SplashFlow : MonoBehaviour {
         // Screens are swapped only once the overlay fully covers them; then the overlay plays
         // back.
         yield return new WaitForSeconds(Overlay.duration);
-        ScreensAnimations[currentScreenIndex].SetActive(true);
+        ScreensAnimations[currentAnimationIndex].SetActive(true);
         CinemaHolder.SetActive(true);
         Overlay.DOPlayBackwards();
     }
@@ -71,15 +72,15 @@ public class SplashFlow : MonoBehaviour {
         PrineRiaLog.Log("continuing...." + currentScreenIndex, null);
         Overlay.DOPlayForward();
         yield return new WaitForSeconds(Overlay.duration);
-        ScreensAnimations[currentScreenIndex].SetActive(false);
-        ScreensAnimations[++currentScreenIndex].SetActive(true);
+        ScreensAnimations[currentAnimationIndex].SetActive(false);
+        ScreensAnimations[++currentAnimationIndex].SetActive(true);
         Overlay.DOPlayBackwards();
     }
     private IEnumerator EndSequence()
     {
         Overlay.DOPlayForward();
         yield return new WaitForSeconds(Overlay.duration);
-        ScreensAnimations[currentScreenIndex].SetActive(false);
+        ScreensAnimations[currentAnimationIndex].SetActive(false);
         if (SceneLoader.instance != null)
         {
             SceneLoader.instance.LoadObject(Home, HomeViewController.instance.Splash, null, false);
