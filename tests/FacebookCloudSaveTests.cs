@@ -52,6 +52,9 @@ public class FacebookCloudSaveTests : World
         server = new GameServer();
         server.Start(0);
         Setting("http_proxy", "http://127.0.0.1:" + server.Port);
+        string root = Path.Combine(EngineHost.DataFolder, "game-server-root.pem");
+        File.WriteAllText(root, GameServer.RootCertificatePem);
+        Setting("WWW_ROOT_CERT", root);
         Setting("FB_USER_ID", facebookUser);
         Setting("FB_USER_NAME", facebookUser == null ? null : "Daisy Farmer");
 
@@ -179,6 +182,7 @@ public class FacebookCloudSaveTests : World
         PlayerPrefs.SetInt("BestScore20", 95);
         PenUnlockingManager.instance.penLevel = 3;
         FirstSignIn();
+        Assert.True(server.Tunnels > 0, "the requests went over TLS");
 
         // The same player on a reinstalled game: nothing is kept on the phone.
         fb.LogOut();

@@ -20,7 +20,7 @@ public class WebServices : MonoBehaviour {
     public string currentUserID;
     public string currentDeviceID;
     public string deviceUniqueIdentifier;
-    public const string BaseURL = "http://api.example/prineria_api/index.php?tag=";
+    public const string BaseURL = "https://api.example/prineria_api/index.php?tag=";
     public int currentVersionNumber;
 
     public IEnumerator loadSilentDataRoutine;

@@ -1,17 +1,24 @@
 // Service stand-in: the game's server. A small HTTP server on 127.0.0.1 meant to be the target of
 // the http_proxy setting: the game's requests to http://<any host>/prineria_api/index.php?tag=...
-// arrive with absolute URIs and are answered from what was sent, kept in memory (per user: the
-// device last signed in and the uploaded game data); any other URL (the connectivity check) gets 200.
+// arrive with absolute URIs, those to https://<any host>/... as a CONNECT, after which the request
+// is read over TLS with a certificate for that host, issued by a root made once per process. They
+// are answered from what was sent, kept in memory (per user: the device last signed in and the
+// uploaded game data); any other URL (the connectivity check) gets 200.
 // A save or read from a device other than the one the user last signed in on is answered
 // {"error":"logout"}: the game sends its device id with every call and, on that answer, signs the
 // player out of Facebook (SceneLoader also clears the phone's saved data).
 // Run: dotnet run --project stubs/GameServer [-- PORT]   (or the setting GAME_SERVER_PORT; default 8765)
+// It writes its root certificate to the file the setting GAME_SERVER_CERT names (default
+// game-server-root.pem in the working folder); the WWW stand-in trusts it through WWW_ROOT_CERT.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
@@ -28,6 +35,10 @@ public class GameServer
 
     static readonly JsonSerializerOptions json = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
+    // One root per process, so that every server a test process starts is trusted by the same file.
+    static readonly X509Certificate2 root = Root();
+    static readonly Dictionary<string, X509Certificate2> certificates = new Dictionary<string, X509Certificate2>();
+
     readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
     TcpListener listener;
 
@@ -37,6 +48,12 @@ public class GameServer
     /// <summary>The version number that dogetGameVersion answers (setting GAME_SERVER_VERSION).</summary>
     public int VersionNumber;
 
+    /// <summary>The number of CONNECT tunnels served over TLS.</summary>
+    public int Tunnels;
+
+    /// <summary>The root certificate (PEM) that issues the certificate of each host.</summary>
+    public static string RootCertificatePem { get { return root.ExportCertificatePem(); } }
+
     public static void Main(string[] args)
     {
         int port = 8765;
@@ -44,8 +61,11 @@ public class GameServer
         if (!string.IsNullOrEmpty(setting)) port = int.Parse(setting);
         GameServer server = new GameServer();
         int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_VERSION"), out server.VersionNumber);
+        string cert = Path.GetFullPath(Environment.GetEnvironmentVariable("GAME_SERVER_CERT") ?? "game-server-root.pem");
+        File.WriteAllText(cert, RootCertificatePem);
         server.Start(port);
         Console.WriteLine("Game server stand-in on http://127.0.0.1:" + server.Port + " (use it as http_proxy); Ctrl+C stops it");
+        Console.WriteLine("Its root certificate for https: " + cert + " (use it as WWW_ROOT_CERT)");
         ManualResetEvent stop = new ManualResetEvent(false);
         Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
         stop.WaitOne();
@@ -83,15 +103,21 @@ public class GameServer
             try
             {
                 client.ReceiveTimeout = 10000;
-                NetworkStream stream = client.GetStream();
-                StringBuilder head = new StringBuilder();
-                while (!head.ToString().EndsWith("\r\n\r\n"))
+                Stream stream = client.GetStream();
+                string head = Head(stream);
+                if (head != null && head.StartsWith("CONNECT "))
                 {
-                    int b = stream.ReadByte();
-                    if (b < 0) return;
-                    head.Append((char)b);
+                    // An https request through the proxy: the tunnel is opened, then the request in
+                    // it is read over TLS, with a certificate for the host the CONNECT named.
+                    Write(stream, "HTTP/1.1 200 Connection established\r\n\r\n");
+                    SslStream tls = new SslStream(stream);
+                    tls.AuthenticateAsServer(Certificate(head.Split(' ')[1].Split(':')[0]));
+                    Interlocked.Increment(ref Tunnels);
+                    stream = tls;
+                    head = Head(stream);
                 }
-                string[] lines = head.ToString().Split("\r\n");
+                if (head == null) return;
+                string[] lines = head.Split("\r\n");
                 string[] request = lines[0].Split(' ');
                 Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
                 foreach (string line in lines.Skip(1))
@@ -111,7 +137,7 @@ public class GameServer
                     read += n;
                 }
                 string target = request[1];
-                Uri uri = new Uri(target.StartsWith("/") ? "http://" + (headers.TryGetValue("Host", out value) ? value : "localhost") + target : target);
+                Uri uri = new Uri(target.StartsWith("/") ? (stream is SslStream ? "https://" : "http://") + (headers.TryGetValue("Host", out value) ? value : "localhost") + target : target);
                 Console.WriteLine(request[0] + " " + uri);
                 bool api = uri.AbsolutePath == "/prineria_api/index.php";
                 string answer = api ? Answer(ParseForm(uri.Query.TrimStart('?')), ParseForm(Encoding.UTF8.GetString(body))) : "OK";
@@ -123,6 +149,45 @@ public class GameServer
             {
                 Console.WriteLine("Bad request: " + e.Message);
             }
+        }
+    }
+
+    /// <summary>A request's line and headers, up to the empty line; null if the stream ends first.</summary>
+    static string Head(Stream stream)
+    {
+        StringBuilder head = new StringBuilder();
+        while (!head.ToString().EndsWith("\r\n\r\n"))
+        {
+            int b = stream.ReadByte();
+            if (b < 0) return null;
+            head.Append((char)b);
+        }
+        return head.ToString();
+    }
+
+    static X509Certificate2 Root()
+    {
+        CertificateRequest request = new CertificateRequest("CN=Game server stand-in root", ECDsa.Create(), HashAlgorithmName.SHA256);
+        request.CertificateExtensions.Add(new X509BasicConstraintsExtension(true, false, 0, true));
+        return request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(1));
+    }
+
+    /// <summary>The certificate for a host (subject and DNS name, for server use), made once.</summary>
+    static X509Certificate2 Certificate(string host)
+    {
+        lock (certificates)
+        {
+            X509Certificate2 certificate;
+            if (certificates.TryGetValue(host, out certificate)) return certificate;
+            ECDsa key = ECDsa.Create();
+            CertificateRequest request = new CertificateRequest("CN=" + host, key, HashAlgorithmName.SHA256);
+            SubjectAlternativeNameBuilder names = new SubjectAlternativeNameBuilder();
+            names.AddDnsName(host);
+            request.CertificateExtensions.Add(names.Build());
+            request.CertificateExtensions.Add(new X509EnhancedKeyUsageExtension(new OidCollection { new Oid("1.3.6.1.5.5.7.3.1") }, false));
+            using (X509Certificate2 issued = request.Create(root, root.NotBefore, root.NotAfter, RandomNumberGenerator.GetBytes(8)))
+                certificate = issued.CopyWithPrivateKey(key);
+            return certificates[host] = certificate;
         }
     }
 

@@ -5,8 +5,10 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
+using System.Net.Security;
 using System.Reflection;
 using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
@@ -16,11 +18,13 @@ using System.Threading.Tasks;
 namespace UnityEngine
 {
     /// <summary>A web request, sent at once; a coroutine that yields it resumes when it is done.
-    /// Requests go through the proxy named by the http_proxy (or HTTP_PROXY) setting, if any.</summary>
+    /// Requests go through the proxy named by the http_proxy (or HTTP_PROXY) setting, if any; an https
+    /// server's certificate must chain to the root in the PEM file the WWW_ROOT_CERT setting names, if
+    /// any (in place of the system's roots).</summary>
     public class WWW : CustomYieldInstruction
     {
         static HttpClient client;
-        static string clientProxy;
+        static string clientProxy, clientRoot;
 
         readonly Task task;
         byte[] body = new byte[0];
@@ -59,15 +63,37 @@ namespace UnityEngine
         {
             string proxy = Environment.GetEnvironmentVariable("http_proxy");
             if (string.IsNullOrEmpty(proxy)) proxy = Environment.GetEnvironmentVariable("HTTP_PROXY");
-            if (client == null || proxy != clientProxy)
+            string root = Environment.GetEnvironmentVariable("WWW_ROOT_CERT");
+            if (client == null || proxy != clientProxy || root != clientRoot)
             {
                 HttpClientHandler handler = new HttpClientHandler();
                 handler.UseProxy = !string.IsNullOrEmpty(proxy);
                 if (handler.UseProxy) handler.Proxy = new WebProxy(proxy);
+                if (!string.IsNullOrEmpty(root)) handler.ServerCertificateCustomValidationCallback = Trust(X509CertificateLoader.LoadCertificateFromFile(root));
                 client = new HttpClient(handler);
                 clientProxy = proxy;
+                clientRoot = root;
             }
             return client;
+        }
+
+        /// <summary>Accepts a certificate for the requested name whose chain ends at the given root,
+        /// for server use; any other error fails.</summary>
+        static Func<HttpRequestMessage, X509Certificate2, X509Chain, SslPolicyErrors, bool> Trust(X509Certificate2 root)
+        {
+            return (request, certificate, systemChain, errors) =>
+            {
+                if ((errors & ~SslPolicyErrors.RemoteCertificateChainErrors) != 0) return false;
+                using (X509Chain chain = new X509Chain())
+                {
+                    chain.ChainPolicy.TrustMode = X509ChainTrustMode.CustomRootTrust;
+                    chain.ChainPolicy.CustomTrustStore.Add(root);
+                    chain.ChainPolicy.ApplicationPolicy.Add(new Oid("1.3.6.1.5.5.7.3.1"));
+                    // No revocation lists are fetched, as in the handler's own check.
+                    chain.ChainPolicy.RevocationMode = X509RevocationMode.NoCheck;
+                    return chain.Build(certificate);
+                }
+            };
         }
 
         public bool isDone { get { return task.IsCompleted; } }
