@@ -373,6 +373,32 @@ public class FarmModeTests : World
     }
 
     [Fact]
+    public void CowLungingLeftAtAnIntruderStopsTurningOnItsHeading()
+    {
+        BuildFarm();
+        Intruder(new Vector3(-6f, 0.5f, 6f));
+        Assert.True(EngineHost.RunUntil(() => Yaw > 300f && Yaw < 316f, 2f));
+        EngineHost.Advance(0.2f);
+        Assert.Equal(315f, Yaw, 0);
+    }
+
+    [Fact]
+    public void HealthBarsStayWithinTheirRange()
+    {
+        farmMode bars = new GameObject("Bars").AddComponent<farmMode>();
+        bars.cowHealth = new GameObject("Cow").AddComponent<Image>();
+        bars.scaterBar = new GameObject("Scatter").AddComponent<Slider>();
+        bars.boss = new GameObject("Boss");
+        EngineHost.Step(0.02f);
+        for (int i = 0; i < 3; i++) bars.LargePlus();
+        bars.LargeMinus();
+        Assert.Equal(0.95f, bars.cowHealth.fillAmount, 3);
+        for (int i = 0; i < 22; i++) bars.LargeMinus();
+        bars.LargePlus();
+        Assert.Equal(0.05f, bars.cowHealth.fillAmount, 3);
+    }
+
+    [Fact]
     public void CoinsTheCowRunsOverAreCountedShownAndSavedWhenTheFarmCloses()
     {
         BuildFarm(0, 40);
@@ -386,6 +412,9 @@ public class FarmModeTests : World
         UnityEngine.SceneManagement.SceneManager.LoadScene("Main");
         EngineHost.Step(0.02f);
         Assert.Equal(41, PlayerPrefs.GetInt("Coin"));
+        // No golden grass was placed: turning and removing it finds none.
+        PlayerData.instance.RotateGoldenGrass();
+        PlayerData.instance.RemoveGoldenGrass(coin.transform);
     }
 
     [Fact]

@@ -22,7 +22,7 @@ public class PlayerData{
 	private UIManager uiManager;
 	private FarmModeManager gameManager;
 	private PlayerFarmMode player;
-	private List<Transform> goldenGrass;
+	private List<Transform> goldenGrass = new List<Transform>();
 	private Vector3 rotationSpeed;
 	public float hitsForCompletingAngerLevel;
 
@@ -223,8 +223,8 @@ public class PlayerData{
 	}
 
 	public void RotateGoldenGrass(){
-		// Needs InitGoldenGrass to have filled the list; call RemoveGoldenGrass before destroying
-		// a pickup so the loop never touches a destroyed transform.
+		// Turns what InitGoldenGrass has placed (nothing before it runs); call RemoveGoldenGrass
+		// before destroying a pickup so the loop never touches a destroyed transform.
 		foreach (Transform grass in goldenGrass) {
 			grass.Rotate(rotationSpeed);
 		}	

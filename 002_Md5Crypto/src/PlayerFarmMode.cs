@@ -803,7 +803,7 @@ public class PlayerFarmMode : Player {
         rigidbody.MovePosition(rigidbody.position + movementValue);
         // Moves every step, but stops turning and snaps to the target once the heading is within
         // one step; movement ends when OnHit clears the flag.
-        if(Mathf.Abs(transform.eulerAngles.y - utility.ValueInPositiveCoordinates(rotationTarget.y)) > rotationInOneFrame) {
+        if(Mathf.Abs(transform.eulerAngles.y - utility.ValueInPositiveCoordinates(rotationTarget.y)) > Mathf.Abs(rotationInOneFrame)) {
             rigidbody.MoveRotation(rigidbody.rotation * Quaternion.Euler(rotationValue));
         }
         else {

@@ -53,7 +53,7 @@ public class farmMode : MonoBehaviour {
 	}
 
 	public void LargePlus(){
-		cur_healthL += 5; 
+		cur_healthL = Mathf.Min(cur_healthL + 5, max_healthL); 
 		// The fill is capped at 1, for example 105/100 becomes 1. The colour blends from Min at 0
 		// to Max at 1.
 		float new_health = cur_healthL/ max_healthL;
@@ -65,7 +65,7 @@ public class farmMode : MonoBehaviour {
 	}
 
 	public void LargeMinus(){
-		cur_healthL -= 5; 
+		cur_healthL = Mathf.Max(cur_healthL - 5, 0); 
 		float new_health = cur_healthL/ max_healthL;
 		if(new_health <0) {
 			new_health = 0;
@@ -75,7 +75,7 @@ public class farmMode : MonoBehaviour {
 		bossHit();
 	}
 	public void SmallPlus(){
-		cur_healthS += 5; 
+		cur_healthS = Mathf.Min(cur_healthS + 5, max_healthS); 
 		float new_health = cur_healthS/ max_healthS;
 		 
 		// Image.fillAmount clamps itself to 0..1.
@@ -84,7 +84,7 @@ public class farmMode : MonoBehaviour {
 	}
 	
 	public void SmallMinus(){
-		cur_healthS -= 5; 
+		cur_healthS = Mathf.Max(cur_healthS - 5, 0); 
 		float new_health = cur_healthS/ max_healthS;
 		
 		setHealthS(new_health);
