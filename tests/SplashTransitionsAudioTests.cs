@@ -358,6 +358,11 @@ public class SplashTransitionsAudioTests : World
         loader.OnOkPressed();
         Assert.Equal(1, oks);
         Assert.True(EngineHost.RunUntil(() => !loader.Popup.gameObject.activeSelf, 0.4f));
+        // A two-option popup with no action of its own runs none on OK.
+        loader.ShowPopupWithTwoOption("Sure?");
+        loader.OnOkPressed();
+        Assert.Equal(1, oks);
+        Assert.True(EngineHost.RunUntil(() => !loader.Popup.gameObject.activeSelf, 0.4f));
 
         // Delayed: shown and time paused only after the given real seconds.
         loader.ShowPopupWithSingleOptionDelay("Well done", 1f);

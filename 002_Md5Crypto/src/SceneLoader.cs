@@ -238,6 +238,7 @@ public class SceneLoader : MonoBehaviour
 		{
 				gameObject.SetActive (true);
 				Time.timeScale = 0;
+				this.OkButtonAction = null;
 				Popup.gameObject.SetActive (true);
 				Popup.DOPlayForward ();
 				SingleOption.SetActive (false);
