@@ -249,26 +249,53 @@ public class J19SplinesVehiclesTests : World
 
     [Theory]
     [InlineData(20f, 10f)]
-    [InlineData(40f, 15f)]
-    public void TractorTyresSpinAndSteerHalfTheYaw(float yaw, float steer)
+    [InlineData(-40f, -15f)]   // past 0 to the left: the heading wraps to 320
+    public void TractorTyresSpinAndSteerHalfTheTurn(float turn, float steer)
     {
         GameObject tractor = new GameObject("Tractor");
-        tractor.transform.eulerAngles = new Vector3(0f, yaw, 0f);
         tractorTyres t = tractor.AddComponent<tractorTyres>();
         t.leftTyre = new GameObject("L");
         t.rightTyre = new GameObject("R");
         t.bLeftTyre = new GameObject("BL");
         t.bRightTyre = new GameObject("BR");
 
-        EngineHost.Advance(0.1f, 0.02f);
+        EngineHost.Advance(0.08f, 0.02f);
+        tractor.transform.Rotate(0f, turn, 0f);
+        EngineHost.Step(0.02f);
         Same(Quaternion.Euler(50f, steer, 0f), t.leftTyre.transform.localRotation);
         Same(Quaternion.Euler(50f, steer, 0f), t.rightTyre.transform.localRotation);
         Same(Quaternion.Euler(50f, 0f, 0f), t.bLeftTyre.transform.localRotation);
+        // Once the turn is over the wheels are straight again.
+        EngineHost.Step(0.02f);
+        Same(Quaternion.Euler(60f, 0f, 0f), t.leftTyre.transform.localRotation);
         // 10 degrees a frame; past 360 the spin starts again from 0.
-        EngineHost.Advance(0.64f, 0.02f);
+        EngineHost.Advance(0.62f, 0.02f);
         Same(Quaternion.Euler(0f, 0f, 0f), t.bRightTyre.transform.localRotation);
         EngineHost.Step(0.02f);
         Same(Quaternion.Euler(10f, 0f, 0f), t.bRightTyre.transform.localRotation);
+    }
+
+    [Fact]
+    public void EachEditedMeshFollowsItsOwnVertexHandles()
+    {
+        Func<string, MeshFilter> edited = name =>
+        {
+            GameObject go = new GameObject(name);
+            go.SetActive(false);
+            MeshFilter filter = go.AddComponent<MeshFilter>();
+            filter.sharedMesh = new Mesh { vertices = new[] { Vector3.zero, Vector3.right, Vector3.up } };
+            go.AddComponent<VertHandler>();
+            go.SetActive(true);
+            return filter;
+        };
+        MeshFilter a = edited("A"), b = edited("B");
+        b.transform.GetChild(0).localPosition = new Vector3(0f, 0f, 2f);
+        EngineHost.Step(0.02f);
+        Assert.Equal(new Vector3(0f, 0f, 2f), b.mesh.vertices[0]);
+        Assert.Equal(Vector3.zero, a.mesh.vertices[0]);
+        a.gameObject.SetActive(false);
+        EngineHost.Step(0.02f);
+        Assert.Equal(3, b.transform.childCount);
     }
 
     [Fact]

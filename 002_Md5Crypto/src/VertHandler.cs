@@ -32,15 +32,17 @@ public class VertHandler : MonoBehaviour
             newHandle.tag = "handle";
             print(vertPos);
         }
+        // This object's own handles, the last children made, in vertex order.
+        handles = new GameObject[verts.Length];
+        for (int i = 0; i < verts.Length; i++) handles[i] = transform.GetChild(transform.childCount - verts.Length + i).gameObject;
     }
 
     private void OnDisable()
     {
         //destroy all handles
-        var objectWithTag = GameObject.FindGameObjectsWithTag("handle");
+        var objectWithTag = handles;
 
-        // Removes every "handle" in the scene, not only this object's. DestroyImmediate is needed
-        // in edit mode.
+        // Removes this object's handles. DestroyImmediate is needed in edit mode.
         foreach(GameObject item in objectWithTag)
         {
             DestroyImmediate(item);
@@ -50,12 +52,9 @@ public class VertHandler : MonoBehaviour
 
     private void Update()
     {
-        //Get all handles
-        handles = GameObject.FindGameObjectsWithTag("handle");
-
         for (int i = 0; i < verts.Length; i++)
         {
-            // Assumes handle i belongs to vertex i and that only this object's handles exist.
+            // Handle i belongs to vertex i.
             verts[i] = handles[i].transform.localPosition;
         }
 

@@ -24,9 +24,10 @@ public class tractorTyres : MonoBehaviour
             turF = 0;
         }
         currRot = transform.eulerAngles.y;
-        // With vechRot at 0, a yaw of 20 steers 10. A yaw of 340 gives 170, which is clamped to
-        // 15.
-        diffF = Mathf.Clamp((currRot - vechRot)/2, -15, 15);
+        // The front wheels steer by half the turn since the last frame, the short way round: a
+        // turn from 350 to 10 steers 10, and any steer is capped at 15 either way.
+        diffF = Mathf.Clamp(Utility.instance.Acute(currRot - vechRot)/2, -15, 15);
+        vechRot = currRot;
         leftTyre.transform.localEulerAngles = new Vector3(turF, diffF, 0);
         rightTyre.transform.localEulerAngles = new Vector3(turF, diffF, 0);
         bLeftTyre.transform.localEulerAngles = new Vector3(turF, 0, 0);
