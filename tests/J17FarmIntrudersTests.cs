@@ -346,7 +346,7 @@ public class J17FarmIntrudersTests : World
         EnemyGangController gangs = Obj("Gangs").AddComponent<EnemyGangController>();
         gangs.GangPrefab = GangPrefab();
         GameObject ahead = Obj("GangPoint", null, new Vector3(0f, 0.5f, 80f)), behind = Obj("GangPoint", null, new Vector3(0f, 0.5f, -60f));
-        Set(gangs, "GangLocationPoints", new[] { ahead, behind });
+        Set(gangs, "GangLocationPoints", new[] { ahead, behind, Obj("GangPoint", null, new Vector3(0f, 0.5f, 400f)) });
 
         // Two seconds in, the gang stands idle at the point nearest the cow.
         Assert.True(EngineHost.RunUntil(() => gangs.currentGangState == EnemyGangController.GangState.PREPARING, 2.5f));
@@ -378,14 +378,18 @@ public class J17FarmIntrudersTests : World
         Assert.False(struck.gameObject.activeSelf);
         Assert.Equal(1, Data("EnemyHits"));
         Assert.Equal(0f, Assert.Single(Coins.Cast<Transform>()).position.y);
+
+        // Once another point is nearest, the gang moves there whole: the struck one stands again.
+        Assert.True(EngineHost.RunUntil(() => struck.gameObject.activeSelf, 30f));
+        Assert.True(struck.GetComponentInChildren<Rigidbody>().isKinematic && !struck.trail.activeSelf);
     }
 
     [Fact]
     public void ThrowersHoldTheFiveNearestAnchorsOutsideTheCameraThrowOnASixtyDegreeArcAndMoveWhenLeftFarBehind()
     {
         BuildFarm(intruders: false);
-        Vector3 behind = new Vector3(0f, 0.5f, -60f), free = new Vector3(0f, 0.5f, 380f);
-        BarrelThrowerManager manager = Throwers(1, new Vector3(20f, 0.5f, 20f), behind, new Vector3(150f, 0.5f, 150f),
+        Vector3 near = new Vector3(20f, 0.5f, 20f), behind = new Vector3(0f, 0.5f, -60f), free = new Vector3(0f, 0.5f, 380f);
+        BarrelThrowerManager manager = Throwers(1, near, behind, new Vector3(150f, 0.5f, 150f),
             new Vector3(-150f, 0.5f, 150f), new Vector3(150f, 0.5f, 250f), new Vector3(-150f, 0.5f, 250f), free);
         Func<Vector3, GameObject> anchor = at => manager.transform.Cast<Transform>().Single(t => t.position == at).gameObject;
         Func<EnemyBarrelThrower[]> throwers = () => Object.FindObjectsOfType<EnemyBarrelThrower>();
@@ -405,24 +409,24 @@ public class J17FarmIntrudersTests : World
         // More than 300 from the cow, it moves to the free anchor and belongs to it from then on.
         Assert.True(EngineHost.RunUntil(() => thrower.transform.position == free, 30f));
         Assert.True(thrower.currentAnchor == anchor(free) && thrower.transform.parent == anchor(free).transform);
-        Assert.Equal(new[] { anchor(behind) }, manager.availablePositions);
+        // The anchor left out while the cow stood by it is free again now that the cow is away.
+        Assert.Equal(new[] { anchor(near), anchor(behind) }, manager.availablePositions);
 
         // Polled every 0.25 s: beyond maxThrowDistance (100) it only looks; within it, it readies a
-        // barrel in its hand and plays its throw each poll, unless the game is paused.
+        // barrel in its hand (one at a time) and plays its throw each poll, unless the game is paused.
         Assert.Equal(EnemyBarrelThrower.EnemyState.LOOKING, thrower.currentState);
-        int ready = barrels();
         Assert.True(EngineHost.RunUntil(() => thrower.currentState == EnemyBarrelThrower.EnemyState.ATTACKING, 6f));
         Assert.InRange(Away(thrower.transform), 97.4f, 100f);
-        Assert.True(thrower.anim.IsPlaying("Throw") && barrels() == ready + 1);
+        Assert.True(thrower.anim.IsPlaying("Throw") && barrels() == 1);
         EngineHost.FireAnimationEvent(thrower.anim.gameObject, "Play");
         Assert.True(dust.isPlaying);
         ui.Pause();
-        ready = barrels();
+        int ready = barrels();
         EngineHost.Advance(1f);
         Assert.Equal(ready, barrels());
         ui.Resume();
         EngineHost.Advance(0.5f);
-        Assert.Equal(ready + 2, barrels());
+        Assert.Equal(ready, barrels());
 
         // The clip's Throw event launches the last one 60 degrees up at the cow, fast enough to land on it.
         Vector3 target = cow.transform.position;
@@ -437,7 +441,7 @@ public class J17FarmIntrudersTests : World
         Assert.InRange(Flat(barrel.position, target), 0f, 1f);
 
         // Struck by the cow on its last life, it is thrown and pays 15 coins and a hit; a new thrower
-        // takes the anchor left free, and every anchor is recorded once, where its thrower is.
+        // takes the nearest free anchor, and every anchor is recorded once, where its thrower is.
         Assert.True(EngineHost.RunUntil(() => PlayerFarmMode.instance.isHitInProgress, 12f));
         EngineHost.FireAnimationEvent(cowBody, "OnHit");
         Assert.True(thrower.currentState == EnemyBarrelThrower.EnemyState.DIE && thrower.Trail.activeSelf);
@@ -445,7 +449,7 @@ public class J17FarmIntrudersTests : World
         Assert.True(Coins.childCount == 15 && Data("EnemyHits") == 1);
         Assert.True(EngineHost.RunUntil(() => throwers().Length == 5, 1f));
         GameObject[] held = throwers().Select(t => t.currentAnchor).ToArray();
-        Assert.Contains(anchor(behind), held);
+        Assert.Contains(anchor(near), held);
         Assert.True(held.ToHashSet().SetEquals(manager.currentBarrelThrowerPositions));
         Assert.Empty(manager.availablePositions.Intersect(held));
     }

@@ -70,9 +70,8 @@ public class BarrelThrowerManager : MonoBehaviour
     }
     public void RepositionBarrelthrower(GameObject _barrelThrower)
     {
-        // The thrower's old anchor goes back into the free pool before sorting. It can be dropped
-        // at once if it is now within camera bounds, and it can also be chosen again as the new
-        // spot.
+        // The thrower's old anchor goes back into the free pool before sorting. It is left out
+        // while within camera bounds, and it can also be chosen again as the new spot.
         GameObject temp = _barrelThrower.GetComponent<EnemyBarrelThrower>().currentAnchor;
         currentBarrelThrowerPositions.Remove(temp);
         availablePositions.Add(temp);
@@ -90,12 +89,12 @@ public class BarrelThrowerManager : MonoBehaviour
 
     }
     /// <summary>
-    /// Sorts nearest first and drops every anchor within cameraBounds of the player. Dropped
-    /// anchors leave the list for good.
+    /// Lists the anchors no thrower holds, nearest first, leaving out those within cameraBounds of
+    /// the player for now.
     /// </summary>
     void SortListAccToDis()
     {
-        availablePositions = availablePositions.
+        availablePositions = transform.Cast<Transform>().Select(t => t.gameObject).Except(currentBarrelThrowerPositions).
             OrderBy(x => (Vector3.Distance(player.transform.position, x.transform.position))).ToList().
             Where(x => ((Vector3.Distance(player.transform.position, x.transform.position)) > Utility.instance.cameraBounds)).ToList();
 

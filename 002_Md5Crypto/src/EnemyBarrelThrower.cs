@@ -51,7 +51,7 @@ public class EnemyBarrelThrower : MonoBehaviour {
             }
             currentState = EnemyBarrelThrower.EnemyState.ATTACKING;
             isThrowingBarrels = true;
-            // A fresh barrel is prepared on every poll in range; it only launches when ThrowBarrel
+            // A barrel is readied in the hand while none is; it only launches when ThrowBarrel
             // runs, presumably from the Throw clip.
             InstantiateBarrel();
             anim.Play("Throw");
@@ -79,6 +79,9 @@ public class EnemyBarrelThrower : MonoBehaviour {
 
     private void InstantiateBarrel()
     {
+        // A barrel still in the hand (not thrown yet) is kept.
+        if (currBarrel != null && currBarrel.transform.parent != null)
+            return;
         // The clone copies the template's local transform under the same parent, so it starts from
         // the hand position.
         GameObject _barrel = Instantiate(this.barrel, this.barrel.transform.parent);

@@ -127,8 +127,11 @@ public class EnemyGangController : MonoBehaviour
             GangEnemies[i].transform.GetChild(0).transform.localPosition = EnemyRigidBodyResetPosition;
             GangEnemies[i].transform.GetChild(0).transform.localEulerAngles = Vector3.zero;
             GangEnemies[i].transform.localEulerAngles = Vector3.zero;
-            // Defeated enemies were deactivated in Death, so a move brings the whole gang back.
+            // Defeated enemies were deactivated in Death, so a move brings the whole gang back,
+            // their bodies held still again and their trails off.
             GangEnemies[i].gameObject.SetActive(true);
+            GangEnemies[i].GetComponentInChildren<Rigidbody>().isKinematic = true;
+            GangEnemies[i].GetComponent<EnemyGang>().trail.SetActive(false);
             PlayObjectAnimation(enemyAnimations[i], "Idle");
 
         }
