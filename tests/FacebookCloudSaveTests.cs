@@ -154,6 +154,13 @@ public class FacebookCloudSaveTests : World
         Assert.True(Until(() => ids != null));
         Assert.Equal(new[] { "1001" }, ids);
         Assert.Equal(new[] { "Daisy Farmer" }, names);
+
+        // Signed out before the friends are asked for: the failed request still hands on the player.
+        ids = null;
+        fb.SendQuery((i, n) => ids = i);
+        FB.LogOut();
+        Assert.True(Until(() => ids != null));
+        Assert.Equal(new[] { "1001" }, ids);
     }
 
     [Fact]

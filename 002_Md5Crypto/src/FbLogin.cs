@@ -206,8 +206,9 @@ public class FbLogin : MonoBehaviour
 	void FriendsCallBack(IGraphResult result)
 	{
 		IDictionary<string, object> dic = result.ResultDictionary;
-		// Graph results list friends under "data" as dictionaries with "id" and "name".
-		List<object> friendList = (List<object>)dic ["data"];
+		// Graph results list friends under "data" as dictionaries with "id" and "name"; a failed
+		// request has none, and the player alone is handed on.
+		List<object> friendList = dic != null && dic.ContainsKey ("data") ? (List<object>)dic ["data"] : new List<object> ();
 		PrineRiaLog.Log ("@@@ friends.count : " + friendList.Count);
 
 		foreach(object obj in friendList)
