@@ -491,7 +491,7 @@ public class J21PenCombatTests : World
         if (shield)
         {
             ShieldStatus.Instance.shieldStatus = new ShieldStatus();
-            ShieldStatus.Instance.OnShieldEquipped();
+            ShieldStatus.Instance.OnShieldEquipped(0);
         }
         PenScene s = PenScene.Open("Pen_Mission3", 2);
         Assert.Equal(shield, GameObject.Find("Helmet") != null);
@@ -665,6 +665,13 @@ public class J21PenCombatTests : World
         Assert.Equal(100f, s.pen.cur_healthC);
         Assert.True(EngineHost.RunUntil(() => s.pen.LoseImage.activeSelf, 1.1f));
         Assert.Equal(4, s.life.currentPlayerLives);
+
+        // A boss in the water goes the same way, and its own death runs.
+        s.enemies.StartCoroutine(s.enemies.CreateBoss());
+        EngineHost.Advance(1.05f);
+        EngineHost.Collide(pond, s.boss);
+        Assert.True(s.boss.GetComponent<EnemyFire>().BossDie && s.boss.GetComponent<Animation>().IsPlaying("Die"));
+        Assert.DoesNotContain(s.enemies.enemies, e => e.transform == s.bossRoot.transform);
     }
 }
 

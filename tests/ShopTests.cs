@@ -284,6 +284,14 @@ public class ShopTests : World
             Assert.Equal(prices[i], sel.GunPrice.text);
             Assert.Equal(damage[i], sel.damageBar.fillAmount);
         }
+
+        // A category chosen while the last gun still slides in sends that gun back into hiding.
+        Assert.True(EngineHost.Click(sel.categoryButtons[3]));
+        EngineHost.Step(0.02f);
+        Assert.True(EngineHost.Click(sel.categoryButtons[4]));
+        EngineHost.Advance(1f);
+        Assert.Equal(sel.hidePos.position, sel.WEAPON4.transform.position);
+        Assert.Equal(sel.weaponPos.position, sel.WEAPON5.transform.position);
     }
 
     static WeaponTutorial TutorialScene()
@@ -555,6 +563,8 @@ public class ShopTests : World
         EngineHost.Click(shields.buyButton);
         Assert.Equal(200, Coins());
         Assert.True(boxes[1].isBuy && !boxes[1].isEquip);
+        EngineHost.Click(shields.buyButton);
+        Assert.True(boxes[1].isEquip);
         // With 200 coins the third stays unbought.
         shields.activeShield(2);
         EngineHost.Click(shields.buyButton);
@@ -564,7 +574,8 @@ public class ShopTests : World
         Restart();
         ShieldScene();
         boxes = UnityEngine.Object.FindObjectOfType<ListBoxControlShield>().listBoxes;
-        Assert.True(boxes[0].isBuy && boxes[0].isEquip && boxes[1].isBuy && !boxes[2].isBuy);
+        // The shield equipped last is the one shown equipped.
+        Assert.True(boxes[0].isBuy && !boxes[0].isEquip && boxes[1].isBuy && boxes[1].isEquip && !boxes[2].isBuy);
         Assert.True(ShieldStatus.Instance.isSheildEquipped);
     }
 

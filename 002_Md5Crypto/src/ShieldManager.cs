@@ -69,8 +69,7 @@ public class ShieldManager : MonoBehaviour
             print("status" + ShieldStatus.Instance.shieldStatus.ShieldEquipped);
             if (ShieldStatus.Instance.shieldStatus.ShieldEquipped)
             {
-                // Only the first bought shield is marked as equipped, whichever one was actually
-                // equipped.
+                // The equipped shield is kept first among the bought ones.
                 FindObjectOfType<ListBoxControlShield>().listBoxes[ShieldStatus.Instance.shieldStatus.ShieldBought[0]].isEquip = ShieldStatus.Instance.shieldStatus.ShieldEquipped;
             }
         }
@@ -102,7 +101,7 @@ public class ShieldManager : MonoBehaviour
 
             lBox.isEquip = true;
                 buyText.text = "EQUIPPED";
-                ShieldStatus.Instance.OnShieldEquipped();
+                ShieldStatus.Instance.OnShieldEquipped(lBox.armerNumber);
         }
     }
 }

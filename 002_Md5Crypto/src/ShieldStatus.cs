@@ -48,8 +48,13 @@ public class ShieldStatus
         Save();
     }
 
-    public void OnShieldEquipped()
+    /// <summary>
+    /// The equipped shield moves to the front of ShieldBought, where ShieldManager looks for it.
+    /// </summary>
+    public void OnShieldEquipped(int armerNumber)
     {
+        shieldStatus.ShieldBought.Remove(armerNumber);
+        shieldStatus.ShieldBought.Insert(0, armerNumber);
         shieldStatus.ShieldEquipped = true;
         Save();
     }

@@ -32,8 +32,8 @@ public class weaponSelection : MonoBehaviour
 
     void Start()
     {
-        // Only WEAPON1 starts at the display spot, which lets goHideWeapons find it on the first
-        // category switch.
+        // Only WEAPON1 starts at the display spot, away from the hide spot where the others wait,
+        // which lets goHideWeapons find it on the first category switch.
         WEAPON1.transform.position = weaponPos.transform.position;
     }
     void Update()
@@ -42,7 +42,7 @@ public class weaponSelection : MonoBehaviour
 
     /// <summary>
     /// Each category handler follows the same order: hide the shown weapon first, then tween the
-    /// new one in, because goHideWeapons finds the shown weapon by its exact position.
+    /// new one in, because goHideWeapons finds the shown weapon as the one not at the hide spot.
     /// </summary>
     public void weaponCategoryOne() {
         goHideWeapons();
@@ -188,29 +188,30 @@ public class weaponSelection : MonoBehaviour
     }
 
     /// <summary>
-    /// Compares with exact Vector3 equality, so a weapon still mid-tween, or stopped just off
-    /// weaponPos, is not found and stays visible. Only the first match is moved.
+    /// The shown weapon is the one not at the hide spot, whatever its depth and even while it is
+    /// still sliding in (its slide is stopped). Only the first match is moved.
     /// </summary>
     void goHideWeapons()
     {
-        if (WEAPON1.transform.position == weaponPos.transform.position)
+        foreach (GameObject weapon in new[] { WEAPON1, WEAPON2, WEAPON3, WEAPON4, WEAPON5 }) iTween.Stop(weapon, "move");
+        if (WEAPON1.transform.position != hidePos.transform.position)
         {
             WEAPON1.transform.position = hidePos.transform.position;
             print("hide");
         }
-        else if (WEAPON2.transform.position == weaponPos.transform.position)
+        else if (WEAPON2.transform.position != hidePos.transform.position)
         {
             WEAPON2.transform.position = hidePos.transform.position;
         }
-        else if (WEAPON3.transform.position == weaponPos.transform.position)
+        else if (WEAPON3.transform.position != hidePos.transform.position)
         {
             WEAPON3.transform.position = hidePos.transform.position;
         }
-        else if (WEAPON4.transform.position == weaponPos.transform.position)
+        else if (WEAPON4.transform.position != hidePos.transform.position)
         {
             WEAPON4.transform.position = hidePos.transform.position;
         }
-        else if (WEAPON5.transform.position == weaponPos.transform.position)
+        else if (WEAPON5.transform.position != hidePos.transform.position)
         {
             WEAPON5.transform.position = hidePos.transform.position;
         }

@@ -31,12 +31,18 @@ public static class iTween
         Tween.KillAll(t => t.id != null && t.id.StartsWith("iTween."));
     }
 
+    /// <summary>Stops one object's iTween of one kind ("move", "rotate", "scale").</summary>
+    public static void Stop(GameObject target, string type)
+    {
+        Tween.KillAll(t => t.id == "iTween." + type.ToLowerInvariant() && t.onlyWhileActive == target);
+    }
+
     static void Launch(GameObject target, string kind, Hashtable raw)
     {
         Hashtable a = new Hashtable();
         foreach (DictionaryEntry e in raw) a[e.Key.ToString().ToLowerInvariant()] = e.Value;
         string id = "iTween." + kind;
-        Tween.KillAll(t => t.id == id && t.onlyWhileActive == target);
+        Stop(target, kind);
 
         Transform tr = target.transform;
         bool local = a.Contains("islocal") && (bool)a["islocal"];
