@@ -148,8 +148,11 @@ public class J26GridPathfindingTests : World
         AITest cow = Agent("Cow", new Vector3(6.5f, 0.5f, 1.5f), null);
         cow.tag = "Player";
         AITest dog = Agent("Dog", new Vector3(-8f, 0.5f, 1f), cow);
+        // A second dog planning the same way at the same time keeps its own visited points.
+        AITest pup = Agent("Pup", new Vector3(-8f, 0.5f, 1f), cow);
         EngineHost.Step(0.01f);
 
         SamePoints(Points(-6, 1, -4, 1, -2, 1, 0, 1, 2, 1, 0, 1, -2, 1, -4, 3, -2, 5, 0, 5, 2, 5, 4, 5, 6, 3, 6, 1), PlannedPath(dog));
+        SamePoints(Path(dog), PlannedPath(pup));
     }
 }

@@ -11,6 +11,7 @@ public class AITest : MonoBehaviour {
     public Vector3 nearestPoint;
     public AITest target;
     List<Vector3> nodePoints;
+    List<Vector3> visited;
     Vector3 movePoint;
     int milestoneCounter;
     int temp=1;
@@ -76,15 +77,16 @@ public class AITest : MonoBehaviour {
             if (target != null)
             {
                 nodePoints = new List<Vector3>();
-                // Resetting the shared visited list also clears it for every other agent.
-                NodeCalculate.pointsCalculated = new List<Vector3>();
-                // Grows the path by one node every 0.01 s until a step yields the origin.
+                // Each agent plans with its own visited list, handed to NodeCalculate before each step.
+                NodeCalculate.pointsCalculated = visited = new List<Vector3>();
+                // Grows the path by one node every 0.01 s until it reaches the target.
                 InvokeRepeating("GetAllPoints", 0.2f, 0.01f);
             }
         }
     }
     void GetAllPoints()
     {
+        NodeCalculate.pointsCalculated = visited;
         if (nodePoints == null || nodePoints.Count <= 0)
         {
             // The first node is stepped from the agent's own position. Later nodes step from the
