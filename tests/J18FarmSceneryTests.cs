@@ -85,6 +85,23 @@ public class J18FarmSceneryTests : World
     }
 
     [Fact]
+    public void FieldRabbitsAndBirdsMoveAlongTheirOwnHeadings()
+    {
+        Transform rabbit = new GameObject("Rabbit").transform, bird = new GameObject("Bird").transform;
+        rabbit.eulerAngles = bird.eulerAngles = new Vector3(0f, 90f, 0f);
+        FieldMovement field = null;
+        Scene("Field", go =>
+        {
+            field = go.AddComponent<FieldMovement>();
+            Set(field, "rabbits", new[] { rabbit });
+            Set(field, "birds", new[] { bird });
+        });
+        field.Movement();
+        Assert.True((rabbit.position - new Vector3(0.4f, 0f, 0f)).magnitude < 1E-4f);
+        Assert.True((bird.position - new Vector3(0.6f, 0.6f, 0f)).magnitude < 1E-4f);
+    }
+
+    [Fact]
     public void TextureScrollersMoveTheirOffsets()
     {
         Material shared = new Material();

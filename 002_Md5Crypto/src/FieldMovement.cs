@@ -143,13 +143,12 @@ public class FieldMovement : MonoBehaviour
     {
         foreach (Transform rabbit in rabbits)
         {
-            // Translate works in local space by default, so passing the world forward vector can
-            // give a different direction once the animal is rotated.
-            rabbit.Translate(rabbit.forward * rabbitSpeed);
+            // The forward vector is in world space, so the move is too.
+            rabbit.Translate(rabbit.forward * rabbitSpeed, Space.World);
         }
         foreach (Transform bird in birds)
         {
-            bird.Translate((bird.forward + bird.up) * birdSpeed);
+            bird.Translate((bird.forward + bird.up) * birdSpeed, Space.World);
         }
     }
 
