@@ -367,7 +367,7 @@ public class HomeUIManager : MonoBehaviour
                             newGameDataFromLocal.weaponsPurchased = currentStatus.weaponsBought;
                             newGameDataFromLocal.weaponsEquipped = currentStatus.weaponsEquipped;
                             newGameDataFromLocal.currentAmmo = currentStatus.currentAmmo;
-                            newGameDataFromLocal.totalCoins = PlayerPrefs.GetInt("Coin", 200);
+                            newGameDataFromLocal.totalCoins = PlayerPrefs.GetInt("Coin", 300);
                             newGameDataFromLocal.accessories = AccessoryStatusManager.Instance.accessoryStatus;
                             newGameDataFromLocal.powerUpLevel = new int[]
                             {

@@ -165,9 +165,9 @@ public class PlayerData{
 	public void Init(){
 		player = PlayerFarmMode.instance;
 
-		// Coin is already loaded from PlayerPrefs in the constructor, so this only reloads it; the
-		// key checked here differs from the key read.
-		if(PlayerPrefs.HasKey("Coins"))
+		// Coin is already loaded from PlayerPrefs in the constructor; this reloads what was saved
+		// since.
+		if(PlayerPrefs.HasKey("Coin"))
 			currentData["Coin"] = (PlayerPrefs.GetInt("Coin"));
 
 		// The Tutorial scene skips the manager lookups, so ChangeValue and Over cannot be used

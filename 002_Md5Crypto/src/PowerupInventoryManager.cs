@@ -35,8 +35,7 @@ public class PowerupInventoryManager : MonoBehaviour
         UpdatePricing();
     }
     /// <summary>
-    /// Levels are written only when the object is disabled, so a crash before that loses the
-    /// upgrades bought since.
+    /// Levels are written with each purchase, and again when the object is disabled.
     /// </summary>
     void OnDisable()
     {
@@ -116,6 +115,7 @@ public class PowerupInventoryManager : MonoBehaviour
             {
                 DecrementCoins(validInt, () => {
                     jetLevel++;
+                    PlayerPrefs.SetInt("PlaneLvl", jetLevel);
                     UpdatePricing();
                     UpdateBars();
                 });
@@ -145,6 +145,7 @@ public class PowerupInventoryManager : MonoBehaviour
             {
                 DecrementCoins(validInt, () => {
                     skateLevel++;
+                    PlayerPrefs.SetInt("SkateLvl", skateLevel);
                     UpdatePricing();
                     UpdateBars();
                 });

@@ -74,6 +74,7 @@ public class accessorySlot : MonoBehaviour
 			button.GetComponent<Image> ().sprite = filledSP;
 			tempOn.SetActive (true);
 			tempOff.SetActive (false);
+			recordbutton.interactable = false;
 		} else {
 			// buttonName is set only for an item that has not been recorded, and OnClikRecord
 			// parses it.

@@ -18,8 +18,8 @@ public class gunRotate : MonoBehaviour {
 		iTween.RotateBy (gameObject, iTween.Hash("y", 1f ,"time" , speed, "easetype", "linear", "looptype", iTween.LoopType.loop ));
 
 	}
-	void OnDisalble(){
-		iTween.Stop ();
+	void OnDisable(){
+		iTween.Stop (gameObject, "rotate");
 
 	}
 }

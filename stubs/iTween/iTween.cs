@@ -31,10 +31,11 @@ public static class iTween
         Tween.KillAll(t => t.id != null && t.id.StartsWith("iTween."));
     }
 
-    /// <summary>Stops one object's iTween of one kind ("move", "rotate", "scale").</summary>
+    /// <summary>Stops one object's iTweens of one kind ("move", "scale", or "rotate", which takes in
+    /// RotateBy).</summary>
     public static void Stop(GameObject target, string type)
     {
-        Tween.KillAll(t => t.id == "iTween." + type.ToLowerInvariant() && t.onlyWhileActive == target);
+        Tween.KillAll(t => t.id != null && t.id.StartsWith("iTween." + type.ToLowerInvariant()) && t.onlyWhileActive == target);
     }
 
     static void Launch(GameObject target, string kind, Hashtable raw)
