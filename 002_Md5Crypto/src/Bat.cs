@@ -85,10 +85,9 @@ public class Bat : MonoBehaviour {
                         else
                         {
                             Vector3 _force = collider.gameObject.transform.position - transform.position;
-                            // Impulse of 500 along the bat-to-target direction, in the target's
-                            // local space because AddRelativeForce is used. Dead normal enemies
-                            // get it too.
-                            collider.gameObject.GetComponent<Rigidbody>().AddRelativeForce(_force.normalized * 500f, ForceMode.Impulse);
+                            // Impulse of 500 along the bat-to-target direction, in world space.
+                            // Dead normal enemies get it too.
+                            collider.gameObject.GetComponent<Rigidbody>().AddForce(_force.normalized * 500f, ForceMode.Impulse);
                         }
                     }
                 }

@@ -70,8 +70,9 @@ public class EnemyFire : MonoBehaviour {
     }
 
     private void OnDisable() {
-        // Disabling any EnemyFire clears the weapon's target and auto-aim, even if it was aiming
-        // at something else.
+        // Disabling the weapon's target clears the target and auto-aim.
+        if (WeaponControllerMissionMode.instance.TargetEnemy != gameObject)
+            return;
         WeaponControllerMissionMode.instance.AutoAim = false;
         WeaponControllerMissionMode.instance.TargetEnemy = null;
     }

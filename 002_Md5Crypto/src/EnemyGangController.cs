@@ -126,7 +126,7 @@ public class EnemyGangController : MonoBehaviour
             GangEnemies[i].transform.localPosition = enemyLocalPositions[i];
             GangEnemies[i].transform.GetChild(0).transform.localPosition = EnemyRigidBodyResetPosition;
             GangEnemies[i].transform.GetChild(0).transform.localEulerAngles = Vector3.zero;
-            GangEnemies[i].transform.localEulerAngles = Vector3.zero;
+            GangEnemies[i].transform.localEulerAngles = enemyLocalRotations[i];
             // Defeated enemies were deactivated in Death, so a move brings the whole gang back,
             // their bodies held still again and their trails off.
             GangEnemies[i].gameObject.SetActive(true);

@@ -220,6 +220,9 @@ public class MapScenePanel : MonoBehaviour
 		void NameCallBack(IGraphResult result)
 		{
 		IDictionary<string, object> dict = result.ResultDictionary;
+		// A failed request has no name to greet.
+		if (dict == null || !dict.ContainsKey("first_name"))
+			return;
 		FbName.text = "Hello "+ dict["first_name"];
 		}
 

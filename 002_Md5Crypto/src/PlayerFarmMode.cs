@@ -783,7 +783,7 @@ public class PlayerFarmMode : Player {
         rotationValue = upVector * rotationInOneFrame;
         //Setting the hit point shifted backwards so the the player intersects the enemy at the end of hit
         movementTarget.z -= hitPoint.localPosition.z * Mathf.Cos(Mathf.Deg2Rad * rotationTarget.y);
-        movementTarget.x -= hitPoint.localPosition.x * Mathf.Sin(Mathf.Deg2Rad * rotationTarget.y);
+        movementTarget.x -= hitPoint.localPosition.z * Mathf.Sin(Mathf.Deg2Rad * rotationTarget.y);
         // The height is kept flat so the lunge never moves vertically.
         movementTarget.y = rigidbody.position.y;
         movementValue = (movementTarget - rigidbody.position) / 9;

@@ -29,6 +29,9 @@ public class SpikeMechanics : MonoBehaviour
     }
     void OnTriggerExit(Collider other)
     {
+        // Only the player leaving lowers the spikes.
+        if (!other.gameObject.CompareTag("Player"))
+            return;
         gameObject.GetComponent<Animator>().SetInteger("spike", 0);
 
         // CancelInvoke with no arguments stops every pending invoke on this component, not only

@@ -74,10 +74,9 @@ public class SplineWalker1 : MonoBehaviour
     {
         if (collision.gameObject.CompareTag("Obstacle"))
         {
-            // AddRelativeForce reads the vector in the obstacle's own local space, even though it
-            // is built from this object's axes.
-            collision.gameObject.GetComponent<Rigidbody>().AddRelativeForce(transform.up * 20f, ForceMode.Impulse);
-            collision.gameObject.GetComponent<Rigidbody>().AddRelativeForce(transform.forward * 18f, ForceMode.Impulse);
+            // The push is along this object's up and forward, in world space.
+            collision.gameObject.GetComponent<Rigidbody>().AddForce(transform.up * 20f, ForceMode.Impulse);
+            collision.gameObject.GetComponent<Rigidbody>().AddForce(transform.forward * 18f, ForceMode.Impulse);
         }
     }
 }
