@@ -43,7 +43,7 @@ public static class iTween
         Hashtable a = new Hashtable();
         foreach (DictionaryEntry e in raw) a[e.Key.ToString().ToLowerInvariant()] = e.Value;
         string id = "iTween." + kind;
-        Stop(target, kind);
+        Tween.KillAll(t => t.id == id && t.onlyWhileActive == target);
 
         Transform tr = target.transform;
         bool local = a.Contains("islocal") && (bool)a["islocal"];
