@@ -100,7 +100,7 @@ public virtual void BoulderThrow(){
 				// Delay lets the throw animation reach its release point before the rock appears.
 				yield return new WaitForSeconds(1.45f);
 
-			GameObject ball = Instantiate(cannonball,StartPos.position,Quaternion.Euler(0,-90f,0)) as GameObject;//Create a cannonball
+			GameObject ball = Instantiate(cannonball,StartPos.position,Quaternion.Euler(0,-90f,0));//Create a cannonball
 			PlayAudioSource();
 			 ball.SetActive(true);
 			ball.GetComponent<Rigidbody>().velocity = BallisticVel(myTarget, shootAngle);//Assign a velocity based on the other functions
