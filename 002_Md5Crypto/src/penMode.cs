@@ -197,7 +197,7 @@ public class penMode : MonoBehaviour
         {
             // If the scene has no Overlay, a copy is loaded from Resources and parented here so
             // showWinUI can use it.
-            GameObject go = (GameObject)Instantiate((GameObject)Resources.Load("Overlay"));
+            GameObject go = Instantiate((GameObject)Resources.Load("Overlay"));
             go.transform.parent = transform;
             Overlay = go.GetComponent<DOTweenAnimation>();
         }
