@@ -237,7 +237,7 @@ public class AnimalAnm : MonoBehaviour
 
     }
 
-    public void getRandNumBird(GameObject childRabbit)
+    public void getRandNumBird(GameObject childBird)
     {
         dirIntBird = UnityEngine.Random.Range(1, 9);
         PrineRiaLog.Log(dirIntBird, null);
@@ -252,41 +252,41 @@ public class AnimalAnm : MonoBehaviour
 
         if (dirIntBird == 1)
         {
-            childRabbit.transform.rotation = Quaternion.Euler(new Vector3(0, bcklft, 0));
+            childBird.transform.rotation = Quaternion.Euler(new Vector3(0, bcklft, 0));
         }
         else if (dirIntBird == 2)
         {
-            childRabbit.transform.rotation = Quaternion.Euler(new Vector3(0, lft, 0));
+            childBird.transform.rotation = Quaternion.Euler(new Vector3(0, lft, 0));
 
         }
         else if (dirIntBird == 3)
         {
-            childRabbit.transform.rotation = Quaternion.Euler(new Vector3(0, frntclft, 0));
+            childBird.transform.rotation = Quaternion.Euler(new Vector3(0, frntclft, 0));
 
         }
         else if (dirIntBird == 4)
         {
-            childRabbit.transform.rotation = Quaternion.Euler(new Vector3(0, frnt, 0));
+            childBird.transform.rotation = Quaternion.Euler(new Vector3(0, frnt, 0));
 
         }
         else if (dirIntBird == 5)
         {
-            childRabbit.transform.rotation = Quaternion.Euler(new Vector3(0, frntcrt, 0));
+            childBird.transform.rotation = Quaternion.Euler(new Vector3(0, frntcrt, 0));
         }
         else if (dirIntBird == 6)
         {
-            childRabbit.transform.rotation = Quaternion.Euler(new Vector3(0, crt, 0));
+            childBird.transform.rotation = Quaternion.Euler(new Vector3(0, crt, 0));
         }
         else if (dirIntBird == 7)
         {
-            childRabbit.transform.rotation = Quaternion.Euler(new Vector3(0, bckcrt, 0));
+            childBird.transform.rotation = Quaternion.Euler(new Vector3(0, bckcrt, 0));
         }
         else if (dirIntBird == 8)
         {
-            childRabbit.transform.rotation = Quaternion.Euler(new Vector3(0, bck, 0));
+            childBird.transform.rotation = Quaternion.Euler(new Vector3(0, bck, 0));
 
         }
-        childRabbit.GetComponent<Animation>().Play();
+        childBird.GetComponent<Animation>().Play();
 
         BirdRun = true;
 
