@@ -150,12 +150,12 @@ public class EnemyGangController : MonoBehaviour
         // Picks a point up to 10 units from the player, flattened onto the ground plane, so
         // enemies spread out around the player.
         Vector2 pos = Random.insideUnitCircle * 10;
-        Vector3 randomRaidus = new Vector3(pos.x, 0, pos.y);
+        Vector3 randomOffset = new Vector3(pos.x, 0, pos.y);
 
-        PrineRiaLog.LogError((Player.transform.position + randomRaidus).ToString());
+        PrineRiaLog.LogError((Player.transform.position + randomOffset).ToString());
         // Snaps that point to the NavMesh within 10 units on all areas; if none is found the agent
         // stays disabled and does not move.
-        if (NavMesh.SamplePosition(Player.transform.position + (randomRaidus), out hit, 10f, -1))
+        if (NavMesh.SamplePosition(Player.transform.position + (randomOffset), out hit, 10f, -1))
         {
             NavMesh.CalculatePath(hit.position, m_Agent.transform.position, 0, path);
             PrineRiaLog.Log(hit.position);
