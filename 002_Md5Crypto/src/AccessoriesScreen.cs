@@ -19,7 +19,7 @@ public class AccessoriesScreen : UIScreen {
     [SerializeField] GameObject coinIcon;
     [SerializeField] MainScreenManager mainScreenManager;
     [SerializeField] Transform playerRenderersParent;
-    SkinnedMeshRenderer[] player;
+    SkinnedMeshRenderer[] playerRenderers;
     [SerializeField] Texture defaultTexture;
     [SerializeField] Animation playerAnimation;
 
@@ -34,20 +34,20 @@ public class AccessoriesScreen : UIScreen {
     string equipped = "EQUIPPED";
 
     private void Awake() {
-        player = playerRenderersParent.GetComponentsInChildren<SkinnedMeshRenderer>();
+        playerRenderers = playerRenderersParent.GetComponentsInChildren<SkinnedMeshRenderer>();
         accessoryInfo = AccessoryInfo.instance;
         accessoryStatusManager = AccessoryStatusManager.Instance;
         int i = 0;
-        GameObject temp = null;
+        GameObject item = null;
 
         outlines = new List<GameObject>();
         EmptyAccessory();
         for(; i < accesory.Count; i++) {
-            temp = Instantiate(accessoryPrefab, content);
-            temp.GetComponentInChildren<Text>().text = accesory[i].name;
-            temp.transform.localScale = scale;
-            temp.transform.SetLocalPositionZ(0);
-            outlines.Add(temp.transform.Find("Outline").gameObject);
+            item = Instantiate(accessoryPrefab, content);
+            item.GetComponentInChildren<Text>().text = accesory[i].name;
+            item.transform.localScale = scale;
+            item.transform.SetLocalPositionZ(0);
+            outlines.Add(item.transform.Find("Outline").gameObject);
         }
 
         EmptyAccessory();
@@ -55,9 +55,9 @@ public class AccessoriesScreen : UIScreen {
     }
 
     private void EmptyAccessory() {
-        GameObject temp = Instantiate(emptyAccessoryPrefab, content);
-        temp.transform.localScale = scale;
-        temp.transform.SetLocalPositionZ(0);
+        GameObject item = Instantiate(emptyAccessoryPrefab, content);
+        item.transform.localScale = scale;
+        item.transform.SetLocalPositionZ(0);
     }
 
     public override void OnScrollValueChanged(int newValue) {
@@ -70,17 +70,17 @@ public class AccessoriesScreen : UIScreen {
         currentAccessory = accesory[newValue];
         if(currentAccessory.type == AccessoryType.Gameobject) {
             currentAccessory.accessory.SetActive(true);
-            foreach(SkinnedMeshRenderer large in player) {
-                large.material.mainTexture = defaultTexture;
+            foreach(SkinnedMeshRenderer playerRenderer in playerRenderers) {
+                playerRenderer.material.mainTexture = defaultTexture;
             }
         } else if(currentAccessory.type == AccessoryType.None) {
-            foreach(SkinnedMeshRenderer large in player) {
-                large.material.mainTexture = currentAccessory.playerTexture;
+            foreach(SkinnedMeshRenderer playerRenderer in playerRenderers) {
+                playerRenderer.material.mainTexture = currentAccessory.playerTexture;
             }
         } else {
             currentAccessory.accessory.SetActive(true);
-            foreach(SkinnedMeshRenderer large in player) {
-                large.material.mainTexture = currentAccessory.playerTexture;
+            foreach(SkinnedMeshRenderer playerRenderer in playerRenderers) {
+                playerRenderer.material.mainTexture = currentAccessory.playerTexture;
             }
         }
 
