@@ -130,8 +130,8 @@ public class circc : MonoBehaviour
       
         // Absolute angle: slot 2 turns to 144 degrees. Unlike the swipes, this is not relative to
         // the current rotation.
-        float te = 72 * targetWeapon;
-        PrineRiaLog.LogError(te);
-        transform.DOLocalRotate(new Vector3(0, 0, te), 0.2f, RotateMode.FastBeyond360).SetEase(Ease.OutQuad).OnComplete(() => { isMoving = false; });
+        float targetAngle = 72 * targetWeapon;
+        PrineRiaLog.LogError(targetAngle);
+        transform.DOLocalRotate(new Vector3(0, 0, targetAngle), 0.2f, RotateMode.FastBeyond360).SetEase(Ease.OutQuad).OnComplete(() => { isMoving = false; });
     }
 }
