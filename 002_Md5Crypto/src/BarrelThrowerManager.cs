@@ -57,11 +57,11 @@ public class BarrelThrowerManager : MonoBehaviour
         // filter has emptied the list, the tick spawns nothing.
         if (availablePositions.Count == 0)
             return;
-        GameObject instance = Instantiate(BarrelThrower, availablePositions[0].transform.position, Quaternion.identity);
+        GameObject barrelThrower = Instantiate(BarrelThrower, availablePositions[0].transform.position, Quaternion.identity);
         currentBarrelThrowerPositions.Add(availablePositions[0]);
-        instance.GetComponent<EnemyBarrelThrower>().currentAnchor = availablePositions[0];
+        barrelThrower.GetComponent<EnemyBarrelThrower>().currentAnchor = availablePositions[0];
         // Parenting to the anchor makes the thrower follow that anchor's transform.
-        instance.transform.parent = availablePositions[0].transform;
+        barrelThrower.transform.parent = availablePositions[0].transform;
         PrineRiaLog.LogError("Barrel thrower spawned");
         availablePositions.RemoveAt(0);
         CurrentCount++;
@@ -72,9 +72,9 @@ public class BarrelThrowerManager : MonoBehaviour
     {
         // The thrower's old anchor goes back into the free pool before sorting. It is left out
         // while within camera bounds, and it can also be chosen again as the new spot.
-        GameObject temp = _barrelThrower.GetComponent<EnemyBarrelThrower>().currentAnchor;
-        currentBarrelThrowerPositions.Remove(temp);
-        availablePositions.Add(temp);
+        GameObject oldAnchor = _barrelThrower.GetComponent<EnemyBarrelThrower>().currentAnchor;
+        currentBarrelThrowerPositions.Remove(oldAnchor);
+        availablePositions.Add(oldAnchor);
         SortListAccToDis();
         // If no anchor survives the filter, the thrower stays where it is and holds no recorded
         // anchor.
