@@ -17,24 +17,24 @@ class ObjectiveUI
 	{
 		// Remaining is target minus progress, floored at 0 with a tick. With target 50, progress
 		// 30 shows 20 left, and progress 60 shows 0.
-		int temp = coins - PlayerData.instance.currentData["CoinObjectives"];
-		if (temp <= 0) {
+		int remaining = coins - PlayerData.instance.currentData["CoinObjectives"];
+		if (remaining <= 0) {
 			OnCompletion (0);
-			temp = 0;
+			remaining = 0;
 		}
-		objectiveText [0].text = "Collect " + coins + " coins. " + temp + " left.";
-		temp = enemyHits - PlayerData.instance.currentData["EnemyHitsObjectives"];
-		if (temp <= 0) {
+		objectiveText [0].text = "Collect " + coins + " coins. " + remaining + " left.";
+		remaining = enemyHits - PlayerData.instance.currentData["EnemyHitsObjectives"];
+		if (remaining <= 0) {
 			OnCompletion (1);
-			temp = 0;
+			remaining = 0;
 		}
-		objectiveText [1].text = "Get " + enemyHits + " head hits. " + temp + " left.";
-		temp = objectHits - PlayerData.instance.currentData["ObjectHitsObjectives"];
-		if (temp <= 0) {
+		objectiveText [1].text = "Get " + enemyHits + " head hits. " + remaining + " left.";
+		remaining = objectHits - PlayerData.instance.currentData["ObjectHitsObjectives"];
+		if (remaining <= 0) {
 			OnCompletion (2);
-			temp = 0;
+			remaining = 0;
 		}
-		objectiveText [2].text = "Break " + objectHits + " items. " + temp + " left.";
+		objectiveText [2].text = "Break " + objectHits + " items. " + remaining + " left.";
 	}
 
 	/// <summary>
@@ -42,18 +42,18 @@ class ObjectiveUI
 	/// </summary>
 	public void SetCompletedText(int coins, int enemyHits, int objectHits)
 	{
-		int temp = 0;
+		int remaining = 0;
 			OnCompletion (0);
-			temp = 0;
-		objectiveText [0].text = "Collect " + coins + " coins. " + temp + " left.";
-		temp = 0;
+			remaining = 0;
+		objectiveText [0].text = "Collect " + coins + " coins. " + remaining + " left.";
+		remaining = 0;
 			OnCompletion (1);
-			temp = 0;
-		objectiveText [1].text = "Get " + enemyHits + " head hits. " + temp + " left.";
-		temp = 0;
+			remaining = 0;
+		objectiveText [1].text = "Get " + enemyHits + " head hits. " + remaining + " left.";
+		remaining = 0;
 			OnCompletion (2);
-			temp = 0;
-		objectiveText [2].text = "Break " + objectHits + " items. " + temp + " left.";
+			remaining = 0;
+		objectiveText [2].text = "Break " + objectHits + " items. " + remaining + " left.";
 	}
 
 	private void OnCompletion(int index)
