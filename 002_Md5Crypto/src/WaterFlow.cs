@@ -12,7 +12,7 @@ public class WaterFlow : MonoBehaviour
     [SerializeField] private float speed;
 
     private float currentValue;
-    private Vector3 temp;
+    private Vector3 textureOffset;
 
     private void Awake()
     {
@@ -28,8 +28,8 @@ public class WaterFlow : MonoBehaviour
             currentValue = minValue;
         }
 
-        temp = waterFlowMaterial.mainTextureOffset;
-        temp.y = currentValue;
-        waterFlowMaterial.mainTextureOffset = temp;
+        textureOffset = waterFlowMaterial.mainTextureOffset;
+        textureOffset.y = currentValue;
+        waterFlowMaterial.mainTextureOffset = textureOffset;
     }
 }
