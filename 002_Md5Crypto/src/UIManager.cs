@@ -161,11 +161,11 @@ public class UIManager : MonoBehaviour
     private void Awake()
     {
         int i = 0;
-        Transform Tut = GameObject.FindGameObjectWithTag("TutorialScreens").transform;
-        tutorialObjects = new GameObject[Tut.childCount];
-        for (; i < Tut.childCount; i++)
+        Transform tutorialScreens = GameObject.FindGameObjectWithTag("TutorialScreens").transform;
+        tutorialObjects = new GameObject[tutorialScreens.childCount];
+        for (; i < tutorialScreens.childCount; i++)
         {
-            tutorialObjects[i] = Tut.GetChild(i).gameObject;
+            tutorialObjects[i] = tutorialScreens.GetChild(i).gameObject;
         }
         cloudsInitialPosition = clouds.transform.localPosition;
         cloudsInitialRotation = clouds.transform.localEulerAngles;
@@ -252,9 +252,9 @@ public class UIManager : MonoBehaviour
         yield return new WaitForSeconds(1);
         Debug.Log("current pen = " + PenUnlockingManager.instance.currentPen);
 
-        friendImage.sprite = UnityEngine.Resources.Load<Sprite>("Panel/Friend/" + (PenUnlockingManager.instance.currentPen + 1)) as Sprite;
+        friendImage.sprite = UnityEngine.Resources.Load<Sprite>("Panel/Friend/" + (PenUnlockingManager.instance.currentPen + 1));
         Debug.Log("friendImage.sprite" + friendImage.sprite);
-        enemyImage.sprite = UnityEngine.Resources.Load<Sprite>("Panel/Enemy/" + PenUnlockingManager.instance.currentPen) as Sprite;
+        enemyImage.sprite = UnityEngine.Resources.Load<Sprite>("Panel/Enemy/" + PenUnlockingManager.instance.currentPen);
         bool hasLoadedfromVideoMode = false;
 
         if (canLoadFarmviewTutorial)
@@ -344,7 +344,7 @@ public class UIManager : MonoBehaviour
         {
             if (LifeManager.instance.canRevive && AdManagerPrineRia.instance.canLoadVideoAd())
             {
-                GameObject g = Instantiate(Resources.Load("RevivePanel") as GameObject, HudParent.transform);
+                GameObject revivePanel = Instantiate(Resources.Load("RevivePanel") as GameObject, HudParent.transform);
 
                 Time.timeScale = 0;
             }
@@ -597,10 +597,10 @@ public class UIManager : MonoBehaviour
         AudioController.instance.StopMusic(AudioController.instance.Plane);
         AudioController.instance.StopMusic(AudioController.instance.Skate);
 
-        GameObject[] x = AudioController.instance.getAudioSourceFromClip(AudioController.instance.FarmClip);
-        foreach (GameObject a in x)
+        GameObject[] farmMusicObjects = AudioController.instance.getAudioSourceFromClip(AudioController.instance.FarmClip);
+        foreach (GameObject farmMusic in farmMusicObjects)
         {
-            a.GetComponent<AudioSource>().volume = 1;
+            farmMusic.GetComponent<AudioSource>().volume = 1;
         }
 
 
