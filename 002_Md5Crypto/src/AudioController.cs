@@ -129,13 +129,13 @@ public class AudioController : MonoBehaviour
     {
         VerifyAudioInstance();
 
-        GameObject mReturn = null;
+        GameObject loopAudioObject = null;
 
         GameObject[] foundAudios = getAudioSourceFromClip(mClip);
         if (foundAudios.Length > 0)
         {
             foundAudios[0].GetComponent<AudioSource>().Play();
-            mReturn = foundAudios[0];
+            loopAudioObject = foundAudios[0];
         }
         else
         {
@@ -150,14 +150,14 @@ public class AudioController : MonoBehaviour
             newAS.volume = volume;
             newAS.Play();
 
-            mReturn = audioGameObject;
+            loopAudioObject = audioGameObject;
         }
 
         if (PlayerPrefs.GetInt("Music") == 0)
         {
             if (isSettingsDependent)
             {
-                mReturn.GetComponent<AudioSource>().Pause();
+                loopAudioObject.GetComponent<AudioSource>().Pause();
             }
         }
     }
@@ -226,11 +226,11 @@ public class AudioController : MonoBehaviour
     {
         VerifyAudioInstance();
 
-        GameObject[] audiosToPause = getAudioSourceFromClip(ac);
-        for (int i = 0; i < audiosToPause.Length; i++)
+        GameObject[] audiosToStop = getAudioSourceFromClip(ac);
+        for (int i = 0; i < audiosToStop.Length; i++)
         {
-            AS.Remove(audiosToPause[i]);
-            Destroy(audiosToPause[i]);
+            AS.Remove(audiosToStop[i]);
+            Destroy(audiosToStop[i]);
         }
     }
 
@@ -292,8 +292,8 @@ public class AudioController : MonoBehaviour
     {
         if (PlayerPrefs.GetInt("Music") == 1)
         {
-            GameObject[] audiosToPause = getAudioSourceFromClip(ac);
-            foreach (GameObject go in audiosToPause)
+            GameObject[] audiosToResume = getAudioSourceFromClip(ac);
+            foreach (GameObject go in audiosToResume)
             {
                 go.GetComponent<AudioSource>().UnPause();
             }
@@ -322,9 +322,9 @@ public class AudioController : MonoBehaviour
         stopIntervalAudios = false;
         for (int i = 0; i < intervals.Length; i++)
         {
-            int _r = UnityEngine.Random.Range(0, intervalSounds.Length);
+            int soundIndex = UnityEngine.Random.Range(0, intervalSounds.Length);
             yield return new WaitForSeconds(intervals[i]);
-            playSingleAudio(intervalSounds[_r], 0.5f);
+            playSingleAudio(intervalSounds[soundIndex], 0.5f);
 
             if (i == intervals.Length - 1 && !stopIntervalAudios)
             {
@@ -349,8 +349,8 @@ public class AudioController : MonoBehaviour
     {
         if (instance == null)
         {
-            GameObject MySource = new GameObject("SoundSource");
-            instance = MySource.AddComponent<AudioController>();
+            GameObject soundSource = new GameObject("SoundSource");
+            instance = soundSource.AddComponent<AudioController>();
         }
 
         instance.playLoopAudio(mClip);
