@@ -207,9 +207,9 @@ public class WebServices : MonoBehaviour {
     public void GetLedearboardScore(string userId, string deviceId, List<string> friendIds, int penNo, Action<string> Callback = null) {
         UserData data = new UserData(friendIds.Count);
         data.friendIds = friendIds;
-        string friends1 = JsonUtility.ToJson(data);
-        friends1 = friends1.Substring(13);
-        friends1 = "{" + friends1;
+        string friendIdsJson = JsonUtility.ToJson(data);
+        friendIdsJson = friendIdsJson.Substring(13);
+        friendIdsJson = "{" + friendIdsJson;
 
         string friends = string.Empty;
         for(int i = 0; i < friendIds.Count; i++) {
@@ -257,10 +257,10 @@ public class WebServices : MonoBehaviour {
     void getServerData(List<string> frndId, string userId, string deviceId, GameData gData, Action<string> Callback) {
         UserData data = new UserData(frndId.Count);
         data.friendIds = frndId;
-        string friends1 = JsonUtility.ToJson(data);
-        PrineRiaLog.Log("User data : " + friends1);
+        string friendIdsJson = JsonUtility.ToJson(data);
+        PrineRiaLog.Log("User data : " + friendIdsJson);
         Dictionary<string, string> mData = new Dictionary<string, string>();
-        mData.Add("userId", friends1);
+        mData.Add("userId", friendIdsJson);
         mData.Add("facebookId", userId);
         mData.Add("deviceId", deviceId);
         call("played_game_record_display&", mData, Callback, false);
