@@ -239,9 +239,9 @@ public class FbLogin : MonoBehaviour
 
 		foreach(object obj in scoreList)
 		{
-			Dictionary<string, object> s = (Dictionary<string, object>)obj;
-			Dictionary<string, object> user =(Dictionary<string, object>)s ["user"];
-			PrineRiaLog.Log ("UserID : " + user["id"].ToString () +"\t user name : "+user["name"].ToString () +"\t score : "+ s["score"].ToString ());
+			Dictionary<string, object> scoreEntry = (Dictionary<string, object>)obj;
+			Dictionary<string, object> user =(Dictionary<string, object>)scoreEntry ["user"];
+			PrineRiaLog.Log ("UserID : " + user["id"].ToString () +"\t user name : "+user["name"].ToString () +"\t score : "+ scoreEntry["score"].ToString ());
 		}
 	}
 	protected void DebugResult (IDictionary<string,object>Dict)
