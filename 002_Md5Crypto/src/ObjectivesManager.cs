@@ -97,10 +97,10 @@ public class ObjectivesManager
                     if (i == PenUnlockingManager.instance.currentPen)
                     {
                         FarmModeManager.instance.Marker[i].SetActive(true);
-                        MeshRenderer[] temp = FarmModeManager.instance.Marker[PenUnlockingManager.instance.currentPen].GetComponentsInChildren<MeshRenderer>();
-                        foreach (MeshRenderer t in temp)
+                        MeshRenderer[] markerRenderers = FarmModeManager.instance.Marker[PenUnlockingManager.instance.currentPen].GetComponentsInChildren<MeshRenderer>();
+                        foreach (MeshRenderer markerRenderer in markerRenderers)
                         {
-                            t.materials[0].mainTexture = FarmModeManager.instance.pinkPenGate;
+                            markerRenderer.materials[0].mainTexture = FarmModeManager.instance.pinkPenGate;
                         }
                     }
                     else
@@ -143,10 +143,10 @@ public class ObjectivesManager
         UIManager.instance.Overlay.DOPlayBackwards();
 
         FarmModeManager.instance.Marker[PenUnlockingManager.instance.currentPen].SetActive(true);
-        MeshRenderer[] temp = FarmModeManager.instance.Marker[PenUnlockingManager.instance.currentPen].GetComponentsInChildren<MeshRenderer>();
-        foreach (MeshRenderer t in temp)
+        MeshRenderer[] markerRenderers = FarmModeManager.instance.Marker[PenUnlockingManager.instance.currentPen].GetComponentsInChildren<MeshRenderer>();
+        foreach (MeshRenderer markerRenderer in markerRenderers)
         {
-            t.materials[0].mainTexture = FarmModeManager.instance.pinkPenGate;
+            markerRenderer.materials[0].mainTexture = FarmModeManager.instance.pinkPenGate;
         }
 
         // The camera moves only after the overlay tween's duration has elapsed.
