@@ -12,7 +12,7 @@ public class ZoomAtPoint : MonoBehaviour
     private float target;    
     private float actualVal;
 
-    private Touch _t1, _t2;
+    private Touch touch1, touch2;
     private float zoomDelta;
     private Vector2 targetPos = Vector2.zero;
     private float currDelta, prevDelta, startDelta;
@@ -47,25 +47,25 @@ public class ZoomAtPoint : MonoBehaviour
     {
         if (Input.touchCount > 1)
         {
-            _t1 = Input.GetTouch(0);
-            _t2 = Input.GetTouch(1);        
-            if (_t1.phase == TouchPhase.Began || _t2.phase == TouchPhase.Began)
+            touch1 = Input.GetTouch(0);
+            touch2 = Input.GetTouch(1);        
+            if (touch1.phase == TouchPhase.Began || touch2.phase == TouchPhase.Began)
             {
                 // Stops the scroll view from panning while two fingers are pinching.
                 transform.parent.GetComponent<ScrollRect>().enabled = false;
 				
-                currDelta = Vector2.Distance(_t1.position, _t2.position);
+                currDelta = Vector2.Distance(touch1.position, touch2.position);
                 prevDelta = currDelta;
                 startDelta = currDelta;
 
 				// The map is reparented under a pivot at the finger midpoint, so scaling the pivot
 				// zooms around that point.
-				currPivot = CreateParent((_t1.position + _t2.position) / 2);
+				currPivot = CreateParent((touch1.position + touch2.position) / 2);
             }
 
-            if (_t1.phase == TouchPhase.Moved || _t2.phase == TouchPhase.Moved)
+            if (touch1.phase == TouchPhase.Moved || touch2.phase == TouchPhase.Moved)
             {
-                currDelta = Vector2.Distance(_t1.position, _t2.position);
+                currDelta = Vector2.Distance(touch1.position, touch2.position);
 
                 // Changes smaller than zoomDelta from the pinch start are ignored, so a slight
                 // wobble does not zoom.
@@ -79,8 +79,8 @@ public class ZoomAtPoint : MonoBehaviour
                 prevDelta = currDelta;
             }
 
-            if (_t1.phase == TouchPhase.Ended || _t2.phase == TouchPhase.Ended || _t1.phase == TouchPhase.Canceled || 
-                _t2.phase == TouchPhase.Canceled)
+            if (touch1.phase == TouchPhase.Ended || touch2.phase == TouchPhase.Ended || touch1.phase == TouchPhase.Canceled || 
+                touch2.phase == TouchPhase.Canceled)
             {
                 // Puts the map back under its old parent before the pivot is destroyed, so the map
                 // is not destroyed with it.
@@ -89,7 +89,7 @@ public class ZoomAtPoint : MonoBehaviour
               
                 transform.parent.GetComponent<ScrollRect>().enabled = true;
 
-                currDelta = Vector2.Distance(_t1.position, _t2.position);
+                currDelta = Vector2.Distance(touch1.position, touch2.position);
                 prevDelta = currDelta;
             }
         }
