@@ -34,7 +34,7 @@ public class MissionManager : GameManager {
 	private LayerMask cameraObstacles;
 	[SerializeField]
 	private LayerMask enemyObstacles;
-	private int temp;
+	private int fixedUpdateCount;
 
 	void Awake () {
         instance = this;
@@ -126,7 +126,7 @@ public class MissionManager : GameManager {
 		if(!PlayerMissionMode.instance.die)
 			cameraManager.Move();
 
-		temp++;
+		fixedUpdateCount++;
 	}
 
 	public void ShootOn()
