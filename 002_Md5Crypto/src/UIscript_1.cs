@@ -96,9 +96,9 @@ public class UIscript_1 : MonoBehaviour {
 
 	public void Audiosel(Button butt)
 	{
-		string ss = butt.name;
+		string buttonName = butt.name;
 		// Shows the button's object name, e.g. "Rock" becomes "Rock Selected".
-		audioSelTxt.text = ss + " Selected";
+		audioSelTxt.text = buttonName + " Selected";
 	}
 
 	public void Mapscreen()
