@@ -9,7 +9,7 @@ public class ScreenCast
 {
 	string BasePath;
 	string DirectoryName;
-	int i;
+	int screenshotNumber;
 
 	public ScreenCast()
 	{
@@ -65,16 +65,16 @@ public class ScreenCast
 
 		// The counter is per instance and starts at 1, giving Screenshot_1.png, Screenshot_2.png
 		// and so on. A new ScreenCast restarts at 1 and reuses those names.
-		i++;
-		string p = Path.Combine (BasePath + "/", DirectoryName + "/");
-		string f =  "Screenshot_" + i;
-		string t = ".png";
+		screenshotNumber++;
+		string folderPath = Path.Combine (BasePath + "/", DirectoryName + "/");
+		string fileName =  "Screenshot_" + screenshotNumber;
+		string extension = ".png";
 
-		Application.CaptureScreenshot(p+ f + t);
+		Application.CaptureScreenshot(folderPath+ fileName + extension);
 
-		var fullPath = "TakeScreenShot Executed..!\n Screenshot Path : " + p +"\t File Name : "+ "" + f +t;
-		WebServices.instance.mDebbuger (fullPath);
-		PrineRiaLog.Log (" ScreenShot Path : "+ BasePath +"\n combine Path : " +p+ f+t);
+		var debugMessage = "TakeScreenShot Executed..!\n Screenshot Path : " + folderPath +"\t File Name : "+ "" + fileName +extension;
+		WebServices.instance.mDebbuger (debugMessage);
+		PrineRiaLog.Log (" ScreenShot Path : "+ BasePath +"\n combine Path : " +folderPath+ fileName+extension);
 
 
 	}
