@@ -33,7 +33,7 @@ public AudioFX mFx;
 		Arrow.transform.position = Arrow_Trans.position;
 		Arrow.transform.rotation = Arrow_Trans.rotation;
 		// The template is still active here, so the copy spawns active at the launch point.
-		GameObject newArrow = (GameObject)Instantiate(Arrow, Arrow.transform.position, Arrow.transform.rotation);
+		GameObject newArrow = Instantiate(Arrow, Arrow.transform.position, Arrow.transform.rotation);
 		// Hides the template until the next Throw_Arrow shows it again.
 		Arrow.SetActive(false);
 		newArrow.GetComponent<Rigidbody>().useGravity = true;
