@@ -16,19 +16,19 @@ public class mapViewContent : MonoBehaviour {
     {
         instance = this;
     }
-    public Sprite getLockedPenImage(int pImage)
+    public Sprite getLockedPenImage(int penNumber)
     {
         // Pen numbers are 1-based, so pen 1 reads element 0.
-        return LockedPenImages[pImage-1];
+        return LockedPenImages[penNumber-1];
     }
 
-    public Sprite getCurrentPenImage(int pImage)
+    public Sprite getCurrentPenImage(int penNumber)
     {
-        return CurrentPenImages[pImage-1];
+        return CurrentPenImages[penNumber-1];
     }
-    public Sprite getCompletedPenImage(int pImage)
+    public Sprite getCompletedPenImage(int penNumber)
     {
-        return CompletedPens[pImage-1];
+        return CompletedPens[penNumber-1];
     }
     // Use this for initialization
     void Start () {
