@@ -9,8 +9,8 @@ public List<GameObject> mapNum = new List<GameObject>();
 		void Start()
 		{
 		// Only tiles that are tagged "map" and active when Start runs are collected.
-		GameObject[] MapZone = GameObject.FindGameObjectsWithTag("map");
-		foreach (var mapTile in MapZone)
+		GameObject[] mapTiles = GameObject.FindGameObjectsWithTag("map");
+		foreach (var mapTile in mapTiles)
 			{
 			mapNum.Add(mapTile);
 			}
