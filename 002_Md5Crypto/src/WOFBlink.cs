@@ -14,8 +14,8 @@ public class WOFBlink : MonoBehaviour
     }
     void Blink()
     {
-        bool showUnshow = GetComponent<Image>().enabled;
-        GetComponent<Image>().enabled = !showUnshow;
+        bool wasShown = GetComponent<Image>().enabled;
+        GetComponent<Image>().enabled = !wasShown;
     }
     // Update is called once per frame
     void Update()
