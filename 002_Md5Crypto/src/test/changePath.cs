@@ -5,8 +5,8 @@ namespace test
 {
 	class changePath
 	{
-		string pth;
-		string fnam;
+		string dataPath;
+		string fileName;
 
 		/// <summary>
 		/// Moves a file from persistentDataPath into its PrineRia_Data subfolder, only when the
@@ -14,16 +14,16 @@ namespace test
 		/// </summary>
 		void test()
 		{
-			pth = Application.persistentDataPath;
-			fnam = string.Empty;
-			string fil = Path.Combine(pth, fnam);
-			string fil2 = pth +"/PrineRia_Data/" + fnam;
+			dataPath = Application.persistentDataPath;
+			fileName = string.Empty;
+			string sourcePath = Path.Combine(dataPath, fileName);
+			string targetPath = dataPath +"/PrineRia_Data/" + fileName;
 
-			PrineRiaLog.Log ("Path save is : "+ fil2);
-			if(File.Exists(fil))
+			PrineRiaLog.Log ("Path save is : "+ targetPath);
+			if(File.Exists(sourcePath))
 			{
-				File.Move (fil, fil2);
-				PrineRiaLog.Log ("Path save is : "+ fil2);
+				File.Move (sourcePath, targetPath);
+				PrineRiaLog.Log ("Path save is : "+ targetPath);
 			}
 		}
 	}
