@@ -34,22 +34,22 @@ public class CollisionManagerMission : CollisionManager
         {
             // The effect spawns half a unit below the element's position, using the rotation of
             // the Effect prefab.
-            GameObject gameObject = Object.Instantiate<GameObject>(this.Effect, new Vector3(collision.gameObject.transform.position.x, collision.gameObject.transform.position.y - 0.5f, collision.gameObject.transform.position.z), this.Effect.transform.rotation);
-            gameObject.GetComponent<ParticleSystem>().Play();
-            Object.Destroy(gameObject, 2f);
+            GameObject effect = Object.Instantiate<GameObject>(this.Effect, new Vector3(collision.gameObject.transform.position.x, collision.gameObject.transform.position.y - 0.5f, collision.gameObject.transform.position.z), this.Effect.transform.rotation);
+            effect.GetComponent<ParticleSystem>().Play();
+            Object.Destroy(effect, 2f);
         }
         if (collision.gameObject.CompareTag("Element") && base.gameObject.CompareTag("Player"))
         {
             // Rotation is taken from the Effect prefab, not HitEffect, so both effects keep the
             // same orientation.
-            GameObject gameObject2 = Object.Instantiate<GameObject>(this.HitEffect, new Vector3(collision.gameObject.transform.position.x, collision.gameObject.transform.position.y - 0.5f, collision.gameObject.transform.position.z), this.Effect.transform.rotation);
-            gameObject2.GetComponent<ParticleSystem>().Play();
+            GameObject hitEffect = Object.Instantiate<GameObject>(this.HitEffect, new Vector3(collision.gameObject.transform.position.x, collision.gameObject.transform.position.y - 0.5f, collision.gameObject.transform.position.z), this.Effect.transform.rotation);
+            hitEffect.GetComponent<ParticleSystem>().Play();
 			// The upward knock-back impulse is applied only while the player is alive, so a dead
 			// body is not launched.
 			if(!PlayerMissionMode.instance.die){
             	base.gameObject.GetComponent<Rigidbody>().AddRelativeForce(base.transform.up * 250f, ForceMode.Impulse);
 			}
-            Object.Destroy(gameObject2, 2f);
+            Object.Destroy(hitEffect, 2f);
         }
         if (collision.gameObject.CompareTag("Element") && base.gameObject.CompareTag("Player") && !PlayerMissionMode.instance.die)
         {
@@ -128,10 +128,10 @@ public class CollisionManagerMission : CollisionManager
                 {
                     other.GetComponent<EnemyFire>().EnemyDie = true;
                     // The matching EnemyMission is the one whose transform is this collider's
-                    // parent; if none matches, item is null and PlayAnimation throws.
-                    EnemyMission item = EnemyMissionManager.instance.enemies.Find((EnemyMission em1) => em1.transform == other.transform.parent);
-                    EnemyMissionManager.instance.enemies.Remove(item);
-                    item.PlayAnimation("Die");
+                    // parent; if none matches, enemy is null and PlayAnimation throws.
+                    EnemyMission enemy = EnemyMissionManager.instance.enemies.Find((EnemyMission em1) => em1.transform == other.transform.parent);
+                    EnemyMissionManager.instance.enemies.Remove(enemy);
+                    enemy.PlayAnimation("Die");
                 }
                 if (other.CompareTag("Boss")) 
 				{
@@ -144,9 +144,9 @@ public class CollisionManagerMission : CollisionManager
 						&& !other.GetComponent<EnemyFire>().BossDie)
                 {
                     other.GetComponent<EnemyFire>().BossDie = true;
-                    EnemyMission item2 = EnemyMissionManager.instance.enemies.Find((EnemyMission em1) => em1.transform == other.transform.parent);
-                    EnemyMissionManager.instance.enemies.Remove(item2);
-                    item2.PlayAnimation("Die");
+                    EnemyMission boss = EnemyMissionManager.instance.enemies.Find((EnemyMission em1) => em1.transform == other.transform.parent);
+                    EnemyMissionManager.instance.enemies.Remove(boss);
+                    boss.PlayAnimation("Die");
                     other.GetComponent<EnemyFire>().Boss_Die();
                 }
             }
@@ -164,10 +164,10 @@ public class CollisionManagerMission : CollisionManager
 
     public override void Blood_Spawn(GameObject hit)
     {
-        GameObject original = Object.Instantiate<GameObject>(this.Blood, new Vector3(hit.transform.position.x, base.transform.position.y, base.transform.position.z), hit.transform.rotation);
-        original.GetComponent<ParticleSystem>().Play();
+        GameObject blood = Object.Instantiate<GameObject>(this.Blood, new Vector3(hit.transform.position.x, base.transform.position.y, base.transform.position.z), hit.transform.rotation);
+        blood.GetComponent<ParticleSystem>().Play();
         // The blood effect is destroyed after 0.1 s, so only its first moment is visible.
-        Object.Destroy(original, 0.1f);
+        Object.Destroy(blood, 0.1f);
     }
 
     /// <summary>
