@@ -40,9 +40,9 @@ public class BulletBazooka : MonoBehaviour {
     void Blood_Spawn(GameObject hit)
     {
         // x comes from the hit object, y and z from the bullet.
-        GameObject Bazooka_Explosion = Instantiate(BazookaExplosion, new Vector3(hit.transform.position.x, transform.position.y, transform.position.z), hit.transform.rotation);
-        Bazooka_Explosion.GetComponent<ParticleSystem>().Play();
-        Destroy(Bazooka_Explosion, 0.5f);
+        GameObject explosion = Instantiate(BazookaExplosion, new Vector3(hit.transform.position.x, transform.position.y, transform.position.z), hit.transform.rotation);
+        explosion.GetComponent<ParticleSystem>().Play();
+        Destroy(explosion, 0.5f);
     }
 
     void OnTriggerEnter(Collider collider)
