@@ -204,8 +204,8 @@ public class EnemyFire : MonoBehaviour {
 
     public void BossShoot(){
         if(!PlayerMissionMode.instance.die){
-            GameObject x = Instantiate(this.BigBullet, this.spawnpoint1.transform.position, Quaternion.identity);
-            x.transform.position = this.spawnpoint1.position;
+            GameObject bullet = Instantiate(this.BigBullet, this.spawnpoint1.transform.position, Quaternion.identity);
+            bullet.transform.position = this.spawnpoint1.position;
         }
     }
 
@@ -213,9 +213,9 @@ public class EnemyFire : MonoBehaviour {
         // AmmoUpdate(false) spends the round that gates the shot; the sound check only checks.
         if(!PlayerMissionMode.instance.die && WeaponControllerMissionMode.instance.AmmoUpdate(false)){
             PrineRiaLog.Log("rocket", null);
-            GameObject x = Instantiate(this.BigBulletP, this.spawnpoint1.transform.position, Quaternion.identity);
-            x.transform.position = this.spawnpoint1.position;
-            x.transform.GetComponent<Rigidbody>().AddForce(this.transform.forward * 20, ForceMode.Impulse);
+            GameObject rocket = Instantiate(this.BigBulletP, this.spawnpoint1.transform.position, Quaternion.identity);
+            rocket.transform.position = this.spawnpoint1.position;
+            rocket.transform.GetComponent<Rigidbody>().AddForce(this.transform.forward * 20, ForceMode.Impulse);
             if(this.playerSource != null && this.playerSource.clip != null && PlayerPrefs.GetInt("Sound") == 1 
 											&& WeaponControllerMissionMode.instance.AmmoUpdate(true))
                this.playerSource.Play();
@@ -224,13 +224,13 @@ public class EnemyFire : MonoBehaviour {
 
     public void HumanroidShoot(){
         if(!PlayerMissionMode.instance.die){
-            GameObject x = Instantiate(this.HumanroidBullet, this.spawnpoint1.transform.position, Quaternion.identity);
-            GameObject y = Instantiate(this.HumanroidBullet, this.spawnpoint1.transform.position, Quaternion.identity);
-            x.transform.position = this.spawnpoint1.position;
-            x.transform.GetComponent<Rigidbody>().AddForce(this.transform.forward * 20, ForceMode.Impulse);
-            y.transform.position = this.spawnpoint2.position;
+            GameObject bullet1 = Instantiate(this.HumanroidBullet, this.spawnpoint1.transform.position, Quaternion.identity);
+            GameObject bullet2 = Instantiate(this.HumanroidBullet, this.spawnpoint1.transform.position, Quaternion.identity);
+            bullet1.transform.position = this.spawnpoint1.position;
+            bullet1.transform.GetComponent<Rigidbody>().AddForce(this.transform.forward * 20, ForceMode.Impulse);
+            bullet2.transform.position = this.spawnpoint2.position;
             // The second round comes from spawnpoint2 with a stronger push, 24 against 20.
-            y.transform.GetComponent<Rigidbody>().AddForce(this.transform.forward * 24, ForceMode.Impulse);
+            bullet2.transform.GetComponent<Rigidbody>().AddForce(this.transform.forward * 24, ForceMode.Impulse);
         }
     }
 	public void Humanroid_Die(){
