@@ -9,7 +9,7 @@ public class WoodenlogMechanics : MonoBehaviour
     public Transform StartPos;
     public GameObject Woodenlog;
     public ParticleSystem Effect;
-    private GameObject temp;
+    private GameObject log;
     public AudioFX mFx;
 
 	void Start ()
@@ -21,15 +21,15 @@ public class WoodenlogMechanics : MonoBehaviour
 	void Update ()
 	{
 	    // Only the newest log is moved; an older one still alive stops where it is.
-	    if(temp != null)
-            temp.transform.Translate(Vector3.left);
+	    if(log != null)
+            log.transform.Translate(Vector3.left);
 	}
     void WoodenThrow()
     {
         Effect.Play();
         mFx.PlayAudioSource();
-        temp = Instantiate(Woodenlog, StartPos.position, StartPos.rotation) as GameObject;
-        temp.SetActive(true);
-        Destroy(temp, 5f);
+        log = Instantiate(Woodenlog, StartPos.position, StartPos.rotation);
+        log.SetActive(true);
+        Destroy(log, 5f);
     }
 }
