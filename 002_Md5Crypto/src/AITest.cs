@@ -95,7 +95,7 @@ public class AITest : MonoBehaviour {
             movePoint = new Vector3(nodePoints[0].x, transform.position.y, nodePoints[0].z);
             return;
         }
-        Vector3 temp = NodeCalculate.NextNode(nodePoints[nodePoints.Count - 1], target.nearestPoint);
+        Vector3 nextNode = NodeCalculate.NextNode(nodePoints[nodePoints.Count - 1], target.nearestPoint);
         // The plan ends once its last node has reached the target (NextNode then returns x and z
         // of 0, which a real node can hold too). Replanning follows after 0.5 s.
         if (nodePoints[nodePoints.Count - 1].x == target.nearestPoint.x && nodePoints[nodePoints.Count - 1].z == target.nearestPoint.z)
@@ -105,7 +105,7 @@ public class AITest : MonoBehaviour {
             Invoke("FindNearestPoint", 0.5f);
             return;
         }
-        nodePoints.Add(temp);
+        nodePoints.Add(nextNode);
     }
     private void OnDrawGizmos()
     {
@@ -135,13 +135,13 @@ public static class NodeCalculate
     /// </summary>
     public static bool IsEqual(this Vector3 sourceVector, Vector3 toCompare)
     {
-        Vector3 temp1 = new Vector3(Mathf.CeilToInt(sourceVector.x),
+        Vector3 roundedSource = new Vector3(Mathf.CeilToInt(sourceVector.x),
             Mathf.CeilToInt(sourceVector.y),
             Mathf.CeilToInt(sourceVector.z));
-        Vector3 temp2 = new Vector3(Mathf.CeilToInt(toCompare.x),
+        Vector3 roundedToCompare = new Vector3(Mathf.CeilToInt(toCompare.x),
             Mathf.CeilToInt(toCompare.y),
             Mathf.CeilToInt(toCompare.z));
-        return temp1.Equals(temp2);
+        return roundedSource.Equals(roundedToCompare);
     }
     public static Vector3 NextNode(this Vector3 sourceNode, Vector3 targetNode)
     {
@@ -152,12 +152,12 @@ public static class NodeCalculate
     }
     static Vector3 CreatePoint(Vector3 sourceNode, Vector3 targetNode)
     {
-        float temp_x = sourceNode.x - targetNode.x;
-        float temp_z = sourceNode.z - targetNode.z;
+        float deltaX = sourceNode.x - targetNode.x;
+        float deltaZ = sourceNode.z - targetNode.z;
 
         Vector3 point = new Vector3(0.0f, 1.1f, 0.0f);
         // Reaching the target returns (0, 1.1, 0).
-        if (temp_x == 0 && temp_z == 0)
+        if (deltaX == 0 && deltaZ == 0)
         {
             pointsCalculated.Add(point);
             return point;
@@ -168,113 +168,113 @@ public static class NodeCalculate
         switch (counter)
         {
             case 0:
-                point = new Vector3(sourceNode.x + Mathf.Clamp(-temp_x, -DiffX, DiffX), 1.1f,
-                sourceNode.z + Mathf.Clamp(-temp_z, -DiffZ, DiffZ));
+                point = new Vector3(sourceNode.x + Mathf.Clamp(-deltaX, -DiffX, DiffX), 1.1f,
+                sourceNode.z + Mathf.Clamp(-deltaZ, -DiffZ, DiffZ));
                 break;
             case 1:
-                if (temp_z == 0)
+                if (deltaZ == 0)
                 {
-                    point = new Vector3(sourceNode.x + Mathf.Clamp(-temp_x, -DiffX, DiffX), 1.1f,
+                    point = new Vector3(sourceNode.x + Mathf.Clamp(-deltaX, -DiffX, DiffX), 1.1f,
                 sourceNode.z + DiffZ);
                 }
-                else if (temp_x == 0)
+                else if (deltaX == 0)
                 {
                     point = new Vector3(sourceNode.x + DiffX, 1.1f,
-                sourceNode.z + Mathf.Clamp(-temp_z, -DiffZ, DiffZ));
+                sourceNode.z + Mathf.Clamp(-deltaZ, -DiffZ, DiffZ));
                 }
                 else
                     point = new Vector3(sourceNode.x, 1.1f,
-                sourceNode.z + Mathf.Clamp(-temp_z, -DiffZ, DiffZ));
+                sourceNode.z + Mathf.Clamp(-deltaZ, -DiffZ, DiffZ));
                 break;
             case 2:
-                if (temp_z == 0)
+                if (deltaZ == 0)
                 {
-                    point = new Vector3(sourceNode.x + Mathf.Clamp(-temp_x, -DiffX, DiffX), 1.1f,
+                    point = new Vector3(sourceNode.x + Mathf.Clamp(-deltaX, -DiffX, DiffX), 1.1f,
                 sourceNode.z - DiffZ);
                 }
-                else if (temp_x == 0)
+                else if (deltaX == 0)
                 {
                     point = new Vector3(sourceNode.x - DiffX, 1.1f,
-                sourceNode.z + Mathf.Clamp(-temp_z, -DiffZ, DiffZ));
+                sourceNode.z + Mathf.Clamp(-deltaZ, -DiffZ, DiffZ));
                 }
                 else
-                    point = new Vector3(sourceNode.x + Mathf.Clamp(-temp_x, -DiffX, DiffX), 1.1f,
+                    point = new Vector3(sourceNode.x + Mathf.Clamp(-deltaX, -DiffX, DiffX), 1.1f,
                 sourceNode.z);
                 break;
             case 3:
-                if (temp_z == 0)
+                if (deltaZ == 0)
                 {
                     point = new Vector3(sourceNode.x, 1.1f,
                 sourceNode.z + DiffZ);
                 }
-                else if (temp_x == 0)
+                else if (deltaX == 0)
                 {
                     point = new Vector3(sourceNode.x + DiffX, 1.1f,
                 sourceNode.z);
                 }
                 else
-                    point = new Vector3(sourceNode.x + Mathf.Clamp(temp_x, -DiffX, DiffX), 1.1f,
-                        sourceNode.z + Mathf.Clamp(-temp_z, -DiffZ, DiffZ));
+                    point = new Vector3(sourceNode.x + Mathf.Clamp(deltaX, -DiffX, DiffX), 1.1f,
+                        sourceNode.z + Mathf.Clamp(-deltaZ, -DiffZ, DiffZ));
                 break;
             case 4:
-                if (temp_z == 0)
+                if (deltaZ == 0)
                 {
                     point = new Vector3(sourceNode.x, 1.1f,
                 sourceNode.z - DiffZ);
                 }
-                else if (temp_x == 0)
+                else if (deltaX == 0)
                 {
                     point = new Vector3(sourceNode.x - DiffX, 1.1f,
                 sourceNode.z);
                 }
                 else
-                    point = new Vector3(sourceNode.x + Mathf.Clamp(-temp_x, -DiffX, DiffX), 1.1f,
-                        sourceNode.z + Mathf.Clamp(temp_z, -DiffZ, DiffZ));
+                    point = new Vector3(sourceNode.x + Mathf.Clamp(-deltaX, -DiffX, DiffX), 1.1f,
+                        sourceNode.z + Mathf.Clamp(deltaZ, -DiffZ, DiffZ));
                 break;
             case 5:
-                if (temp_z == 0)
+                if (deltaZ == 0)
                 {
-                    point = new Vector3(sourceNode.x + Mathf.Clamp(temp_x, -DiffX, DiffX), 1.1f,
+                    point = new Vector3(sourceNode.x + Mathf.Clamp(deltaX, -DiffX, DiffX), 1.1f,
                 sourceNode.z + DiffZ);
                 }
-                else if (temp_x == 0)
+                else if (deltaX == 0)
                 {
                     point = new Vector3(sourceNode.x + DiffX, 1.1f,
-                sourceNode.z + Mathf.Clamp(temp_z, -DiffZ, DiffZ));
+                sourceNode.z + Mathf.Clamp(deltaZ, -DiffZ, DiffZ));
                 }
                 else
                     point = new Vector3(sourceNode.x, 1.1f,
-                        sourceNode.z + Mathf.Clamp(temp_z, -DiffZ, DiffZ));
+                        sourceNode.z + Mathf.Clamp(deltaZ, -DiffZ, DiffZ));
                 break;
             case 6:
-                if (temp_z == 0)
+                if (deltaZ == 0)
                 {
-                    point = new Vector3(sourceNode.x + Mathf.Clamp(temp_x, -DiffX, DiffX), 1.1f,
+                    point = new Vector3(sourceNode.x + Mathf.Clamp(deltaX, -DiffX, DiffX), 1.1f,
                 sourceNode.z - DiffZ);
                 }
-                else if (temp_x == 0)
+                else if (deltaX == 0)
                 {
                     point = new Vector3(sourceNode.x - DiffX, 1.1f,
-                sourceNode.z + Mathf.Clamp(temp_z, -DiffZ, DiffZ));
+                sourceNode.z + Mathf.Clamp(deltaZ, -DiffZ, DiffZ));
                 }
                 else
-                    point = new Vector3(sourceNode.x + Mathf.Clamp(temp_x, -DiffX, DiffX), 1.1f,
+                    point = new Vector3(sourceNode.x + Mathf.Clamp(deltaX, -DiffX, DiffX), 1.1f,
                         sourceNode.z);
                 break;
             default:
-                if (temp_z == 0)
+                if (deltaZ == 0)
                 {
-                    point = new Vector3(sourceNode.x + Mathf.Clamp(temp_x, -DiffX, DiffX), 1.1f,
+                    point = new Vector3(sourceNode.x + Mathf.Clamp(deltaX, -DiffX, DiffX), 1.1f,
                 sourceNode.z);
                 }
-                else if (temp_x == 0)
+                else if (deltaX == 0)
                 {
                     point = new Vector3(sourceNode.x, 1.1f,
-                sourceNode.z + Mathf.Clamp(temp_z, -DiffZ, DiffZ));
+                sourceNode.z + Mathf.Clamp(deltaZ, -DiffZ, DiffZ));
                 }
                 else
-                    point = new Vector3(sourceNode.x + Mathf.Clamp(temp_x, -DiffX, DiffX), 1.1f,
-                        sourceNode.z + Mathf.Clamp(temp_z, -DiffZ, DiffZ));
+                    point = new Vector3(sourceNode.x + Mathf.Clamp(deltaX, -DiffX, DiffX), 1.1f,
+                        sourceNode.z + Mathf.Clamp(deltaZ, -DiffZ, DiffZ));
                 break;
 
         }
