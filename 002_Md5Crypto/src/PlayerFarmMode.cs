@@ -129,17 +129,16 @@ public class PlayerFarmMode : Player {
     public void LateInit(PlayerSpawnPoint spawnPoint)
     {
         Vector3 newPos = spawnPoint.position;
-        // The local copy shadows the property so the spawn position and rotation are written to
-        // both the rigidbody and the transform; setting only the rigidbody would leave the
-        // transform stale until the next physics step.
-        Transform transform = this.transform;
+        // The spawn position and rotation are written to both the rigidbody and the transform;
+        // setting only the rigidbody would leave the transform stale until the next physics step.
+        Transform playerTransform = this.transform;
         rigidbody.position = newPos;
-        transform.position = newPos;
+        playerTransform.position = newPos;
         rigidbody.rotation = Quaternion.Euler(spawnPoint.eulerAngles);
-        transform.eulerAngles = spawnPoint.eulerAngles;
+        playerTransform.eulerAngles = spawnPoint.eulerAngles;
         uiManager = UIManager.instance;
         // Needs uiManager and the final transform, so it runs after Init and after positioning.
-        PowerupsManager.Instance.Init(transform);
+        PowerupsManager.Instance.Init(playerTransform);
     }
 
     /// <summary>
@@ -219,10 +218,10 @@ public class PlayerFarmMode : Player {
         // Turn degrees scaled by speed over distance, so nearby hideouts get a faster turn; for
         // example a 90 degree turn at speed 10 over 30 units gives 30, then 30/6 = 5 degrees per
         // step. minRotationSpeed is the floor.
-        float time = Mathf.Abs(angle) * movementSpeed/Vector3.Distance(hideOutFinalPosition, rigidbody.position);
+        float turnSpeed = Mathf.Abs(angle) * movementSpeed/Vector3.Distance(hideOutFinalPosition, rigidbody.position);
         // The floor keeps far-away hideouts from turning so slowly that the cow arrives before
         // facing the target.
-        rotationSpeedHideout = Mathf.Max(time / 6, utility.minRotationSpeed);
+        rotationSpeedHideout = Mathf.Max(turnSpeed / 6, utility.minRotationSpeed);
         shouldCowRotate = true;
         gameManager.hideOutState = HideOutState.OnGoingCowGoingToHideOutPosition;
         
@@ -479,8 +478,8 @@ public class PlayerFarmMode : Player {
                 PowerupsManager.Instance.OnPowerupFinished();
                 AudioController.instance.StopMusic(AudioController.instance.Skate);
                 // Farm music is turned back up to full once the skateboard sound stops.
-                GameObject[] objects = AudioController.instance.getAudioSourceFromClip(AudioController.instance.FarmClip);
-                foreach(GameObject go in objects)
+                GameObject[] farmMusicSources = AudioController.instance.getAudioSourceFromClip(AudioController.instance.FarmClip);
+                foreach(GameObject go in farmMusicSources)
                 {
                    go.GetComponent<AudioSource>().volume=1;
                 }
@@ -598,7 +597,7 @@ public class PlayerFarmMode : Player {
         PrineRiaLog.Log("Hit");
         AudioController.instance.playSingleAudio(AudioController.instance.HeadHits,1.0f);
     }
-     public void PlayHitAnimationBarrel(GameObject g) {
+     public void PlayHitAnimationBarrel(GameObject barrelEnemy) {
         if(animation.IsPlaying("Hit")) {
             isHitInProgress = isHitMovementInProgress = false;
             if(enemy!=null) {
@@ -609,8 +608,8 @@ public class PlayerFarmMode : Player {
         animation.CrossFade("Hit", 0.1f);
         PrineRiaLog.Log("Hit");
         // Barrel throwers lose a life here, as soon as the hit animation starts, not in OnHit.
-        g.transform.parent.GetComponent<EnemyBarrelThrower>().life--;
-        g.transform.parent.GetComponent<EnemyBarrelThrower>().PlayAnimationWithDelay("barrelhit",0.3f);
+        barrelEnemy.transform.parent.GetComponent<EnemyBarrelThrower>().life--;
+        barrelEnemy.transform.parent.GetComponent<EnemyBarrelThrower>().PlayAnimationWithDelay("barrelhit",0.3f);
         AudioController.instance.playSingleAudio(AudioController.instance.HeadHits,1.0f);
     }
     /// <summary>
@@ -701,19 +700,19 @@ public class PlayerFarmMode : Player {
     private EnemyFarmMode tempEnemy;
 
     private GameObject enemyBarrel;
-    public void HitBarrelThrower(GameObject g,bool showHit = true) {
+    public void HitBarrelThrower(GameObject barrelEnemy,bool showHit = true) {
         
         if(!isHitInProgress) {
             
-            movementTarget = g.transform.position;
+            movementTarget = barrelEnemy.transform.position;
 
 
             if(CalculateHitRotation()) {
                 isHitInProgress = isHitMovementInProgress = true;
 
-                PlayHitAnimationBarrel(g);
+                PlayHitAnimationBarrel(barrelEnemy);
                 if(showHit)
-                    enemyBarrel=g;
+                    enemyBarrel=barrelEnemy;
 
             }
         }
