@@ -128,26 +128,26 @@ public class SampleRotation : MonoBehaviour {
         targetSlot = UnityEngine.Random.Range(2, 8);
         // 45 degrees per slot counted from slot 2: slot 5 stops at 135.
         targetAngleToStop = ((targetSlot - 2) * 45);
-        var findJackpot = currentSlotTypes.FindIndex(x => x == SlotTypes.JACKPOT);
+        var jackpotIndex = currentSlotTypes.FindIndex(x => x == SlotTypes.JACKPOT);
         // On jackpot time the jackpot is swapped onto the target slot. Otherwise a jackpot sitting
         // on the target is swapped to slot 0, which can never be the target.
         if (isJackpotTime)
         {
-            if (findJackpot != targetSlot)
+            if (jackpotIndex != targetSlot)
             {
                 var swap = currentSlotTypes[targetSlot];
 
-                currentSlotTypes[targetSlot] = currentSlotTypes[findJackpot];
-                currentSlotTypes[findJackpot] = swap;
+                currentSlotTypes[targetSlot] = currentSlotTypes[jackpotIndex];
+                currentSlotTypes[jackpotIndex] = swap;
             }
         }
         else
         {
-            if (findJackpot == targetSlot)
+            if (jackpotIndex == targetSlot)
             {
                 var swap = currentSlotTypes[0];
-                currentSlotTypes[0] = currentSlotTypes[findJackpot];
-                currentSlotTypes[findJackpot] = swap;
+                currentSlotTypes[0] = currentSlotTypes[jackpotIndex];
+                currentSlotTypes[jackpotIndex] = swap;
             }
         }
 
@@ -466,11 +466,9 @@ public class SampleRotation : MonoBehaviour {
 
     private int[] getGunsIndeces()
     {
-        int[] total = WeaponsStatus.getInstance().weaponsEquipped;
+        int[] equipped = WeaponsStatus.getInstance().weaponsEquipped;
 
         // -1 marks an empty weapon slot, so those entries are dropped.
-        int[] singles = total.Where(x => x != -1).ToArray() ;
-
-            return singles;
+        return equipped.Where(x => x != -1).ToArray();
     }
 }
