@@ -105,15 +105,15 @@ public class PowerupInventoryManager : MonoBehaviour
         if (jetLevel < 5)
         {
 
-            var validInt = 0;
+            var price = 0;
 
             // The price comes from the label text. "Max" or any text that is not a number parses
             // to 0 and takes the error branch.
-            int.TryParse(CurrentJetPrice.text, out validInt);
+            int.TryParse(CurrentJetPrice.text, out price);
 
-            if (validInt != 0)
+            if (price != 0)
             {
-                DecrementCoins(validInt, () => {
+                DecrementCoins(price, () => {
                     jetLevel++;
                     PlayerPrefs.SetInt("PlaneLvl", jetLevel);
                     UpdatePricing();
@@ -136,14 +136,14 @@ public class PowerupInventoryManager : MonoBehaviour
     {
         if (skateLevel < 5)
         {
-            var validInt = 0;
+            var price = 0;
 
-            int.TryParse(CurrentSkatePrice.text, out validInt);
+            int.TryParse(CurrentSkatePrice.text, out price);
 
 
-            if (validInt != 0)
+            if (price != 0)
             {
-                DecrementCoins(validInt, () => {
+                DecrementCoins(price, () => {
                     skateLevel++;
                     PlayerPrefs.SetInt("SkateLvl", skateLevel);
                     UpdatePricing();
