@@ -702,7 +702,7 @@ public class J8MapTests : World
         }
         EngineHost.TouchUp(0);
         EngineHost.Advance(5f);
-        Assert.False((bool)Field(scroll, "isMOve"));
+        Assert.False((bool)Field(scroll, "isMoving"));
         Assert.InRange(scroll.Plain.transform.position.x, 1f, 50f);
     }
 }

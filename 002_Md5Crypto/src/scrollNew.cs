@@ -9,7 +9,7 @@ public class scrollNew : MonoBehaviour {
 	//FingeMovement Move
 	Vector3 Delta;
 	float sensitivity;
-	bool isMOve;
+	bool isMoving;
 
 	//Gyro
 	private Vector2 currPos; 
@@ -24,11 +24,11 @@ public class scrollNew : MonoBehaviour {
 		while (Mathf.Abs (speed) >= 0.01f) {
 			speed = Mathf.Lerp (speed, 0f, Time.deltaTime * 2f);
 			sensitivity = speed;
-			isMOve = true;
+			isMoving = true;
 			yield return new WaitForEndOfFrame ();
 		}
 		sensitivity = 0;
-		isMOve = false;
+		isMoving = false;
 		StopCoroutine (Move (0f));
 	}
 
@@ -44,7 +44,7 @@ public class scrollNew : MonoBehaviour {
 				StartCoroutine (Move (sensitivity));
 			}
 
-			if (isMOve) {
+			if (isMoving) {
 				Plain.transform.Translate (Vector3.right * sensitivity * Time.deltaTime);
 			}
 
