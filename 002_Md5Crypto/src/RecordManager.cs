@@ -15,7 +15,7 @@ public class RecordManager : MonoBehaviour {
 	public List<bool> recordings;
 	public int recordingIndex;
 	RecordedClips recordClips;
-	AudioClip playAble;
+	AudioClip playbackClip;
 	public AudioSource source;
 
 
@@ -110,8 +110,8 @@ public class RecordManager : MonoBehaviour {
 			recordingList[RecordedClips.Instance.getWeaponIndex()].transform.GetChild(1).GetComponent<Slider>().value = 0f;
 		}
 		StartCoroutine(increaseBar());
-		playAble = RecordedClips.Instance.GetAudioClip(RecordedClips.Instance.getWeaponIndex());
-		source.PlayOneShot(playAble);
+		playbackClip = RecordedClips.Instance.GetAudioClip(RecordedClips.Instance.getWeaponIndex());
+		source.PlayOneShot(playbackClip);
 		print ("id" + RecordedClips.Instance.getWeaponIndex ());
 
 	}
