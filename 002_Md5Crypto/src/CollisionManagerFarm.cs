@@ -255,23 +255,23 @@ public class CollisionManagerFarm : MonoBehaviour
     /// Breaks an obstacle: counts the hit for stats and objectives, drops a coin, then turns every
     /// child into a physics piece pushed forward by the cow.
     /// </summary>
-    private void Explode(Transform transform)
+    private void Explode(Transform obstacle)
     {
         playerData.ChangeValueWithoutUI("ObjectHits", 1);
         playerData.ChangeValueWithoutUI("ObjectHitsObjectives", 1);
         ObjectivesManager.Instance.UpdateObjective();
-        CoinSpawner.instance.SpawnCoin(transform.position);
+        CoinSpawner.instance.SpawnCoin(obstacle.position);
 
-        for (int i = 0; i < transform.childCount; i++)
+        for (int i = 0; i < obstacle.childCount; i++)
         {
             Rigidbody tempRb = null;
-            tempRb = transform.GetChild(i).gameObject.GetComponent<Rigidbody>();
+            tempRb = obstacle.GetChild(i).gameObject.GetComponent<Rigidbody>();
             if (tempRb == null)
             {
 
                 // Added bodies use continuous detection and interpolation so fast-moving pieces do
                 // not pass through the ground or jitter.
-                tempRb = transform.GetChild(i).gameObject.AddComponent<Rigidbody>();
+                tempRb = obstacle.GetChild(i).gameObject.AddComponent<Rigidbody>();
                 tempRb.collisionDetectionMode = CollisionDetectionMode.Continuous;
                 tempRb.interpolation = RigidbodyInterpolation.Interpolate;
             }
