@@ -102,11 +102,11 @@ public class SceneLoader : MonoBehaviour
 					data.powerUpLevel = new int[]{ PlayerPrefs.GetInt ("SkateLvl"), PlayerPrefs.GetInt ("PlaneLvl"), 0 };
 					data.penUnlock = new List<int> ();
 					data.penUnlock.Add (PenUnlockingManager.instance.penLevel);
-					List<float> mTemp = new List<float> ();
+					List<float> penTimes = new List<float> ();
 					for (int i = 0; i < 20; i++) {
-						mTemp.Add (PlayerPrefs.GetInt ("BestScore" + (i + 1)));
+						penTimes.Add (PlayerPrefs.GetInt ("BestScore" + (i + 1)));
 					}
-					data.penTime = mTemp;
+					data.penTime = penTimes;
 					PrineRiaLog.Log ("Saving local data to server..");
 					WebServices.PostServerData (WebServices.instance.currentUserID, WebServices.instance.GetDeviceidentifier (), data, 
 						m_Result => {
