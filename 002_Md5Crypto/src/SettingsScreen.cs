@@ -51,10 +51,10 @@ public class SettingsScreen : MonoBehaviour {
         else if (Application.loadedLevelName.ToLower().Contains("pen"))
         {
             // Every object tagged Element must carry a CustomAudioSource.
-            GameObject[] g = GameObject.FindGameObjectsWithTag("Element");
-            foreach (GameObject gg in g)
+            GameObject[] elements = GameObject.FindGameObjectsWithTag("Element");
+            foreach (GameObject element in elements)
             {
-                gg.GetComponent<CustomAudioSource>().ConfigureAudioSource(!soundOff.activeSelf);
+                element.GetComponent<CustomAudioSource>().ConfigureAudioSource(!soundOff.activeSelf);
             }
         }
         Save();
