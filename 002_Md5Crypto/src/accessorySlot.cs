@@ -7,7 +7,7 @@ public class accessorySlot : MonoBehaviour
 	public Button recordbutton;
 	public string buttonName;
 	public Text childRecord;
-	GameObject tempOn,tempOff;
+	GameObject onObject,offObject;
 	public Button[] allItems;
 
 	public Image JacketSprite;
@@ -28,10 +28,10 @@ public class accessorySlot : MonoBehaviour
 	public void selectItemName(Button button)
 	{
 		int childID;
-		string newmyName = "Jacket";
+		string jacketPrefix = "Jacket";
 		// Button names must be plain integers, or int.Parse throws.
 		childID = int.Parse (button.name);
-		string newName = newmyName + button.name;
+		string newName = jacketPrefix + button.name;
 
 		// Jacket N costs N times 500, for N from 1 to 14. Any other name keeps the previous price
 		// text.
@@ -68,12 +68,12 @@ public class accessorySlot : MonoBehaviour
 		// Loads the sprite from Resources/Jackets/JacketN.
 		JacketSprite.GetComponent<Image> ().sprite = Resources.Load<Sprite> ("Jackets" + "/" +newName);
 
-		// PlayerPrefs returns 0 when nothing has been recorded. tempOn and tempOff must already be
+		// PlayerPrefs returns 0 when nothing has been recorded. onObject and offObject must already be
 		// set through selectItemOnObj and selectItemOffObj.
 		if (PlayerPrefs.GetInt ("recorded") == childID) {
 			button.GetComponent<Image> ().sprite = filledSP;
-			tempOn.SetActive (true);
-			tempOff.SetActive (false);
+			onObject.SetActive (true);
+			offObject.SetActive (false);
 			recordbutton.interactable = false;
 		} else {
 			// buttonName is set only for an item that has not been recorded, and OnClikRecord
@@ -84,21 +84,21 @@ public class accessorySlot : MonoBehaviour
 	}
 	public void cancelClick()
 	{
-		tempOn.SetActive (false);
-		tempOff.SetActive (true);
+		onObject.SetActive (false);
+		offObject.SetActive (true);
 	}
 	public void deleteClick(GameObject parent)
 	{
-		tempOn.SetActive (false);  
-		tempOff.SetActive (false);   
+		onObject.SetActive (false);  
+		offObject.SetActive (false);   
 	}
 	public void selectItemOffObj(GameObject objOff)
 	{
-		tempOff = objOff.gameObject;
+		offObject = objOff.gameObject;
 	}
 	public void selectItemOnObj(GameObject objOn)
 	{
-		tempOn = objOn.gameObject;
+		onObject = objOn.gameObject;
 	}
 
 	public void OnClikRecord()
@@ -114,7 +114,7 @@ public class accessorySlot : MonoBehaviour
 	void resetAgainRecord()
 	{
 		childRecord.text = "REC";
-		tempOff.SetActive (true);
+		offObject.SetActive (true);
 		clickAbleTrue ();
 	}
 
