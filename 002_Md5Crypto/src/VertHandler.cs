@@ -40,10 +40,10 @@ public class VertHandler : MonoBehaviour
     private void OnDisable()
     {
         //destroy all handles
-        var objectWithTag = handles;
+        var handlesToDestroy = handles;
 
         // Removes this object's handles. DestroyImmediate is needed in edit mode.
-        foreach(GameObject item in objectWithTag)
+        foreach(GameObject item in handlesToDestroy)
         {
             DestroyImmediate(item);
         }
