@@ -339,16 +339,16 @@ public class EnemyManagerFarmMode : MonoBehaviour
     }
 
     /// <summary>
-    /// Coin flies 15 units from the spawn position along mdirections[temp] in the ride's frame (x =
-    /// right, y = forward); temp must be a valid index into mdirections.
+    /// Coin flies 15 units from the spawn position along mdirections[directionIndex] in the ride's frame (x =
+    /// right, y = forward); directionIndex must be a valid index into mdirections.
     /// </summary>
-    public IEnumerator SpawnCoinWithDelay(GameObject coin, float mTime, Vector3 position, int temp, System.Action<GameObject> mCallback, List<Vector2> mdirections)
+    public IEnumerator SpawnCoinWithDelay(GameObject coin, float mTime, Vector3 position, int directionIndex, System.Action<GameObject> mCallback, List<Vector2> mdirections)
     {
         yield return new WaitForSeconds(mTime);
 
         var tweener = Instantiate(coin, position, Quaternion.Euler(new Vector3(-90, Random.Range(0f, 360f), Random.Range(0f, 360f)))).AddComponent<AwayTweener>();
 
-        tweener.target = position + (player.transform.right * mdirections[temp].x + player.transform.forward * mdirections[temp].y) * 15;
+        tweener.target = position + (player.transform.right * mdirections[directionIndex].x + player.transform.forward * mdirections[directionIndex].y) * 15;
         tweener.action = mCallback;
     }
 
@@ -481,7 +481,7 @@ public class EnemyManagerFarmMode : MonoBehaviour
         float h;
         foreach (float item in EnemyData.instance.possibleEnemyHeights)
         {
-            h = (float)item;
+            h = item;
             if (Mathf.Abs(player.position.y - h) < 1f)
             {
                 height = h;
