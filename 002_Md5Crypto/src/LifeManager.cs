@@ -45,8 +45,8 @@ public class LifeManager : MonoBehaviour {
 		// and 47 s closed gives mTime 52. With lifeGenerationTime 20, that adds 2 lives, capped at
 		// 5, and the 12 s left count toward the next.
 		DateTime lastTime = Convert.ToDateTime(PlayerPrefs.GetString("savetime", DateTime.Now.ToString()));
-		TimeSpan varTime = DateTime.Now.Subtract(lastTime);
-		mTime = PlayerPrefs.GetFloat("elapseTime",0f)+ (float)varTime.TotalSeconds;
+		TimeSpan timeAway = DateTime.Now.Subtract(lastTime);
+		mTime = PlayerPrefs.GetFloat("elapseTime",0f)+ (float)timeAway.TotalSeconds;
 		currentPlayerLives = PlayerPrefs.GetInt("lifecount",5);
 		currentPlayerLives +=(int) (mTime/lifeGenerationTime);
 		mTime %= lifeGenerationTime;
@@ -155,9 +155,9 @@ public class LifeManager : MonoBehaviour {
 	{
 		float remainingTime = lifeGenerationTime - mTime;
 		// This holds whole minutes. Example: 75.4 s remaining gives "01:15".
-		int seconds =(int) Mathf.FloorToInt(remainingTime / 60);
-		int secs = (int)Mathf.FloorToInt(remainingTime - seconds * 60);
-		return (seconds>=10?seconds.ToString():"0"+seconds.ToString())+":"+(secs>=10?secs.ToString():"0"+secs.ToString());
+		int minutes = Mathf.FloorToInt(remainingTime / 60);
+		int secs = Mathf.FloorToInt(remainingTime - minutes * 60);
+		return (minutes>=10?minutes.ToString():"0"+minutes.ToString())+":"+(secs>=10?secs.ToString():"0"+secs.ToString());
 		
 	}
 	public float getRemainingTimeFraction(){
