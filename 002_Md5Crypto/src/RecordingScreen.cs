@@ -45,16 +45,16 @@ public class RecordingScreen : UIScreen
 
         int i = 0;
         recordingPanel = new List<RecordingPanel>();
-        GameObject temp = null;
+        GameObject panel = null;
         EmptyPanel();
         // The panel at list position i has index i, which lines up with audioClips and the file
         // names.
         for (; i < recordedClips.maxRecordings; i++)
         {
-            temp = Instantiate(recordingPrefab, content) as GameObject;
-            temp.transform.localScale = scale;
-            temp.transform.SetLocalPositionZ(0);
-            recordingPanel.Add(temp.GetComponent<RecordingPanel>());
+            panel = Instantiate(recordingPrefab, content);
+            panel.transform.localScale = scale;
+            panel.transform.SetLocalPositionZ(0);
+            recordingPanel.Add(panel.GetComponent<RecordingPanel>());
             recordingPanel[i].index = i;
             if (recordedClips.audioClips[i] != null)
             {
@@ -99,9 +99,9 @@ public class RecordingScreen : UIScreen
 
     private void EmptyPanel()
     {
-        GameObject temp = Instantiate(emptyRecordingPrefab, content) as GameObject;
-        temp.transform.localScale = scale;
-        temp.transform.SetLocalPositionZ(0);
+        GameObject emptyPanel = Instantiate(emptyRecordingPrefab, content);
+        emptyPanel.transform.localScale = scale;
+        emptyPanel.transform.SetLocalPositionZ(0);
     }
 
     /// <summary>
