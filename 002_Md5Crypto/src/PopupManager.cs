@@ -78,11 +78,11 @@ public class PopupManager : MonoBehaviour
     /// Holds the popup to deactivate when the shrink tween finishes, since resetOBJ1 has no
     /// parameter.
     /// </summary>
-    GameObject temp;
+    GameObject popupToHide;
     public void Hide()
     {
         UIManager.instance.Resume();
-        temp = popup;
+        popupToHide = popup;
         // The popup stays active until the 0.4 second shrink completes, and then resetOBJ1 hides
         // it.
         ScaleZero();
@@ -99,7 +99,7 @@ public class PopupManager : MonoBehaviour
 
     public void HideWithoutResume()
     {
-        temp = popup;
+        popupToHide = popup;
         ScaleZero();
         AudioController.instance.playSingleAudio(AudioController.instance.ButtonClick, 1);
     }
@@ -119,7 +119,7 @@ public class PopupManager : MonoBehaviour
         // Closing the question popup lets the player into the pen again before play resumes.
         StartCoroutine(CollisionManagerFarm.instance.AllowPlayerToEnterPen());
         UIManager.instance.Resume();
-        temp = questionPopup;
+        popupToHide = questionPopup;
         ScaleZero1();
         AudioController.instance.playSingleAudio(AudioController.instance.ButtonClick, 1);
     }
@@ -163,6 +163,6 @@ public class PopupManager : MonoBehaviour
 
     void resetOBJ1()
     {
-        temp.SetActive(false);
+        popupToHide.SetActive(false);
     }
 }
