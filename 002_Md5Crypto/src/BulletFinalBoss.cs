@@ -62,11 +62,11 @@ public class BulletFinalBoss : MonoBehaviour
     private void Blood_Spawn(GameObject hit)
     {
         // Takes x from the hit object but y and z from the bullet.
-        var Effect = Instantiate(BazookaExplosion,
+        var explosion = Instantiate(BazookaExplosion,
             new Vector3(hit.transform.position.x, transform.position.y, transform.position.z),
             hit.transform.rotation);
-        Effect.GetComponent<ParticleSystem>().Play();
-        Destroy(Effect, 0.5f);
+        explosion.GetComponent<ParticleSystem>().Play();
+        Destroy(explosion, 0.5f);
     }
 
     private void OnTriggerEnter(Collider collider)
