@@ -36,12 +36,12 @@ public class WeaponClipsManager : UIScreen
 
         for (int i = 0; i < recordedClips.maxRecordings; i++)
         {
-            GameObject t_Temp = Instantiate(recordingPrefab, content);
-            t_Temp.transform.localScale = scale;
+            GameObject panel = Instantiate(recordingPrefab, content);
+            panel.transform.localScale = scale;
 
-            t_Temp.transform.SetLocalPositionZ(0f);
+            panel.transform.SetLocalPositionZ(0f);
 
-            recordingPanel.Add(t_Temp.GetComponent<WeaponRecordingPanel>());
+            recordingPanel.Add(panel.GetComponent<WeaponRecordingPanel>());
         }
 
         EmptyPanel();
@@ -110,10 +110,10 @@ public class WeaponClipsManager : UIScreen
 
     private void EmptyPanel()
     {
-        GameObject t_Temp = Instantiate(emptyRecordingPrefab, content);
-        t_Temp.transform.localScale = scale;
+        GameObject emptyPanel = Instantiate(emptyRecordingPrefab, content);
+        emptyPanel.transform.localScale = scale;
 
-        t_Temp.transform.SetLocalPositionZ(0f);
+        emptyPanel.transform.SetLocalPositionZ(0f);
     }
 
     private void Update()
