@@ -65,10 +65,10 @@ public class WeaponStatusManager
 		}
 	}
 
-	public void BuyWeapon( int value)
+	public void BuyWeapon( int weaponIndex)
 	{
-		weaponStatus [value] = 1;
-		PlayerPrefs.SetInt ("WS"+value,weaponStatus [value]);
+		weaponStatus [weaponIndex] = 1;
+		PlayerPrefs.SetInt ("WS"+weaponIndex,weaponStatus [weaponIndex]);
 	}
 
 
