@@ -148,9 +148,9 @@ public class WeaponControllerMissionMode : MonoBehaviour
     /// Sets the target and blocks retargeting for one second, so a new enemy cannot steal the aim
     /// every frame.
     /// </summary>
-    public void UpdateTarget(GameObject g)
+    public void UpdateTarget(GameObject enemy)
     {
-        TargetEnemy = g;
+        TargetEnemy = enemy;
         canUpdateEnemy = false;
         StartCoroutine(ChangeEnemyTargetUpdateStatus());
     }
@@ -204,15 +204,15 @@ public class WeaponControllerMissionMode : MonoBehaviour
 
         // Counts slots that are empty or out of ammo; when all five are, the mission is flagged
         // out of ammo.
-        int _count = 0;
+        int unusableSlots = 0;
         for (int i = 0; i < SelectedWeapon.Length; i++)
         {
             if (SelectedWeapon[i] == -1 || WeaponsStatus.Instance.GetAmmo(SelectedWeapon[i]) < 1)
             {
-                _count++;
+                unusableSlots++;
             }
         }
-        if (_count == SelectedWeapon.Length)
+        if (unusableSlots == SelectedWeapon.Length)
         {
             PlayerMissionMode.instance.isAmmoFinished = true;
             return false;
@@ -308,9 +308,9 @@ public class WeaponControllerMissionMode : MonoBehaviour
         WeaponsStatus.Instance.AmmoUpdated(ActiveWeapon, ammoleft);
     }
 
-    private void OnApplicationPause(bool check)
+    private void OnApplicationPause(bool pauseStatus)
     {
-        if (check)
+        if (pauseStatus)
             WeaponsStatus.Instance.AmmoUpdated(ActiveWeapon, ammoleft);
     }
     
@@ -389,9 +389,9 @@ public class WeaponControllerMissionMode : MonoBehaviour
     /// <summary>
     /// Takes a slot index 0 to 4, not a weapon id.
     /// </summary>
-    public void ActivateWeapon(int value)
+    public void ActivateWeapon(int slot)
     {
-        Debug.Log("value = " + value);
+        Debug.Log("value = " + slot);
         // The old gun's ammo is saved before ActiveWeapon changes; moving this lower would save it
         // under the new gun's id.
         WeaponsStatus.Instance.AmmoUpdated(ActiveWeapon ,ammoleft);
@@ -401,14 +401,14 @@ public class WeaponControllerMissionMode : MonoBehaviour
         {
             weapon[i].SetActive(false);
         }
-        currentActivatedWeapon = value;
+        currentActivatedWeapon = slot;
         
         PrineRiaLog.LogError("Switched weapon to " + currentActivatedWeapon, null);
-        WeaponCat = value;
-        ActiveWeapon = SelectedWeapon[value];
-        Debug.Log("value = " + SelectedWeapon[value]);
-        WeaponButtonNew.sprite = WeaponSprite[SelectedWeapon[value]];
-        WeaponAmmoText.text = WeaponsStatus.Instance.GetCurrentAmmo(SelectedWeapon[value]).ToString();
+        WeaponCat = slot;
+        ActiveWeapon = SelectedWeapon[slot];
+        Debug.Log("value = " + SelectedWeapon[slot]);
+        WeaponButtonNew.sprite = WeaponSprite[SelectedWeapon[slot]];
+        WeaponAmmoText.text = WeaponsStatus.Instance.GetCurrentAmmo(SelectedWeapon[slot]).ToString();
         ActiveCat = WeaponsStatus.Instance.GetAnimationCategory(ActiveWeapon);
         // ammoleft is reloaded for the new gun; GetAmmo and GetCurrentAmmo are both used for the
         // same display.
