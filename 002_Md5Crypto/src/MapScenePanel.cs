@@ -5,7 +5,7 @@ using UnityEngine;
 using Facebook.Unity;
 
 /// <summary>
-/// Level-select panel; calc(i) fills the panel for level i and Play() starts the level chosen last.
+/// Level-select panel; calc(level) fills the panel for that level and Play() starts the level chosen last.
 /// </summary>
 public class MapScenePanel : MonoBehaviour
 	{
@@ -259,40 +259,40 @@ public class MapScenePanel : MonoBehaviour
 	/// Pictures wrap at 20, but the label, reward, enemy count and best time use the raw level. For
 	/// example, level 23 shows pictures 3 and "Pen : 24" and reads "BestScore24".
 	/// </summary>
-	public void calc(int i)
+	public void calc(int level)
 		{
 		// Play() uses this value, so calc must run before Play.
-		pen = i;
-		bool unlocked = PenUnlockingManager.instance.IsUnlocked(i);
+		pen = level;
+		bool unlocked = PenUnlockingManager.instance.IsUnlocked(level);
       // Both play buttons are set, because Fbcheck decides which one is visible.
       playButton2.interactable = unlocked;
       playButton.interactable = unlocked;
 		int index;
 		int reward_index;
-		if (i > 19)
+		if (level > 19)
 			{
-		 index = i;
+		 index = level;
 			index %= 20;
-			reward_index = i;
+			reward_index = level;
 
 			}
 			else
 			{
-				index = i;
-				reward_index = i;
+				index = level;
+				reward_index = level;
 			}
 		PrineRiaLog.Log(index);
 
-		Texture2D text = Resources.Load(Friend[index], typeof(Texture2D))as Texture2D;
+		Texture2D friendTexture = Resources.Load(Friend[index], typeof(Texture2D))as Texture2D;
 
-			PrineRiaLog.Log(text); 
+			PrineRiaLog.Log(friendTexture); 
 
-		friendly.GetComponent<Image>().sprite = Sprite.Create(text, new Rect(0, 0, text.width, text.height), new Vector2(0.5f, 0.5f));
-		Texture2D text1 = Resources.Load(Enemy[index], typeof(Texture2D))as Texture2D;
-			PrineRiaLog.Log(text1);
-		enemyly.GetComponent<Image>().sprite = Sprite.Create(text1, new Rect(0, 0, text1.width, text1.height) , new Vector2(0.5f, 0.5f));
-		string rew = (reward_index + 1).ToString();
-		PenName.text = "Pen : "+ rew;
+		friendly.GetComponent<Image>().sprite = Sprite.Create(friendTexture, new Rect(0, 0, friendTexture.width, friendTexture.height), new Vector2(0.5f, 0.5f));
+		Texture2D enemyTexture = Resources.Load(Enemy[index], typeof(Texture2D))as Texture2D;
+			PrineRiaLog.Log(enemyTexture);
+		enemyly.GetComponent<Image>().sprite = Sprite.Create(enemyTexture, new Rect(0, 0, enemyTexture.width, enemyTexture.height) , new Vector2(0.5f, 0.5f));
+		string penNumber = (reward_index + 1).ToString();
+		PenName.text = "Pen : "+ penNumber;
 		reward.text = string.Empty+StatController.Instance.GetReward(reward_index);
 		EnemyCount.text = "No. of Enemies: " + StatController.Instance.GetEnemyCount(reward_index);
 		// GetInt gives 0 for a level with no saved best, so it shows "0s".
