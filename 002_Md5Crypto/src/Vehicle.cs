@@ -202,17 +202,17 @@ public class Vehicle : MonoBehaviour
     /// Gives every child a dynamic, gravity-driven body and pushes it along the player's forward
     /// with an impulse of 50. New bodies get continuous collision detection.
     /// </summary>
-    private void Explode(Transform transform)
+    private void Explode(Transform obstacle)
     {
-        for (int i = 0; i < transform.childCount; i++)
+        for (int i = 0; i < obstacle.childCount; i++)
         {
             Rigidbody childRigidbody = null;
 
-            childRigidbody = transform.GetChild(i).gameObject.GetComponent<Rigidbody>();
+            childRigidbody = obstacle.GetChild(i).gameObject.GetComponent<Rigidbody>();
 
             if (childRigidbody == null)
             {
-                childRigidbody = transform.GetChild(i).gameObject.AddComponent<Rigidbody>();
+                childRigidbody = obstacle.GetChild(i).gameObject.AddComponent<Rigidbody>();
                 childRigidbody.collisionDetectionMode = CollisionDetectionMode.Continuous;
             }
             else
