@@ -41,8 +41,8 @@ public class EnemyBarrelThrower : MonoBehaviour {
             return;
         }
 		
-		float d = Vector3.Distance(player.position, transform.position);
-        if(d < maxThrowDistance){
+		float distance = Vector3.Distance(player.position, transform.position);
+        if(distance < maxThrowDistance){
             // While the hit reaction plays it only turns toward the player and does not start a
             // throw.
             if(anim.IsPlaying("barrelhit")){
@@ -61,7 +61,7 @@ public class EnemyBarrelThrower : MonoBehaviour {
 			
 			// Beyond 300 units the manager moves this thrower; between maxThrowDistance and 300 it
 			// only looks.
-			if(d > 300f){
+			if(distance > 300f){
 				// reposition
 				BarrelThrowerManager.instance.RepositionBarrelthrower(this.gameObject);
 			}
@@ -84,12 +84,12 @@ public class EnemyBarrelThrower : MonoBehaviour {
             return;
         // The clone copies the template's local transform under the same parent, so it starts from
         // the hand position.
-        GameObject _barrel = Instantiate(this.barrel, this.barrel.transform.parent);
-        _barrel.transform.localPosition = this.barrel.transform.localPosition;
-        _barrel.transform.localEulerAngles = this.barrel.transform.localEulerAngles;
-        _barrel.transform.localScale = this.barrel.transform.localScale;
+        GameObject newBarrel = Instantiate(this.barrel, this.barrel.transform.parent);
+        newBarrel.transform.localPosition = this.barrel.transform.localPosition;
+        newBarrel.transform.localEulerAngles = this.barrel.transform.localEulerAngles;
+        newBarrel.transform.localScale = this.barrel.transform.localScale;
 		
-        currBarrel = _barrel;
+        currBarrel = newBarrel;
     }
 
     public void PlayAnimationWithDelay(string clipname, float mTime){
@@ -110,17 +110,17 @@ public class EnemyBarrelThrower : MonoBehaviour {
         currBarrel.SetActive(true);
         Vector3 toTarget = player.position - transform.position;
         Debug.DrawLine(transform.position, player.position, Color.red);
-        // Only the height difference is kept for the correction below; xzDist is the full 3D
+        // Only the height difference is kept for the correction below; distance is the full 3D
         // distance.
-        float ySpeed = toTarget.y;
-        float xzDist = toTarget.magnitude;
+        float heightDifference = toTarget.y;
+        float distance = toTarget.magnitude;
         float theta = 60 * Mathf.Deg2Rad; // Convert to radians
         // The aim vector is lifted so it points 60 degrees up relative to the distance, since tan
         // 60 is about 1.73.
-        toTarget = new Vector3(toTarget.x, xzDist * Mathf.Tan(theta), toTarget.z);
-        xzDist += ySpeed / Mathf.Tan(theta);
+        toTarget = new Vector3(toTarget.x, distance * Mathf.Tan(theta), toTarget.z);
+        distance += heightDifference / Mathf.Tan(theta);
         // Range formula v = sqrt(d*g/sin 2θ); for example d = 20 and g = 9.81 gives about 15.05.
-        float speedforce = Mathf.Sqrt(xzDist * Physics.gravity.magnitude / Mathf.Sin(2 * theta));
+        float speedforce = Mathf.Sqrt(distance * Physics.gravity.magnitude / Mathf.Sin(2 * theta));
         transform.GetChild(0).LookAt(player.position);
         currBarrel.transform.parent = null;
         currBarrel.GetComponent<Rigidbody>().isKinematic = false;
