@@ -28,8 +28,8 @@ public class FollowCamera : MonoBehaviour
     /// </summary>
     private Vector3 offset;
     public DOTweenPath[] AnimatedPaths;
-    private Vector3 lookPos;
-    private Vector3 lookRot;
+    private Vector3 savedPosition;
+    private Vector3 savedEulerAngles;
     public bool hasPen20CinematicsFinished = false;
     #endregion
     // ############################## PUBLIC METHODS ############################## //
@@ -52,8 +52,8 @@ public class FollowCamera : MonoBehaviour
         // to that path and later gets back its saved pose.
         if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name.Equals("Pen_Mission20")) {
             
-            lookPos = transform.position;
-            lookRot = transform.eulerAngles;
+            savedPosition = transform.position;
+            savedEulerAngles = transform.eulerAngles;
             transform.parent = AnimatedPaths[0].transform;
             transform.localPosition = Vector3.zero;
             transform.localEulerAngles = Vector3.zero;
@@ -68,8 +68,8 @@ public class FollowCamera : MonoBehaviour
             yield return new WaitForSeconds(penMode.instance.Overlay.duration);
 
             transform.parent = null;
-            transform.position = lookPos;
-            transform.eulerAngles = lookRot;
+            transform.position = savedPosition;
+            transform.eulerAngles = savedEulerAngles;
 
             penMode.instance.Overlay.DOPlayBackwards();
             hasPen20CinematicsFinished = true;
