@@ -14,9 +14,9 @@ public class BonusLevelController : MonoBehaviour {
 
     public GameObject right;
 
-    private bool rightC;
+    private bool onRightLane;
 
-    private bool leftC = true;
+    private bool onLeftLane = true;
 
 	// Use this for initialization
 	void Start () {
@@ -32,17 +32,17 @@ public class BonusLevelController : MonoBehaviour {
 
         // Left click goes to the left lane and right click to the right lane. The flags ignore
         // repeats of the current side, and play starts on the left.
-        if (Input.GetMouseButtonDown(0) && !leftC)
+        if (Input.GetMouseButtonDown(0) && !onLeftLane)
         {
-            rightC = false;
-            leftC = true;
+            onRightLane = false;
+            onLeftLane = true;
             Left();
         }
 
-        if (Input.GetMouseButtonDown(1) && !rightC)
+        if (Input.GetMouseButtonDown(1) && !onRightLane)
         {
-            rightC = true;
-            leftC = false;
+            onRightLane = true;
+            onLeftLane = false;
             Right();
         }
     }
