@@ -10,7 +10,7 @@ using UnityEngine.UI;
 /// </summary>
 public class AppStartup : MonoBehaviour {
     public Image t;
-    private AsyncOperation o;
+    private AsyncOperation sceneLoad;
 
 	IEnumerator Start () 
     {
@@ -21,26 +21,26 @@ public class AppStartup : MonoBehaviour {
         }
 
 
-        o = SceneManager.LoadSceneAsync("Splash");
+        sceneLoad = SceneManager.LoadSceneAsync("Splash");
         // With activation held, progress stops at 0.9 until allowSceneActivation is set.
-        o.allowSceneActivation = false;
+        sceneLoad.allowSceneActivation = false;
 
 
 	}
     private void Update()
     {
-        if (o != null)
+        if (sceneLoad != null)
         {
-            Debug.Log(o.progress);
+            Debug.Log(sceneLoad.progress);
 
             if (t.fillAmount > 0.89f)
             {
-                if (o.progress > 0.89)
+                if (sceneLoad.progress > 0.89)
                 {
-                    t.fillAmount = o.progress;
+                    t.fillAmount = sceneLoad.progress;
                 }
 
-                o.allowSceneActivation = true;
+                sceneLoad.allowSceneActivation = true;
             }
             else
             {
