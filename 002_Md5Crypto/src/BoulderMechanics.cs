@@ -8,7 +8,7 @@ public class BoulderMechanics : MonoBehaviour {
 
     public Vector3[] startPos = new Vector3[4];
 
-    private GameObject temp;
+    private GameObject boulder;
 
 	// Use this for initialization
 	void Start () {
@@ -23,19 +23,19 @@ public class BoulderMechanics : MonoBehaviour {
         if (Random.Range(0, 3) == 2)
         {
 
-            temp = Instantiate(Boulder1, startPos[Random.Range(0, 4)], Quaternion.Euler(0, 0, 0));
+            boulder = Instantiate(Boulder1, startPos[Random.Range(0, 4)], Quaternion.Euler(0, 0, 0));
         }
         else
         {
-            temp = Instantiate(Boulder2, startPos[Random.Range(0, 4)], Quaternion.Euler(0, 0, 0));
+            boulder = Instantiate(Boulder2, startPos[Random.Range(0, 4)], Quaternion.Euler(0, 0, 0));
         }
-        temp.SetActive(true);
+        boulder.SetActive(true);
         // Boulders spawn with identity rotation, so their local axes match world axes. The impulse
         // of 20 to 60 goes along this object's forward.
-        temp.GetComponent<Rigidbody>().AddRelativeForce(transform.forward * Random.Range(20f, 60f), ForceMode.Impulse);
+        boulder.GetComponent<Rigidbody>().AddRelativeForce(transform.forward * Random.Range(20f, 60f), ForceMode.Impulse);
 
         // Removed after 6 s wherever it is.
-        Destroy(temp, 6);
+        Destroy(boulder, 6);
     }
 
 	// Update is called once per frame
