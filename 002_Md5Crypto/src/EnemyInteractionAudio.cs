@@ -42,17 +42,17 @@ public class EnemyInteractionAudio: MonoBehaviour
         {
             audioSource.volume = 1;
         }
-        int idx = Random.Range(0, Speakables.Length);
+        int clipIndex = Random.Range(0, Speakables.Length);
 
-        audioSource.clip = Speakables[idx];
+        audioSource.clip = Speakables[clipIndex];
         audioSource.Play();
 
         // Roughly half of the spoken lines also show a speech bubble.
         int shouldPlayParticle = Random.Range(0,2);
         if(shouldPlayParticle == 0 && speechBubbles != null && speechBubbles.Length>0)
         {
-            int idx2 = Random.Range(0, speechBubbles.Length);
-            speechBubbles[idx2].Play();
+            int bubbleIndex = Random.Range(0, speechBubbles.Length);
+            speechBubbles[bubbleIndex].Play();
         }
         
 
