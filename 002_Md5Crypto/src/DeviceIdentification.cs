@@ -10,10 +10,10 @@ public class DeviceIdentification {
 
 	public string DeviceID {
 		get {
-			string DeviceID = WebServices.instance.GetDeviceidentifier ();
-			WebServices.instance.mDebbuger (DeviceID);
-			PrineRiaLog.Log(" _DeviceID Number : " + DeviceID, null);
-			return DeviceID;
+			string deviceId = WebServices.instance.GetDeviceidentifier ();
+			WebServices.instance.mDebbuger (deviceId);
+			PrineRiaLog.Log(" _DeviceID Number : " + deviceId, null);
+			return deviceId;
 		}
 	}
 
