@@ -131,14 +131,13 @@ public class PlayerFarmMode : Player {
         Vector3 newPos = spawnPoint.position;
         // The spawn position and rotation are written to both the rigidbody and the transform;
         // setting only the rigidbody would leave the transform stale until the next physics step.
-        Transform playerTransform = this.transform;
         rigidbody.position = newPos;
-        playerTransform.position = newPos;
+        transform.position = newPos;
         rigidbody.rotation = Quaternion.Euler(spawnPoint.eulerAngles);
-        playerTransform.eulerAngles = spawnPoint.eulerAngles;
+        transform.eulerAngles = spawnPoint.eulerAngles;
         uiManager = UIManager.instance;
         // Needs uiManager and the final transform, so it runs after Init and after positioning.
-        PowerupsManager.Instance.Init(playerTransform);
+        PowerupsManager.Instance.Init(transform);
     }
 
     /// <summary>
