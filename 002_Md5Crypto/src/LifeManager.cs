@@ -154,7 +154,7 @@ public class LifeManager : MonoBehaviour {
 	public string getRemainingTime()
 	{
 		float remainingTime = lifeGenerationTime - mTime;
-		// This holds whole minutes. Example: 75.4 s remaining gives "01:15".
+		// Example: 75.4 s remaining gives "01:15".
 		int minutes = Mathf.FloorToInt(remainingTime / 60);
 		int secs = Mathf.FloorToInt(remainingTime - minutes * 60);
 		return (minutes>=10?minutes.ToString():"0"+minutes.ToString())+":"+(secs>=10?secs.ToString():"0"+secs.ToString());
