@@ -4,7 +4,7 @@ using UnityEngine.Events;
 
 /// <summary>
 /// Animated notice and question popups. PopUP is the panel scaled for the notice and PopUP1 for the
-/// question; closingPopup records which root to deactivate once the shrink finishes.
+/// question; popupToHide records which root to deactivate once the shrink finishes.
 /// </summary>
 public class PopupManagerSelection : MonoBehaviour
 {
@@ -25,7 +25,7 @@ public class PopupManagerSelection : MonoBehaviour
     Text question;
     [SerializeField]
     Button yesButton;
-    GameObject closingPopup;
+    GameObject popupToHide;
     private void Awake()
     {
         instance = this;
@@ -76,7 +76,7 @@ public class PopupManagerSelection : MonoBehaviour
     }
     public void Hide()
     {
-        closingPopup = popup;
+        popupToHide = popup;
         ScaleZero();
 
     }
@@ -89,7 +89,7 @@ public class PopupManagerSelection : MonoBehaviour
     }
     public void HideWithoutResume()
     {
-        closingPopup = popup;
+        popupToHide = popup;
         ScaleZero();
         PrineRiaLog.Log("yes");
 
@@ -106,7 +106,7 @@ public class PopupManagerSelection : MonoBehaviour
         // Closing the question lets the player into the pen again; CollisionManagerFarm.instance
         // must exist in the scene.
         StartCoroutine(CollisionManagerFarm.instance.AllowPlayerToEnterPen());
-        closingPopup = questionPopup;
+        popupToHide = questionPopup;
         ScaleZero1();
 
     }
@@ -162,8 +162,8 @@ public class PopupManagerSelection : MonoBehaviour
     }
 
     /// <summary>
-    /// Shrinks to 0 in 0.4 s, then resetOBJ1 deactivates closingPopup. The root is turned off only after
-    /// the animation, so Hide must set closingPopup first.
+    /// Shrinks to 0 in 0.4 s, then resetOBJ1 deactivates popupToHide. The root is turned off only after
+    /// the animation, so Hide must set popupToHide first.
     /// </summary>
     void ScaleZero()
     {
@@ -188,7 +188,7 @@ public class PopupManagerSelection : MonoBehaviour
     }
     void resetOBJ1()
     {
-        closingPopup.SetActive(false);
+        popupToHide.SetActive(false);
     }
 
 }
